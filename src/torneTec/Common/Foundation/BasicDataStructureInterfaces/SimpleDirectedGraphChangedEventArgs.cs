@@ -1,0 +1,22 @@
+using System;
+
+
+using torneTec.Common.Foundation.FundamentalTypes;
+
+namespace torneTec.Common.Foundation.BasicDataStructureInterfaces
+{
+    #region SimpleDirectedGraphChangedEventArgs class
+
+    [Serializable]
+    public abstract class SimpleDirectedGraphChangedEventArgs<T> : EventArgs where T : class
+    {
+        /// <summary>
+        /// Only subclasses create instances. This base adds no members.
+        /// </summary>
+        protected SimpleDirectedGraphChangedEventArgs()
+        {
+        }
+    }
+
+    #endregion
+}
