@@ -5,7 +5,7 @@ using torneTec.Common.Foundation.FundamentalTypes;
 namespace torneTec.Common.Foundation.BasicDataStructureInterfaces
 {
     [Serializable]
-    public abstract class LevelledForestChangedEventArgs<T> : ForestChangedEventArgs<T> where T : class
+    public abstract class LevelledForestChangedEventArgs<T> : ForestChangedEventArgs<T>
     {
         protected LevelledForestChangedEventArgs() {}
         /// <summary>

@@ -8,7 +8,7 @@ namespace torneTec.Common.Foundation.BasicDataStructureInterfaces
     #region SimpleDirectedGraphChangedEventArgs class
 
     [Serializable]
-    public abstract class SimpleDirectedGraphChangedEventArgs<T> : EventArgs where T : class
+    public abstract class SimpleDirectedGraphChangedEventArgs<T> : EventArgs
     {
         /// <summary>
         /// Only subclasses create instances. This base adds no members.

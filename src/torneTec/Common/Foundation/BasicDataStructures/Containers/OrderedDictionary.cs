@@ -26,7 +26,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers
         /// Enumeration order is the order of this list, so a key keeps its first insertion position
         /// even when its value is replaced through the indexer.
         /// </summary>
-        private LinkedList<KeyValuePair<TKey, TValue>> orderedList = new LinkedList<KeyValuePair<TKey, TValue>>();
+        private System.Collections.Generic.LinkedList<KeyValuePair<TKey, TValue>> orderedList = new System.Collections.Generic.LinkedList<KeyValuePair<TKey, TValue>>();
         /// <summary>
         /// Maps each key to its list node so Remove can unlink the node in constant time instead of
         /// scanning orderedList.

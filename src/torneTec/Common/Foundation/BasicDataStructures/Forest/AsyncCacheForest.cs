@@ -43,13 +43,13 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
             this.cachedForest = cachedForest;
             this.preliminaryTopNodesFunctor = preliminaryTopNodesFunctor;
             this.preliminaryChildrenFunctor = preliminaryChildrenFunctor;
-            ChangedWrapper.ConnectFunctor = () =>
+            ChangedWrapper.ConnectFunctor = o =>
             {
                 Trace.OverrideOrUpdateTraceSourceLevel(TraceClass);
                 Trace.FinerOrFinest("{0} connected to {1} fineP", this, cachedForest);
                 cachedForest.Changed += ForestEventHandler;
             };
-            ChangedWrapper.UnConnectFunctor = () =>
+            ChangedWrapper.UnConnectFunctor = o =>
             {
                 cachedForest.Changed -= ForestEventHandler;
                 Trace.FinerOrFinest("{0} disconnected from {1} fineP", this, cachedForest);

@@ -20,7 +20,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest {
   /// <summary>
   /// Subclasses supply only Children(T); leaf tests, top nodes and bulk queries derive from it.
   /// </summary>
-  public abstract class BasicForest< T > : DisposableBase, IForest< T > {
+  public abstract partial class BasicForest< T > : DisposableBase, IForest< T > {
 
     #region	IForest< T >  Member
 

@@ -93,6 +93,26 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
       return true;
     }
 
+    /// <summary>
+    /// Any change of a member forest is reported as a whole-forest change.
+    /// </summary>
+    private void ForestEventHandler(IForest<T> sender, ForestChangedEventArgs<T> eA)
+    {
+      RaiseEvent(null);
+    }
+
+    private void ConnectToEvents(object sender)
+    {
+      foreach (IForest<T> f in m_Forests)
+        f.Changed += ForestEventHandler;
+    }
+
+    private void UnConnectFromEvents(object sender)
+    {
+      foreach (IForest<T> f in m_Forests)
+        f.Changed -= ForestEventHandler;
+    }
+
     public override void Dispose()
     {
       // Guards against a second Dispose, since the list is set to null after release.

@@ -17,6 +17,15 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
             {
                 return m_Decorated;
             }
+            set
+            {
+                // Changes of the decorated forest are passed on while someone listens.
+                ChangedWrapper.ClearConnectionFunctors();
+                m_Decorated = value;
+                if (value != null)
+                    ChangedWrapper.SetConnectFunctors(delegate(object o) { value.Changed += RaiseEvent; },
+                                                      delegate(object o) { value.Changed -= RaiseEvent; });
+            }
         }
 
         /// <summary>
@@ -25,8 +34,6 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
         /// <exclude/>
         public DecoratorForest(IForest<T> f)
         {
-            // Decorated has no setter here, so this assignment relies on a setter declared
-            // elsewhere.
             this.Decorated = f;
         }
 

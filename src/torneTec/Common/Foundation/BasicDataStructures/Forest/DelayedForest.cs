@@ -98,14 +98,14 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
       // handler removes the same subscription.
       ChangedWrapper.ConnectFunctor += IForest =>
       {
-        var forest = IForest as DelayedForest<T>;
-        forest.m_Forest.Changed += forest.Changed;
+        var forest = this;
+        forest.m_Forest.Changed += forest.RaiseEvent;
       };
 
       ChangedWrapper.UnConnectFunctor += IForest =>
       {
-        var forest = IForest as DelayedForest<T>;
-        forest.m_Forest.Changed -= forest.Changed;
+        var forest = this;
+        forest.m_Forest.Changed -= forest.RaiseEvent;
       };
     }
 

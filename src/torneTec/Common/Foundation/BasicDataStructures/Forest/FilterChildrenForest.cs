@@ -28,7 +28,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
       // idle instance holds no handler on the source forest.
       ChangedWrapper.ConnectFunctor = new VoidFunctor<object>((sx) =>
       {
-        forest.Changed += new VoidFunctor<object, ForestChangedEventArgs<T>>(m_Forest_Changed);
+        forest.Changed += new VoidFunctor<IForest<T>, ForestChangedEventArgs<T>>(m_Forest_Changed);
         if (connect != null)
           connect();
       });
@@ -36,7 +36,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
       {
         // This must build the same handler as the connect step, so the delegate removal matches
         // the earlier addition.
-        forest.Changed -= new VoidFunctor<object, ForestChangedEventArgs<T>>(m_Forest_Changed);
+        forest.Changed -= new VoidFunctor<IForest<T>, ForestChangedEventArgs<T>>(m_Forest_Changed);
         if (disconnect != null)
           disconnect();
       });
@@ -47,6 +47,14 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
     /// filtered children may differ afterwards.
     /// </summary>
     private void RaiseEventFromProperty<X, Y>(object sender, PropertyChangedEventArgs<X, Y> eA)
+    {
+      RaiseEvent(null);
+    }
+
+    /// <summary>
+    /// A change of the wrapped forest is reported as a whole-forest change as well.
+    /// </summary>
+    private void m_Forest_Changed(IForest<T> sender, ForestChangedEventArgs<T> eA)
     {
       RaiseEvent(null);
     }

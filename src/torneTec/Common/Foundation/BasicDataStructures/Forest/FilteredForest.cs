@@ -43,12 +43,12 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
             {
                 // Unsubscribes from the old forest first so changes in it are no longer forwarded.
                 if (m_Forest != null)
-                    m_Forest.ForestChangedEvent -= ForestEventHandler;
+                    m_Forest.Changed -= ForestEventHandler;
 
                 m_Forest = value;
 
                 if (m_Forest != null)
-                    m_Forest.ForestChangedEvent += ForestEventHandler;
+                    m_Forest.Changed += ForestEventHandler;
 
                 // A changed source only alters visible content when a filter is set.
                 if (m_FilterFunctor != null)

@@ -18,7 +18,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
     private Functor<T, bool> m_FilterFunctor;
     private ExtendedDictionary<T, IEnumerable<T>> m_Cache;
 
-    public IForest<T> Forest { get { return m_Forest; } }
+    public IForest<T> Forest { get { return m_Forest; } set { SetForest(value); } }
 
     /// <summary>
     /// A null filter leaves m_FilterFunctor null, which ChildEnumerator cannot call.

@@ -77,8 +77,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
 
       // The base forest's Changed event is passed through, subscribed only while this forest's own
       // event is connected.
-      ChangedWrapper.ConnectFunctor = delegate(object sender) { m_BaseForest.Changed += ChangedWrapper.Handler; };
-      ChangedWrapper.UnConnectFunctor = delegate(object sender) { m_BaseForest.Changed -= ChangedWrapper.Handler; };
+      ChangedWrapper.ConnectFunctor = delegate(object sender) { m_BaseForest.Changed += RaiseEvent; };
+      ChangedWrapper.UnConnectFunctor = delegate(object sender) { m_BaseForest.Changed -= RaiseEvent; };
     }
 
     /// <summary>

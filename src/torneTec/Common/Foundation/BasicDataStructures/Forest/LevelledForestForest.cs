@@ -36,12 +36,12 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
             this.decodeFunctor = decodeFunctor;
             // The source's Changed event is subscribed only through the wrapper's connect hook,
             // and unsubscribed through the matching unconnect hook.
-            ChangedWrapper.ConnectFunctor = () => 
+            ChangedWrapper.ConnectFunctor = o => 
             {
                 Trace.OverrideOrUpdateTraceSourceLevel(TraceClass);
                 levelledForest.Changed += LevelledForestEventHandler; 
             };
-            ChangedWrapper.UnConnectFunctor = () => { levelledForest.Changed -= LevelledForestEventHandler; };
+            ChangedWrapper.UnConnectFunctor = o => { levelledForest.Changed -= LevelledForestEventHandler; };
         }
 
         private ILevelledForest<T> levelledForest;

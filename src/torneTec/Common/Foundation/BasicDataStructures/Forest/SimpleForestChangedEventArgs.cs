@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;
 using torneTec.Common.Foundation.BasicDataStructures.Misc;
 using torneTec.Common.Foundation.BasicDataStructures.Containers;
+using torneTec.Common.Foundation.FundamentalTypes;
 
 #endregion using
 

@@ -47,7 +47,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.ITypeImpl
         /// This starts as null and nothing in this class assigns it. Subscribing to Changed or
         /// calling RaiseEvent throws NullReferenceException until a subclass or caller sets it.
         /// </summary>
-        public EventWrapper<object, ITypeChangedEventArgs> ChangedWrapper = null;
+        public EventWrapper<object, ITypeChangedEventArgs> ChangedWrapper;
         
         #endregion
 

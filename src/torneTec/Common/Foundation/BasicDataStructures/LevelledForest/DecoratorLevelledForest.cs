@@ -33,6 +33,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest
 			{
 				return m_Decorated.TopNodes;
 			}
+			set { throw new System.NotImplementedException(); }
 		}
 
 

@@ -118,6 +118,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest
             {
                 return FilterEnumerable(Forest.TopNodes, 0);
             }
+            set { throw new System.NotImplementedException(); }
         }
 
         public override IEnumerable<T> Children(int level, T t)

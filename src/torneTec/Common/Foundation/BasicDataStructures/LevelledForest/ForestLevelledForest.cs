@@ -55,6 +55,11 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest
     }
 
     private EventWrapper<ILevelledForest<T>, LevelledForestChangedEventArgs<T>> m_Changed;
+    public event VoidFunctor<ILevelledForest<T>, LevelledForestChangedEventArgs<T>> Changed
+    {
+      add { m_Changed.Event += value; }
+      remove { m_Changed.Event -= value; }
+    }
 
     /// <summary>
     /// Wraps a plain forest change into the levelled event type before forwarding it to this

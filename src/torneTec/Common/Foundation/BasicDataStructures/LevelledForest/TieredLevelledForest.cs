@@ -26,6 +26,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest {
 		/// Nothing in this class fills in m_Changed; it is only raised and disposed here.
 		/// </summary>
 		private EventWrapper<ILevelledForest<T>, LevelledForestChangedEventArgs<T>> m_Changed;
+		public event VoidFunctor<ILevelledForest<T>, LevelledForestChangedEventArgs<T>> Changed {
+			add { this.m_Changed.Event += value; }
+			remove { this.m_Changed.Event -= value; }
+		}
 
 		/// <summary>
 		/// Each level takes a reference on its forest; Dispose releases them all.
@@ -273,6 +277,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest {
 		/// A preinitialized event caller.
 		/// </summary>
 		public EventWrapper<ILevelledForest<T>, LevelledForestChangedEventArgs<T>> ChangedWrapper;
+		public event VoidFunctor<ILevelledForest<T>, LevelledForestChangedEventArgs<T>> Changed {
+			add { this.ChangedWrapper.Event += value; }
+			remove { this.ChangedWrapper.Event -= value; }
+		}
 
 		/// <summary>
 		/// The result  <paramref name="IEnumerable{T}"/> shall not be Disposed.

@@ -6,7 +6,7 @@ using torneTec.Common.Foundation.BasicDataStructures.Steerer;
 using torneTec.Common.Foundation.BasicDataStructures.Task;
 using torneTec.Common.Foundation.BasicDataStructures.ITypeImpl;
 
-using torneTec.Common.Foundation.BasicDataStructureInterfaces.ProductEnvironment;
+using static torneTec.Common.Foundation.BasicDataStructureInterfaces.ProductEnvironment;
 
 using System;
 using System.IO;
@@ -41,7 +41,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
             // The functor captures this local steerer, so every later subdirectory creation
             // reports through it with the false flag passed as given.
             Setter.SetSubDirectoryFunctor(
-                ((direc,subDirs)=>FileHelper.CreateDirectoryInfo1(steerer,false,direc,subDirs))
+                ((direc,subDirs)=>FileHelper.CreateDirectoryInfo(steerer,false,direc,subDirs))
                                          );
             // The product directory is built from the executable's full path, file name included,
             // as Application.ExecutablePath returns it.

@@ -139,7 +139,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property {
         /// </summary>
         void BasePropertyEventHandler(object sender, BasicDataStructureInterfaces.PropertyChangedEventArgs<T1,R1> e)
         {
-            RaiseEvent();
+            RaiseEvent(null);
         }
     }
 }

@@ -24,6 +24,15 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property
         public IProperty<T, R> Decorated
         {
             get { return m_Decorated; }
+            set
+            {
+                // Changes of the decorated property are passed on while someone listens.
+                ChangedWrapper.ClearConnectionFunctors();
+                m_Decorated = value;
+                if (value != null)
+                    ChangedWrapper.SetConnectFunctors(delegate(object o) { value.Changed += RaiseEvent; },
+                                                      delegate(object o) { value.Changed -= RaiseEvent; });
+            }
         }
 
         /// <summary>

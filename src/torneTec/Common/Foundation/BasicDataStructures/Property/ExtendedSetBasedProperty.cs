@@ -30,6 +30,14 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property {
 	        get {
 		        return m_Set;
 	        }
+	        set {
+		        if (m_Set != null)
+			        m_Set.Changed -= SetChangedEventHandler;
+		        Misc.DisposableBase.ReplaceAndReferenceCount(ref m_Set, value);
+		        if (m_Set != null)
+			        m_Set.Changed += SetChangedEventHandler;
+		        RaiseEvent(null);
+	        }
         }
 
         public R InSetValue {
@@ -58,8 +66,6 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property {
 
         public ExtendedSetBasedProperty(Functor<T, M> f, IReadSet<M> set, R inSetValue, R notInSetValue) {
 	        this.Functor = f;
-	        // Set has no setter here, so this assignment and the one in Dispose depend on an
-	        // accessor declared elsewhere.
 	        Set = set;
 	        InSetValue = inSetValue;
 	        NotInSetValue = notInSetValue;

@@ -40,6 +40,15 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property {
 #endregion
 #region Methods
         /// <summary>
+        /// Appends the sub-property that fills the next placeholder; its changes are passed on.
+        /// </summary>
+        public void AddProperty(IProperty<T, M> prop) {
+            this.m_Properties.Add(prop);
+            prop.Changed += PropertyEventHandler;
+            this.RaiseEvent(null);
+        }
+
+        /// <summary>
         /// Any change in a sub-property is passed on as a change of this whole property, since
         /// every sub-value can alter the formatted text.
         /// </summary>

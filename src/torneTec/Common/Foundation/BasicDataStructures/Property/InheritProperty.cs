@@ -62,6 +62,15 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property
 			public IProperty<T, M> BaseProperty
 			{
 				get { return m_BaseProperty; }
+				set
+				{
+					if (m_BaseProperty != null)
+						m_BaseProperty.Changed -= PropertyEventHandler;
+					ReplaceAndReferenceCount(ref m_BaseProperty, value);
+					m_BasePropertyFunction = value == null ? null : value.GetterFunction;
+					if (m_BaseProperty != null)
+						m_BaseProperty.Changed += PropertyEventHandler;
+				}
 			}
 
 			/// <summary>
@@ -82,6 +91,14 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property
 			public IForest<T> Forest
 			{
 				get { return m_Forest; }
+				set
+				{
+					if (m_Forest != null)
+						m_Forest.Changed -= ForestEventHandler;
+					ReplaceAndReferenceCount(ref m_Forest, value);
+					if (m_Forest != null)
+						m_Forest.Changed += ForestEventHandler;
+				}
 			}
 
 			/// <summary>

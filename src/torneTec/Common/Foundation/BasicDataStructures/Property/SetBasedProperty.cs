@@ -25,6 +25,15 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property
             {
                 return m_Set;
             }
+            set
+            {
+                if (m_Set != null)
+                    m_Set.Changed -= SetChangedEventHandler;
+                DisposableBase.ReplaceAndReferenceCount(ref m_Set, value);
+                if (m_Set != null)
+                    m_Set.Changed += SetChangedEventHandler;
+                RaiseEvent(null);
+            }
         }
 
         public R InSetValue

@@ -319,11 +319,11 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property {
             StringSetterFunction = prop.StringSetterFunction;
             ChangedWrapper.ConnectFunctor = delegate(object sender)
             {
-                prop.RaiseEvent();
+                prop.Changed += RaiseEvent;
             };
             ChangedWrapper.UnConnectFunctor = delegate(object sender)
             {
-                prop.RemoveRaiseObject();
+                prop.Changed -= RaiseEvent;
             };
         }
 

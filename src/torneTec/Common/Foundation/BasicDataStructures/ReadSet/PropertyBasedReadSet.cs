@@ -36,6 +36,15 @@ namespace torneTec.Common.Foundation.BasicDataStructures.ReadSet
             {
                 return m_Property;
             }
+            set
+            {
+                if (m_Property != null)
+                    m_Property.Changed -= PropertyEventHandler;
+                m_Property = value;
+                m_PropFunction = value == null ? null : value.GetterFunction;
+                if (m_Property != null)
+                    m_Property.Changed += PropertyEventHandler;
+            }
         }
 
         public PropertyBasedReadSet(IProperty<T, R> prop, R v)

@@ -26,6 +26,11 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SignalChain
         private ExtendedDictionary<T, IPinDirection> m_PinDirection;
 
         Misc.EventWrapper<ISignalChain<T>, SignalChainChangedEventArgs<T>> m_Changed;
+        public event VoidFunctor<ISignalChain<T>, SignalChainChangedEventArgs<T>> Changed
+        {
+            add { m_Changed.Event += value; }
+            remove { m_Changed.Event -= value; }
+        }
 
         /// <summary>
         /// New signal chain with caching, data structure is not copied.
@@ -44,6 +49,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SignalChain
             this.m_ConnectionsOfPin = new ExtendedDictionary<T, IEnumerable<T>>();
             this.m_PinsOfConnection = new ExtendedDictionary<T, IEnumerable<T>>();
             this.m_PinDirection = new ExtendedDictionary<T, IPinDirection>();
+            m_Changed.SetConnectFunctors(delegate(object o) { m_Cached.Changed += EventHandler; },
+                                         delegate(object o) { m_Cached.Changed -= EventHandler; });
         }
 
         private IForest<T> WrapForest(IForest<T> f)

@@ -26,6 +26,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SignalChain
             {
                 return m_Decorated;
             }
+            set
+            {
+                SetDecorated(value);
+            }
         }
         #endregion
 

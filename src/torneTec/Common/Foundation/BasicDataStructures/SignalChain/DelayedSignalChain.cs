@@ -74,6 +74,11 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SignalChain
     }
     ISignalChain<T> m_SignalChain;
     EventWrapper<ISignalChain<T>, SignalChainChangedEventArgs<T>> m_Changed;
+    public event VoidFunctor<ISignalChain<T>, SignalChainChangedEventArgs<T>> Changed
+    {
+      add { m_Changed.Event += value; }
+      remove { m_Changed.Event -= value; }
+    }
     bool m_DelayForests;
     public bool DelayForests
     {

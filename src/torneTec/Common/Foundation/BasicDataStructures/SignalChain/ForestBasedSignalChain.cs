@@ -42,6 +42,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SignalChain
         public virtual IForest<T> LeftPinForest
         {
             get { return m_LeftPinForest; }
+            set { ReplaceForest(ref m_LeftPinForest, value, LeftPinForestEventHandler); }
         }
 
 
@@ -58,16 +59,19 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SignalChain
         public virtual IForest<T> RightPinForest
         {
             get { return m_RightPinForest; }
+            set { ReplaceForest(ref m_RightPinForest, value, RightPinForestEventHandler); }
         }
 
         public IForest<T> ConnectionsOfPinForest
         {
             get { return m_ConnectionsOfPinForest; }
+            set { ReplaceForest(ref m_ConnectionsOfPinForest, value, ConnectionsOfPinForestEventHandler); }
         }
 
         public IForest<T> PinsOfConnectionForest
         {
             get { return m_PinsOfConnectionForest; }
+            set { ReplaceForest(ref m_PinsOfConnectionForest, value, PinsOfConnectionForestEventHandler); }
         }
 
         public IProperty<T, IPinDirection> PinDirectionProperty

@@ -79,7 +79,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         public static DocumentedCommand GetCombineForestsInterpreterFunction<T>(SimpleInterpreter sI) {
 			DocumentedCommand dCsrt = new DocumentedCommand("Create IForest that combines multiple IForest");
 			dCsrt.LongDescription = "Convert all children into IForest<" + typeof(T).ToString() + "> and combine them using CombineForestsForest.";
-			dCsrt.SetReturn<IForest<T>>("IForest representing combination of all children");
+			dCsrt.SetReturn<IForest<T>>("IForest representing combination of all children", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				CombineForestsForest<T> forest = new CombineForestsForest<T>();
@@ -101,9 +101,9 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
 		#region FilteredForest
 		public static DocumentedCommand GetFilteredForestInterpreterFunction<T>(SimpleInterpreter sI) {
 			DocumentedCommand dCsrt = new DocumentedCommand("Create IForest that filters elements from a given IForest");
-			dCsrt.AddRole<IForest<T>>("Forest","IForest to apply filter to");
-			dCsrt.AddRole<IProperty<T,bool>>("FilterProperty","IProperty used to determine if an element belongs to the filtered IForest");
-			dCsrt.SetReturn<IForest<T>>("IForest representing sub forest of given forest");
+			dCsrt.AddRole<IForest<T>>("Forest","IForest to apply filter to", null);
+			dCsrt.AddRole<IProperty<T,bool>>("FilterProperty","IProperty used to determine if an element belongs to the filtered IForest", null);
+			dCsrt.SetReturn<IForest<T>>("IForest representing sub forest of given forest", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				IForest<T> forest;
@@ -121,9 +121,9 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
 		#region FlattenedForest
 		public static DocumentedCommand GetFlattenedForestInterpreterFunction<T>(SimpleInterpreter sI) {
 			DocumentedCommand dCsrt = new DocumentedCommand("Create IForest that filters elements from a given IForest and flattens hierarchy if necessary");
-			dCsrt.AddRole<IForest<T>>("Forest","IForest to apply filter to");
-			dCsrt.AddRole<IProperty<T,bool>>("FilterProperty","IProperty used to determine if an element belongs to the filtered IForest");
-			dCsrt.SetReturn<IForest<T>>("IForest representing flattened sub forest of given forest");
+			dCsrt.AddRole<IForest<T>>("Forest","IForest to apply filter to", null);
+			dCsrt.AddRole<IProperty<T,bool>>("FilterProperty","IProperty used to determine if an element belongs to the filtered IForest", null);
+			dCsrt.SetReturn<IForest<T>>("IForest representing flattened sub forest of given forest", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				IForest<T> forest;
@@ -142,9 +142,9 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         #region DelayedForest
         public static DocumentedCommand GetDelayedForestInterpreterFunction<T>(SimpleInterpreter sI) {
         	DocumentedCommand dCsrt = new DocumentedCommand("Create IForest that behaves like given IForest with delay");
-        	dCsrt.AddAttribute<int>("CallDelayTicks","Number of ticks every call is delayed");
-			dCsrt.AddRole<IForest<T>>("Forest","IForest to apply delay to");
-			dCsrt.SetReturn<IForest<T>>("IForest representing given forest but with delayed operations");
+        	dCsrt.AddAttribute<int>("CallDelayTicks","Number of ticks every call is delayed", null);
+			dCsrt.AddRole<IForest<T>>("Forest","IForest to apply delay to", null);
+			dCsrt.SetReturn<IForest<T>>("IForest representing given forest but with delayed operations", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				IForest<T> forest = null;
@@ -170,7 +170,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         public static DocumentedCommand GetTieredLevelledForestInterpreterFunction<T>(SimpleInterpreter sI) {
 			DocumentedCommand dCsrt = new DocumentedCommand("Create ILevelledForest where every level is defined by an IForest");
 			dCsrt.LongDescription = "Every child is interpreted as IForest<" + typeof(T).ToString() + ">. The n-th child represents the n-th tier of the created levelled forest.";
-			dCsrt.SetReturn<ILevelledForest<T>>("ILevelledForest representing combination of IForests in tiers");
+			dCsrt.SetReturn<ILevelledForest<T>>("ILevelledForest representing combination of IForests in tiers", null);
 			dCsrt.AddIndex("ILevelledForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				TieredLevelledForest<T> forest = new TieredLevelledForest<T>();
@@ -193,9 +193,9 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         #region CacheForest
         public static DocumentedCommand GetCacheForestInterpreterFunction<T>(SimpleInterpreter sI) {
         	DocumentedCommand dCsrt = new DocumentedCommand("Create IForest that behaves like given IForest but caches it");
-			dCsrt.AddRole<IForest<T>>("Forest","IForest to cache");
-			dCsrt.AddRole<IEqualityComparer<T>>("EqualityComparer","Equality comparer for nodes");
-			dCsrt.SetReturn<IForest<T>>("IForest representing cached given forest");
+			dCsrt.AddRole<IForest<T>>("Forest","IForest to cache", null);
+			dCsrt.AddRole<IEqualityComparer<T>>("EqualityComparer","Equality comparer for nodes", null);
+			dCsrt.SetReturn<IForest<T>>("IForest representing cached given forest", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				IForest<T> forest = null;
@@ -228,8 +228,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         #region DispatchForest
         public static DocumentedCommand GetDispatchForestInterpreterFunction<T>(SimpleInterpreter sI) {
 			DocumentedCommand dCsrt = new DocumentedCommand("Create IForest that dispatches to IForest");
-			dCsrt.AddRole<Functor<T,IForest<T>>>("Dispatcher","Functor used to dispatch to IForests");
-			dCsrt.SetReturn<IForest<T>>("IForest representing dispatched forest");
+			dCsrt.AddRole<Functor<T,IForest<T>>>("Dispatcher","Functor used to dispatch to IForests", null);
+			dCsrt.SetReturn<IForest<T>>("IForest representing dispatched forest", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				Functor<T,IForest<T>> dispatcher = null;
@@ -250,10 +250,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         #region FileSystemForest
         public static DocumentedCommand GetFileSystemForestInterpreterFunction<T>(SimpleInterpreter sI) {
         	DocumentedCommand dCsrt = new DocumentedCommand("Create IForest representing the file system");
-        	dCsrt.AddArgument<String>("SearchPattern","Pattern used to determine which files and directories are included (default '*')");
-			dCsrt.AddAttribute<bool>("DirectoryForest","If true only directories, no files are included (default false)");
-			dCsrt.AddRole<IEnumerable<T>>("TopNodes","Top nodes of created IForest");
-			dCsrt.SetReturn<IForest<T>>("IForest representing cached given forest");
+        	dCsrt.AddArgument<String>("SearchPattern","Pattern used to determine which files and directories are included (default '*')", null);
+			dCsrt.AddAttribute<bool>("DirectoryForest","If true only directories, no files are included (default false)", null);
+			dCsrt.AddRole<IEnumerable<T>>("TopNodes","Top nodes of created IForest", null);
+			dCsrt.SetReturn<IForest<T>>("IForest representing cached given forest", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				IEnumerable<T> topNodes = null;
@@ -293,10 +293,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         #region FunctorBasedForest
         public static DocumentedCommand GetFunctorBasedForestInterpreterFunction<T>(SimpleInterpreter sI) {
         	DocumentedCommand dCsrt = new DocumentedCommand("Create IForest based on functors");
-        	dCsrt.AddRole<Functor<IEnumerable<T>>>("TopNodesFunctor","Functor used to determine the TopNodes");
-        	dCsrt.AddRole<Functor<T,IEnumerable<T>>>("ChildNodesFunctor","Functor used to determine the TopNodes");
-        	dCsrt.AddRole<Functor<T,bool>>("IsLeafFunctor","Functor used to determine the TopNodes");
-			dCsrt.SetReturn<IForest<T>>("IForest based on functors");
+        	dCsrt.AddRole<Functor<IEnumerable<T>>>("TopNodesFunctor","Functor used to determine the TopNodes", null);
+        	dCsrt.AddRole<Functor<T,IEnumerable<T>>>("ChildNodesFunctor","Functor used to determine the TopNodes", null);
+        	dCsrt.AddRole<Functor<T,bool>>("IsLeafFunctor","Functor used to determine the TopNodes", null);
+			dCsrt.SetReturn<IForest<T>>("IForest based on functors", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				Functor<IEnumerable<T>> topNodesFunctor = null;
@@ -333,9 +333,9 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         #region GenericObjectForest
        	public static DocumentedCommand GetGenericForestInterpreterFunction<T>(SimpleInterpreter sI) {
 			DocumentedCommand dCsrt = new DocumentedCommand("Create GenericObjectForest");
-        	dCsrt.AddArgument<String>("HierarchyName","Name of hierarchy used to calculate the forest information");
-        	dCsrt.AddMultiRole<object>(null,"Additional argument passed");
-			dCsrt.SetReturn<IForest<T>>("IForest based on GenericObjectForest");
+        	dCsrt.AddArgument<String>("HierarchyName","Name of hierarchy used to calculate the forest information", null);
+        	dCsrt.AddMultiRole<object>(null,"Additional argument passed", null);
+			dCsrt.SetReturn<IForest<T>>("IForest based on GenericObjectForest", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				// HierarchyName can come from an attribute or from a child in that role, and the
@@ -366,10 +366,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         #region ManipulateChildrenForest
         public static DocumentedCommand GetManipulateChildrenForestInterpreterFunction<T>(SimpleInterpreter sI) {
         	DocumentedCommand dCsrt = new DocumentedCommand("Create IForest based on IForest by manipulating result enumerables");
-        	dCsrt.AddRole<IForest<T>>("BaseForest","Base forest to transform");
-        	dCsrt.AddRole<Functor<IEnumerable<T>,IEnumerable<T>>>("TransformEnumerableFunctor","Functor used to transform enumerables");
-        	dCsrt.AddRole<Functor<T,bool>>("IsLeafFunctor","Functor used to determine the TopNodes");
-			dCsrt.SetReturn<IForest<T>>("IForest transforming a given IForest");
+        	dCsrt.AddRole<IForest<T>>("BaseForest","Base forest to transform", null);
+        	dCsrt.AddRole<Functor<IEnumerable<T>,IEnumerable<T>>>("TransformEnumerableFunctor","Functor used to transform enumerables", null);
+        	dCsrt.AddRole<Functor<T,bool>>("IsLeafFunctor","Functor used to determine the TopNodes", null);
+			dCsrt.SetReturn<IForest<T>>("IForest transforming a given IForest", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				IForest<T> baseForest = null;
@@ -408,10 +408,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         	DocumentedCommand dCsrt = new DocumentedCommand("Create IForest based on IForest by restricting elements that have children");
         	dCsrt.LongDescription = "For the returned IForest f, f.Children(t) first uses r=RestrictProperty(t) to determine, if t has any children. If r==false then f.Children(t) returns an empty enumerable. Otherwise "
 				                   +"it returns BaseForest.Children(t).";
-			dCsrt.AddRole<IForest<T>>("BaseForest","Base forest to restrict");
-			dCsrt.AddRole<IProperty<T,bool>>("RestrictProperty","IProperty used to determine if an element has no children or has the children of BaseForest");
-			dCsrt.AddArgument<bool>("Invert","If true the meaning of RestrictProperty is inverted");
-			dCsrt.SetReturn<IForest<T>>("IForest based on BaseForest with more elements having no children");
+			dCsrt.AddRole<IForest<T>>("BaseForest","Base forest to restrict", null);
+			dCsrt.AddRole<IProperty<T,bool>>("RestrictProperty","IProperty used to determine if an element has no children or has the children of BaseForest", null);
+			dCsrt.AddArgument<bool>("Invert","If true the meaning of RestrictProperty is inverted", null);
+			dCsrt.SetReturn<IForest<T>>("IForest based on BaseForest with more elements having no children", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				IForest<T> baseForest = null;
@@ -532,10 +532,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
 		#region ObjectPropertiesForest
 		public static DocumentedCommand GetObjectPropertiesForestInterpreterFunction<T>(SimpleInterpreter sI) {
         	DocumentedCommand dCsrt = new DocumentedCommand("Create IForest based on .NET properties");
-        	dCsrt.AddArgument<BindingFlags>("BindingFlags","Binding flags for relevant .NET properties");
-        	dCsrt.AddRole<Functor<T,object>>("GetAsObjectFunctor","");
-        	dCsrt.AddRole<Functor<T,object,PropertyInfo,T>>("GetAsNodeFunctor","");
-			dCsrt.SetReturn<IForest<T>>("IForest representing .NET property hierarchy");
+        	dCsrt.AddArgument<BindingFlags>("BindingFlags","Binding flags for relevant .NET properties", null);
+        	dCsrt.AddRole<Functor<T,object>>("GetAsObjectFunctor","", null);
+        	dCsrt.AddRole<Functor<T,object,PropertyInfo,T>>("GetAsNodeFunctor","", null);
+			dCsrt.SetReturn<IForest<T>>("IForest representing .NET property hierarchy", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				// When no BindingFlags are given, only public instance properties are considered.
@@ -586,8 +586,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
 		#region StoreTopNodesForest
 		public static DocumentedCommand GetStoreTopNodesForestInterpreterFunction<T>(SimpleInterpreter sI) {
         	DocumentedCommand dCsrt = new DocumentedCommand("Create IForest storing top nodes");
-        	dCsrt.AddRole<IEnumerable<T>>("TopNodes","Top nodes to store in forest");
-			dCsrt.SetReturn<IForest<T>>("IForest storing top nodes");
+        	dCsrt.AddRole<IEnumerable<T>>("TopNodes","Top nodes to store in forest", null);
+			dCsrt.SetReturn<IForest<T>>("IForest storing top nodes", null);
 			dCsrt.AddIndex("IForest","Creation");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				IEnumerable<T> topNodes = null;
@@ -612,13 +612,13 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
         #region GroupChildrenForest
 		public static DocumentedCommand GetGroupChildrenForestDocumentedCommand<T,R>(SimpleInterpreter sI) {
 			DocumentedCommand dCsrt = new DocumentedCommand("Create IForest grouping children of a BaseForest");
-			dCsrt.AddRole<IForest<T>>("BaseForest","Forest the children of which will be grouped");
-			dCsrt.AddRole<IProperty<T,R>>("GroupProperty","Property used to determine the grouping of children");
-			dCsrt.AddRole<IEqualityComparer<R>>("GroupEquality","Equality comparer used to determine if group values are equal");
-			dCsrt.AddRole<Functor<T,IEnumerable<T>,R,T>>("CreateGroupInstanceFunctor","Functor used to create a group instance");
-			dCsrt.AddRole<Functor<IForest<T>,T,IEnumerable<T>>>("GroupInstanceChildrenFunctor","Functor used to determine the children of a group instance");
-			dCsrt.AddRole<Functor<T,bool>>("IsGroupInstanceFunctor","Functor used to determine if an element is a group instance");
-			dCsrt.SetReturn<IForest<T>>("IForest grouping children of BaseForest");
+			dCsrt.AddRole<IForest<T>>("BaseForest","Forest the children of which will be grouped", null);
+			dCsrt.AddRole<IProperty<T,R>>("GroupProperty","Property used to determine the grouping of children", null);
+			dCsrt.AddRole<IEqualityComparer<R>>("GroupEquality","Equality comparer used to determine if group values are equal", null);
+			dCsrt.AddRole<Functor<T,IEnumerable<T>,R,T>>("CreateGroupInstanceFunctor","Functor used to create a group instance", null);
+			dCsrt.AddRole<Functor<IForest<T>,T,IEnumerable<T>>>("GroupInstanceChildrenFunctor","Functor used to determine the children of a group instance", null);
+			dCsrt.AddRole<Functor<T,bool>>("IsGroupInstanceFunctor","Functor used to determine if an element is a group instance", null);
+			dCsrt.SetReturn<IForest<T>>("IForest grouping children of BaseForest", null);
 			dCsrt.AddIndex("Creation","IForest","Group");
 			dCsrt.CommandFunctor = new Functor<XmlNode,object>(node => {
 				IForest<T> baseForest = null;

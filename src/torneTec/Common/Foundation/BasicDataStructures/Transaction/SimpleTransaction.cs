@@ -27,6 +27,21 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Transaction
 
         #region ITransactionControl Members
         /// <summary>
+        /// No-op: changes are not grouped and no undo is recorded.
+        /// </summary>
+        public void BeginTransaction(bool undoRequested)
+        {
+        }
+
+        /// <summary>
+        /// No-op; there is never an undo object.
+        /// </summary>
+        public IUndo EndTransaction()
+        {
+            return null;
+        }
+
+        /// <summary>
         /// Initiate a read transaction, waiting until it can begin.
         /// </summary>
         /// <returns>A TransactionInstance to be used to end the transaction.</returns>

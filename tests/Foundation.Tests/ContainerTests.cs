@@ -1,0 +1,49 @@
+using System.Linq;
+using torneTec.Common.Foundation.BasicDataStructures.Containers;
+using Xunit;
+
+namespace Foundation.Tests
+{
+    // F1 containers
+    public class ContainerTests
+    {
+        [Fact]
+        public void SetKeepsEachElementOnce()
+        {
+            Set<string> s = new Set<string>();
+            s.Add(new[] { "a", "b", "a" });
+            s.Remove("b");
+            Assert.Equal(1, s.Count);
+            Assert.True(s.IsIn("a"));
+            Assert.True(s.IsNotIn("b"));
+        }
+
+        [Fact]
+        public void ExtendedDictionaryCachesComputedDefaults()
+        {
+            int calls = 0;
+            ExtendedDictionary<string, int> d = new ExtendedDictionary<string, int>();
+            d.SetDefaultFunction(k => { calls++; return k.Length; });
+            d.CacheCaculatedValue = true;
+            d["x"] = 3;
+            Assert.Equal(5, d["hello"]);
+            Assert.Equal(5, d["hello"]);
+            Assert.Equal(1, calls);
+            Assert.Equal(2, d.Count);
+            Assert.Equal(0, d[null]);
+        }
+
+        [Fact]
+        public void OrderedDictionaryKeepsInsertionOrder()
+        {
+            OrderedDictionary<string, int> d = new OrderedDictionary<string, int>();
+            d.Add("c", 1);
+            d["a"] = 2;
+            d.Add("b", 3);
+            d["c"] = 4;
+            d.Remove("a");
+            Assert.Equal(new[] { "c", "b" }, d.Keys.ToArray());
+            Assert.Equal(new[] { 4, 3 }, d.Values.ToArray());
+        }
+    }
+}
