@@ -535,4 +535,329 @@ namespace WindowsInstaller
         [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
         string GetError();
     }
+
+    /// <summary>
+    /// Dispatch interface of the installer automation object: the root from which databases and
+    /// records are created.
+    /// </summary>
+    [global::System.Runtime.InteropServices.ComImport()]
+    [global::System.Runtime.InteropServices.Guid("000C1090-0000-0000-C000-000000000046")]
+    [global::System.Runtime.InteropServices.TypeLibType(global::System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
+    [global::System.Runtime.InteropServices.InterfaceType(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Installer
+    {
+        /// <summary>
+        /// User interface level used by later installer calls; MsiUILevel values combine one base
+        /// level with option bits.
+        /// </summary>
+        [global::System.Runtime.InteropServices.DispId(6)]
+        WindowsInstaller.MsiUILevel UILevel
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [global::System.Runtime.InteropServices.DispId(6)]
+            get;
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [global::System.Runtime.InteropServices.DispId(6)]
+            [param: global::System.Runtime.InteropServices.In()]
+            set;
+        }
+
+        /// <summary>
+        /// Creates an empty record with the given number of fields (fields are 1-based).
+        /// </summary>
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        [global::System.Runtime.InteropServices.DispId(1)]
+        [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.Interface)]
+        WindowsInstaller.Record CreateRecord([global::System.Runtime.InteropServices.In()]
+        int Count);
+
+        /// <summary>
+        /// Opens the database file; changes made in transact mode are written only by
+        /// Database.Commit.
+        /// </summary>
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        [global::System.Runtime.InteropServices.DispId(4)]
+        [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.Interface)]
+        WindowsInstaller.Database OpenDatabase([global::System.Runtime.InteropServices.In()]
+        [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+        string DatabasePath, [global::System.Runtime.InteropServices.In()]
+        WindowsInstaller.MsiOpenDatabaseMode OpenMode);
+    }
+
+    /// <summary>
+    /// Dispatch interface over an open installer database.
+    /// </summary>
+    [global::System.Runtime.InteropServices.ComImport()]
+    [global::System.Runtime.InteropServices.Guid("000C109D-0000-0000-C000-000000000046")]
+    [global::System.Runtime.InteropServices.TypeLibType(global::System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
+    [global::System.Runtime.InteropServices.InterfaceType(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Database
+    {
+        /// <summary>
+        /// Prepares a query; the returned view runs it with Execute.
+        /// </summary>
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        [global::System.Runtime.InteropServices.DispId(3)]
+        [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.Interface)]
+        WindowsInstaller.View OpenView([global::System.Runtime.InteropServices.In()]
+        [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+        string Sql);
+
+        /// <summary>
+        /// Writes the pending changes of a database opened in transact mode to its file.
+        /// </summary>
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        [global::System.Runtime.InteropServices.DispId(4)]
+        void Commit();
+    }
+
+    /// <summary>
+    /// Dispatch interface over one record: a row of a view or a parameter list. Fields are
+    /// numbered from 1; field 0 is the format field.
+    /// </summary>
+    [global::System.Runtime.InteropServices.ComImport()]
+    [global::System.Runtime.InteropServices.Guid("000C1093-0000-0000-C000-000000000046")]
+    [global::System.Runtime.InteropServices.TypeLibType(global::System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
+    [global::System.Runtime.InteropServices.InterfaceType(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Record
+    {
+        /// <summary>
+        /// Default member: the field as a string, the same value as get_StringData/set_StringData.
+        /// </summary>
+        [global::System.Runtime.InteropServices.DispId(1)]
+        string this[[global::System.Runtime.InteropServices.In()]
+        int Field]
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [global::System.Runtime.InteropServices.DispId(1)]
+            [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+            get;
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [global::System.Runtime.InteropServices.DispId(1)]
+            [param: global::System.Runtime.InteropServices.In()]
+            [param: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+            set;
+        }
+
+        /// <summary>
+        /// The StringData property takes the field number, so it is split into a get_ and set_
+        /// pair that share DispId 1.
+        /// </summary>
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [global::System.Runtime.InteropServices.DispId(1)]
+        [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+        string get_StringData([global::System.Runtime.InteropServices.In()]
+        int Field);
+
+        /// <summary>
+        /// Setter half of StringData; the field number comes first and the value second.
+        /// </summary>
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [global::System.Runtime.InteropServices.DispId(1)]
+        void set_StringData([global::System.Runtime.InteropServices.In()]
+        int Field, [global::System.Runtime.InteropServices.In()]
+        [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+        string p1);
+
+        /// <summary>
+        /// The field as an integer.
+        /// </summary>
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [global::System.Runtime.InteropServices.DispId(2)]
+        int get_IntegerData([global::System.Runtime.InteropServices.In()]
+        int Field);
+
+        /// <summary>
+        /// Reads up to Length units of the stream held in the field; with msiReadStreamBytes each
+        /// character of the result holds one byte.
+        /// </summary>
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        [global::System.Runtime.InteropServices.DispId(4)]
+        [return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.BStr)]
+        string ReadStream([global::System.Runtime.InteropServices.In()]
+        int Field, [global::System.Runtime.InteropServices.In()]
+        int Length, [global::System.Runtime.InteropServices.In()]
+        WindowsInstaller.MsiReadStream Format);
+
+        /// <summary>
+        /// Size of the field's data; for a stream field the length of the stream in bytes.
+        /// </summary>
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [global::System.Runtime.InteropServices.DispId(5)]
+        int get_DataSize([global::System.Runtime.InteropServices.In()]
+        int Field);
+
+        /// <summary>
+        /// Number of fields, not counting field 0.
+        /// </summary>
+        [global::System.Runtime.InteropServices.DispId(0)]
+        int FieldCount
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+            [global::System.Runtime.InteropServices.DispId(0)]
+            get;
+        }
+    }
+
+    /// <summary>
+    /// A read-only COM collection of records.
+    /// </summary>
+    [global::System.Runtime.InteropServices.ComImport()]
+    [global::System.Runtime.InteropServices.Guid("000C1096-0000-0000-C000-000000000046")]
+    [global::System.Runtime.InteropServices.TypeLibType(global::System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
+    [global::System.Runtime.InteropServices.InterfaceType(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    public interface RecordList
+    {
+    }
+
+    /// <summary>
+    /// Dispatch interface over the information of one feature.
+    /// </summary>
+    [global::System.Runtime.InteropServices.ComImport()]
+    [global::System.Runtime.InteropServices.Guid("000C109F-0000-0000-C000-000000000046")]
+    [global::System.Runtime.InteropServices.TypeLibType(global::System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)]
+    [global::System.Runtime.InteropServices.InterfaceType(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    public interface FeatureInfo
+    {
+    }
+
+    public enum MsiOpenDatabaseMode
+    {
+        msiOpenDatabaseModeReadOnly = 0,
+        msiOpenDatabaseModeTransact = 1
+    }
+
+    public enum MsiViewModify
+    {
+        msiViewModifySeek = -1,
+        msiViewModifyRefresh = 0,
+        msiViewModifyInsert = 1,
+        msiViewModifyUpdate = 2,
+        msiViewModifyAssign = 3,
+        msiViewModifyReplace = 4,
+        msiViewModifyMerge = 5,
+        msiViewModifyDelete = 6,
+        msiViewModifyInsertTemporary = 7,
+        msiViewModifyValidate = 8,
+        msiViewModifyValidateNew = 9,
+        msiViewModifyValidateField = 10,
+        msiViewModifyValidateDelete = 11
+    }
+
+    public enum MsiColumnInfo
+    {
+        msiColumnInfoNames = 0,
+        msiColumnInfoTypes = 1
+    }
+
+    public enum MsiReadStream
+    {
+        msiReadStreamBytes = 1
+    }
+
+    /// <summary>
+    /// One base level combined with option bits, e.g. msiUILevelBasic | msiUILevelHideCancel.
+    /// </summary>
+    public enum MsiUILevel
+    {
+        msiUILevelBasic = 3,
+        msiUILevelHideCancel = 32
+    }
+
+    public enum MsiRunMode
+    {
+        msiRunModeAdmin = 0,
+        msiRunModeAdvertise = 1,
+        msiRunModeMaintenance = 2,
+        msiRunModeRollbackEnabled = 3,
+        msiRunModeLogEnabled = 4,
+        msiRunModeOperations = 5,
+        msiRunModeRebootAtEnd = 6,
+        msiRunModeRebootNow = 7,
+        msiRunModeCabinet = 8,
+        msiRunModeSourceShortNames = 9,
+        msiRunModeTargetShortNames = 10,
+        msiRunModeWindows9x = 12,
+        msiRunModeZawEnabled = 13,
+        msiRunModeScheduled = 16,
+        msiRunModeRollback = 17,
+        msiRunModeCommit = 18
+    }
+
+    public enum MsiDoActionStatus
+    {
+        msiDoActionStatusNoAction = 0,
+        msiDoActionStatusSuccess = 1,
+        msiDoActionStatusUserExit = 2,
+        msiDoActionStatusFailure = 3,
+        msiDoActionStatusSuspend = 4,
+        msiDoActionStatusFinished = 5,
+        msiDoActionStatusWrongState = 6,
+        msiDoActionStatusBadActionData = 7
+    }
+
+    public enum MsiEvaluateCondition
+    {
+        msiEvaluateConditionFalse = 0,
+        msiEvaluateConditionTrue = 1,
+        msiEvaluateConditionNone = 2,
+        msiEvaluateConditionError = 3
+    }
+
+    public enum MsiMessageStatus
+    {
+        msiMessageStatusError = -1,
+        msiMessageStatusNone = 0,
+        msiMessageStatusOk = 1,
+        msiMessageStatusCancel = 2,
+        msiMessageStatusAbort = 3,
+        msiMessageStatusRetry = 4,
+        msiMessageStatusIgnore = 5,
+        msiMessageStatusYes = 6,
+        msiMessageStatusNo = 7
+    }
+
+    public enum MsiMessageType
+    {
+        msiMessageTypeFatalExit = 0x00000000,
+        msiMessageTypeError = 0x01000000,
+        msiMessageTypeWarning = 0x02000000,
+        msiMessageTypeUser = 0x03000000,
+        msiMessageTypeInfo = 0x04000000,
+        msiMessageTypeFilesInUse = 0x05000000,
+        msiMessageTypeResolveSource = 0x06000000,
+        msiMessageTypeOutOfDiskSpace = 0x07000000,
+        msiMessageTypeActionStart = 0x08000000,
+        msiMessageTypeActionData = 0x09000000,
+        msiMessageTypeProgress = 0x0A000000,
+        msiMessageTypeCommonData = 0x0B000000
+    }
+
+    public enum MsiInstallState
+    {
+        msiInstallStateNotUsed = -7,
+        msiInstallStateBadConfig = -6,
+        msiInstallStateIncomplete = -5,
+        msiInstallStateSourceAbsent = -4,
+        msiInstallStateInvalidArg = -2,
+        msiInstallStateUnknown = -1,
+        msiInstallStateBroken = 0,
+        msiInstallStateAdvertised = 1,
+        msiInstallStateRemoved = 1,
+        msiInstallStateAbsent = 2,
+        msiInstallStateLocal = 3,
+        msiInstallStateSource = 4,
+        msiInstallStateDefault = 5
+    }
+
+    public enum MsiCostTree
+    {
+        msiCostTreeSelfOnly = 0,
+        msiCostTreeChildren = 1,
+        msiCostTreeParents = 2
+    }
 }

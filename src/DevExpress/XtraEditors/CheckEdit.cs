@@ -92,7 +92,7 @@ namespace DevExpress.XtraEditors {
 		protected override bool IsInputChar(char ch) {
 			// When the editor is hosted in place, it claims every character key so the host does
 			// not handle them instead.
-			if(InplaceType != InplaceType.Standalone) return true;
+			if(InplaceType != DevExpress.XtraEditors.Controls.InplaceType.Standalone) return true;
 			return base.IsInputChar(ch);
 		}
 		/// <summary>

@@ -6,6 +6,7 @@ using DevExpress.Data.Browsing;
 using DevExpress.Data.Design;
 using DevExpress.Data.Helpers;
 using DevExpress.Printing;
+using ResFinder = DevExpress.Printing.ResFinder;
 using DevExpress.Utils;
 using DevExpress.Utils.Serializing;
 using System.Runtime.Serialization;

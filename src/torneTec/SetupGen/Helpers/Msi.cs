@@ -443,7 +443,7 @@ namespace torneTec.SetupGen.Helpers
         string setupTemp = Filesystem.EndWithPathSeperator(Path.GetTempPath());
         // The file name carries the local time down to the second, so two calls within the same
         // second produce the same path.
-        string logFile = setupTemp + @"torneTecInstaller\" + @"MSI_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".log";
+        string logFile = setupTemp + "torneTecInstaller" + Path.DirectorySeparatorChar + @"MSI_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".log";
 
         // Set the log mode.
         uint result = Msi.MsiEnableLog(enableLogModeFlags, logFile, logAttributes);
@@ -512,7 +512,7 @@ namespace torneTec.SetupGen.Helpers
         string setupTemp = Filesystem.EndWithPathSeperator(Path.GetTempPath());
         // This is identical to SetLogMode except for the folder name, which keeps patch logs
         // separate from install logs.
-        string logFile = setupTemp + @"torneTecInstallerUpdate\" + @"MSI_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".log";
+        string logFile = setupTemp + "torneTecInstallerUpdate" + Path.DirectorySeparatorChar + @"MSI_" + DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") + ".log";
 
         // Set the log mode.
         uint result = Msi.MsiEnableLog(enableLogModeFlags, logFile, logAttributes);

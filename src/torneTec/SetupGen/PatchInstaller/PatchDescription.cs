@@ -836,6 +836,53 @@ namespace torneTec.SetupGen.PatchInstaller {
             }
         }
     }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.18060")]
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://www.vendor.example/XML/PatchDescription")]
+    public class PatchDescriptionPatchCreatorVersion {
+        
+        private string databaseVersionField;
+        
+        private string executingVersionField;
+        
+        private string ispBinaryFileVersionField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string DatabaseVersion {
+            get {
+                return this.databaseVersionField;
+            }
+            set {
+                this.databaseVersionField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string ExecutingVersion {
+            get {
+                return this.executingVersionField;
+            }
+            set {
+                this.executingVersionField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string IspBinaryFileVersion {
+            get {
+                return this.ispBinaryFileVersionField;
+            }
+            set {
+                this.ispBinaryFileVersionField = value;
+            }
+        }
+    }
 }
 
 #pragma warning restore 1591

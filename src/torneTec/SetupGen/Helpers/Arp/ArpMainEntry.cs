@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using Microsoft.Win32;
 using torneTec.SetupGen.Helpers.Logging;
-using torneTec.SetupGen.Helpers.Arp.Interfaces;
 
 namespace torneTec.SetupGen.Helpers.Arp
 {

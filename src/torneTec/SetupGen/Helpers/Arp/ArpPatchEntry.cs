@@ -310,7 +310,7 @@ namespace torneTec.SetupGen.Helpers.Arp
                         {
                             // A prefix match also catches keys of other products whose names start
                             // with this key name; the exact key itself is left out.
-                            if (entryKey.StartsWith(mainProductArpEntry.ArpRegistryKeyName) && (entryKey != mainProductArpEntry.ArpRegistryKeyName))
+                            if (entryKey.ToUpper().StartsWith(mainProductArpEntry.ArpRegistryKeyName) && (entryKey.ToUpper() != mainProductArpEntry.ArpRegistryKeyName))
                             {
                                 String s = entryKey.Substring(mainProductArpEntry.ArpRegistryKeyName.Length);
                                 ArpPatchEntry patch = new ArpPatchEntry(mainProductArpEntry.ArpRegistryKeyName, s);

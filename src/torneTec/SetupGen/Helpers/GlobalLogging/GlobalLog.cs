@@ -12,7 +12,7 @@ namespace torneTec.SetupGen.Helpers.GlobalLogging
         {
             // The log sits under CommonApplicationData, so every user and process appends to this
             // one file.
-            string globalLogDirectory = Filesystem.EndWithPathSeperator(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)) + @"torneTec\";
+            string globalLogDirectory = Filesystem.EndWithPathSeperator(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)) + "torneTec" + Path.DirectorySeparatorChar;
 
             FileInfo globalLogFI = new FileInfo(globalLogDirectory + @"torneTec_InstallationHistoryLog.csv");
             DirectoryInfo globalLogDI = globalLogFI.Directory;

@@ -59,7 +59,7 @@ namespace torneTec.SetupGen.Helpers.Logging
 
                 config.LoggingRules.Add(fileLogRule);
 
-                LogFileName = fileTarget.FileName.ToString();
+                LogFileName = fileTarget.FileName.Render(LogEventInfo.CreateNullEvent());
 
                 //
                 // Log warnings and up to the console
@@ -83,12 +83,12 @@ namespace torneTec.SetupGen.Helpers.Logging
                 var logFile = config.FindTargetByName("LogToFile") as FileTarget;
                 if (logFile != null)
                 {
-                    LogFileName = logFile.FileName.ToString();
+                    LogFileName = logFile.FileName.Render(LogEventInfo.CreateNullEvent());
                 }
             }
         }
 
-        public static string FullStackTrace(Exception ex)
+        public static string FullStackTrace(this Exception ex)
         {
             if (ex == null)
             {
@@ -172,8 +172,9 @@ namespace torneTec.SetupGen.Helpers.Logging
             {
                 try
                 {
-                    oldLogFileName = ((FileTarget)target).FileName.ToString();
+                    oldLogFileName = LogFileName;
                     ((FileTarget)target).FileName = fileName;
+                    LogFileName = ((FileTarget)target).FileName.Render(LogEventInfo.CreateNullEvent());
                     succeeded = true;
                 }
                 catch (Exception e)

@@ -103,7 +103,7 @@ namespace torneTec.SetupGen.Helpers.MsInstallerInterface
                     // FinalReleaseComObject drops every runtime-callable-wrapper reference at
                     // once, so the COM object is freed deterministically rather than at garbage
                     // collection.
-                    refCount = Marshal.FinalReleaseComObject(m_MsInstaller);
+                    refCount = Marshal.IsComObject(m_MsInstaller) ? Marshal.FinalReleaseComObject(m_MsInstaller) : 0;
                     Log.Logger.Trace("FinalReleaseComObject returns {0}.", refCount);
                 }
                 catch (Exception e)
@@ -287,14 +287,14 @@ namespace torneTec.SetupGen.Helpers.MsInstallerInterface
             {
                 if (recordView != null)
                 {
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(recordView);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(recordView)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(recordView);
                     recordView = null;
                 }
 
                 if (viewTable != null)
                 {
                     viewTable.Close();
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(viewTable);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(viewTable)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(viewTable);
                     viewTable = null;
                 }
             }
@@ -316,8 +316,8 @@ namespace torneTec.SetupGen.Helpers.MsInstallerInterface
 
                 viewTableDef.Execute();
 
-                namesRecord = viewTableDef.ColumnInfo[MsiColumnInfo.msiColumnInfoNames];
-                typesRecord = viewTableDef.ColumnInfo[MsiColumnInfo.msiColumnInfoTypes];
+                namesRecord = viewTableDef[MsiColumnInfo.msiColumnInfoNames];
+                typesRecord = viewTableDef[MsiColumnInfo.msiColumnInfoTypes];
 
                 // Column counts are compared before the per-column loop, which stops the loop
                 // indexing past the definition's arrays when the database has fewer columns.
@@ -346,20 +346,20 @@ namespace torneTec.SetupGen.Helpers.MsInstallerInterface
             {
                 if (namesRecord != null)
                 {
-                    Marshal.FinalReleaseComObject(namesRecord);
+                    if (Marshal.IsComObject(namesRecord)) Marshal.FinalReleaseComObject(namesRecord);
                     namesRecord = null;
                 }
 
                 if (typesRecord != null)
                 {
-                    Marshal.FinalReleaseComObject(typesRecord);
+                    if (Marshal.IsComObject(typesRecord)) Marshal.FinalReleaseComObject(typesRecord);
                     typesRecord = null;
                 }
 
                 if (viewTableDef != null)
                 {
                     viewTableDef.Close();
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(viewTableDef);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(viewTableDef)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(viewTableDef);
                     viewTableDef = null;
                 }
             }
@@ -441,7 +441,7 @@ namespace torneTec.SetupGen.Helpers.MsInstallerInterface
                 // Fetch has returned null.
                 if (rowRecord != null)
                 {
-                    Marshal.FinalReleaseComObject(rowRecord);
+                    if (Marshal.IsComObject(rowRecord)) Marshal.FinalReleaseComObject(rowRecord);
                     rowRecord = null;
                 }
 
@@ -450,7 +450,7 @@ namespace torneTec.SetupGen.Helpers.MsInstallerInterface
                     // Closing the view before releasing it ends the query so the database is not
                     // left with an open cursor.
                     view.Close();
-                    Marshal.FinalReleaseComObject(view);
+                    if (Marshal.IsComObject(view)) Marshal.FinalReleaseComObject(view);
                     view = null;
                 }
             }
@@ -562,14 +562,14 @@ namespace torneTec.SetupGen.Helpers.MsInstallerInterface
             {
                 if (rowRecord != null)
                 {
-                    Marshal.FinalReleaseComObject(rowRecord);
+                    if (Marshal.IsComObject(rowRecord)) Marshal.FinalReleaseComObject(rowRecord);
                     rowRecord = null;
                 }
 
                 if (view != null)
                 {
                     view.Close();
-                    Marshal.FinalReleaseComObject(view);
+                    if (Marshal.IsComObject(view)) Marshal.FinalReleaseComObject(view);
                     view = null;
                 }
             }
@@ -601,7 +601,7 @@ namespace torneTec.SetupGen.Helpers.MsInstallerInterface
                 // In transact mode this writes all pending modifications to the file; without it
                 // ModifyTable changes would be lost when the database is released.
                 MsInstallerDatabase.Commit();
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(m_MsInstallerDatabase);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(m_MsInstallerDatabase)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(m_MsInstallerDatabase);
 
                 /* Commit mechanics verification:
                  * commit has to be performed here. MSDN dokumentation say "This commit is not necessary in Windows Installer 1.0 and 1.1, "

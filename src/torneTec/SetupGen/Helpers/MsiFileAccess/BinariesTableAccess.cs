@@ -66,8 +66,8 @@ namespace torneTec.SetupGen.Helpers.MsiFileAccess
 
                     // The stored Length column has to match the real stream size, which catches a
                     // stream that was written without updating its length.
-                    int msiLength = binariesRecord.IntegerData[3];
-                    int dataLength = binariesRecord.DataSize[2];
+                    int msiLength = binariesRecord.get_IntegerData(3);
+                    int dataLength = binariesRecord.get_DataSize(2);
                     if (msiLength != dataLength)
                     {
                         throw new MsiAccessException(string.Format("Binaries table \"{0}\" in MSI file \"{1}\": length of entry \"{2}\" not in sync with actual length of data.", BinariesTableName, cnMsiDB.MsiFile.FullName, name));

@@ -266,9 +266,9 @@ namespace torneTec.SetupGen.Helpers.MsiFileAccess
             object installerObject;
             Installer installer;
 
-            // The installer is created through its COM ProgID, not through the connector, and the
+            // The installer is created from the automation class, not through the connector, and the
             // database is opened a second time, read-only, just for this query.
-            installerType = System.Type.GetTypeFromProgID("WindowsInstaller.Installer");
+            installerType = typeof(MsInstallerAutomationComInterop);
             installerObject = System.Activator.CreateInstance(installerType);
             installer = installerObject as WindowsInstaller.Installer;
             // If the cast fails the method returns without changing any sizes, so features keep
@@ -300,12 +300,12 @@ namespace torneTec.SetupGen.Helpers.MsiFileAccess
                             // Each COM record is released as soon as it has been read, so that
                             // handles on the open database do not pile up across many rows and
                             // features.
-                            System.Runtime.InteropServices.Marshal.FinalReleaseComObject(record);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(record)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(record);
                             record = view.Fetch();
                         }
                         view.Close();
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(view);
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(parameters);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(view)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(view);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(parameters)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(parameters);
                     }
                     catch (Exception ex)
                     {
@@ -319,7 +319,7 @@ namespace torneTec.SetupGen.Helpers.MsiFileAccess
                     }
                     msiFeature.Size = cost;
                 }
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(database);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(database)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(database);
                 return;
             }
         }
@@ -370,7 +370,7 @@ namespace torneTec.SetupGen.Helpers.MsiFileAccess
             object installerObject;
             Installer installer;
 
-            installerType = System.Type.GetTypeFromProgID("WindowsInstaller.Installer");
+            installerType = typeof(MsInstallerAutomationComInterop);
             installerObject = System.Activator.CreateInstance(installerType);
             installer = installerObject as WindowsInstaller.Installer;
             if (installer != null)
@@ -399,12 +399,12 @@ namespace torneTec.SetupGen.Helpers.MsiFileAccess
                             long size = 0;
                             size = Convert.ToInt64(size_str);
                             cost += size;
-                            System.Runtime.InteropServices.Marshal.FinalReleaseComObject(record);
+                            if (System.Runtime.InteropServices.Marshal.IsComObject(record)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(record);
                             record = view.Fetch();
                         }
                         view.Close();
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(view);
-                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(parameters);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(view)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(view);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(parameters)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(parameters);
                     }
                     catch (Exception ex)
                     {
@@ -416,7 +416,7 @@ namespace torneTec.SetupGen.Helpers.MsiFileAccess
                     Log.Logger.Trace("Feature \"{0}\" size: {1} bytes.", msiFeature, cost);
                     featureSizesDictionary.Add(msiFeature, cost);
                 }
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(database);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(database)) System.Runtime.InteropServices.Marshal.FinalReleaseComObject(database);
                 return featureSizesDictionary;
             }
             else

@@ -48,7 +48,7 @@ namespace torneTec.SetupGen.Helpers.X64RegOps
             }
             if (result != 0)
             {
-                Console.WriteLine("RegDisableReflectionKey API failed with return value - {0}", result);
+                System.Console.WriteLine("RegDisableReflectionKey API failed with return value - {0}", result);
             }
             return result;
         }
@@ -62,13 +62,13 @@ namespace torneTec.SetupGen.Helpers.X64RegOps
         {
             if (UIntPtr.Zero == BaseKey)
             {
-                Console.WriteLine("OpenX64Regkey: Basekey value is null!!!!");
+                System.Console.WriteLine("OpenX64Regkey: Basekey value is null!!!!");
             }
             UInt32 result = RegistryInterop.RegOpenKeyEx(BaseKey, subkey, 0,
                      ((int)RegistryInterop.REGSAM.AllAccess | (int)RegistryInterop.REGSAM.KEY_WOW64_64KEY), out hkey);
             if (result != 0)
             {
-                Console.WriteLine("RegOpenKeyEx API call failed. Return - {0}", result);
+                System.Console.WriteLine("RegOpenKeyEx API call failed. Return - {0}", result);
             }
             return result;
         }
@@ -84,7 +84,7 @@ namespace torneTec.SetupGen.Helpers.X64RegOps
             }
             if (UIntPtr.Zero == BaseKey)
             {
-                Console.WriteLine("DeleteRegkeyEx: Basekey value is null!!!!");
+                System.Console.WriteLine("DeleteRegkeyEx: Basekey value is null!!!!");
             }
             bool result = false;
             UIntPtr hkey = UIntPtr.Zero;
@@ -102,7 +102,7 @@ namespace torneTec.SetupGen.Helpers.X64RegOps
                 status = RegistryInterop.RegDeleteTree(hkey, subkey);
                 if (status != 0)
                 {
-                    Console.WriteLine("RegDeleteTree API call failed. Return - {0}", status);
+                    System.Console.WriteLine("RegDeleteTree API call failed. Return - {0}", status);
                 }
                 else
                 {
@@ -111,7 +111,7 @@ namespace torneTec.SetupGen.Helpers.X64RegOps
             }
             catch (Exception exp)
             {
-                Console.WriteLine("DeleteRegkeyEx threw exception: {0}", exp.Message);
+                System.Console.WriteLine("DeleteRegkeyEx threw exception: {0}", exp.Message);
             }
             finally
             {
@@ -129,7 +129,7 @@ namespace torneTec.SetupGen.Helpers.X64RegOps
         {
             if (UIntPtr.Zero == BaseKey)
             {
-                Console.WriteLine("DeleteRegkey: Basekey value is null!!!!");
+                System.Console.WriteLine("DeleteRegkey: Basekey value is null!!!!");
             }
             bool result = true;
             // Fails if subkey still has subkeys; RegDeleteTree removes a whole branch.
@@ -145,7 +145,7 @@ namespace torneTec.SetupGen.Helpers.X64RegOps
         {
             if (UIntPtr.Zero == BaseKey)
             {
-                Console.WriteLine("RegDeleteValue: Basekey value is null!!!!");
+                System.Console.WriteLine("RegDeleteValue: Basekey value is null!!!!");
             }
             bool result = true;
             uint status = RegistryInterop.RegDeleteValue(BaseKey, value);
@@ -215,7 +215,7 @@ namespace torneTec.SetupGen.Helpers.X64RegOps
             }
             catch (Exception exp)
             {
-                Console.WriteLine("Exception message: {0}, Stack: {1}", exp.Message, exp.StackTrace);
+                System.Console.WriteLine("Exception message: {0}, Stack: {1}", exp.Message, exp.StackTrace);
             }
             finally
             {

@@ -3,7 +3,7 @@ using System.IO;
 
 using Plossum.CommandLine;
 
-using torneTec.SetupGen.Helpers.Logging.Log;
+using torneTec.SetupGen.Helpers.Logging;
 
 
 namespace torneTec.SetupGen.PatchInstaller.CommandLine

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using torneTec.SetupGen.Helpers;
 using torneTec.SetupGen.Helpers.Arp;
-using torneTec.SetupGen.Helpers.Arp.Patch;
 using torneTec.SetupGen.Helpers.Logging;
-using torneTec.SetupGen.PatchInstaller.torneTecPatch.Enums;
 using torneTec.SetupGen.PatchInstaller.torneTecPatch.Wrapper;
 
 namespace torneTec.SetupGen.PatchInstaller.torneTecPatch

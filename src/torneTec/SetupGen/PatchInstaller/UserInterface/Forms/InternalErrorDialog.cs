@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
 
-using torneTec.SetupGen.Helpers.Logging.Log;
+using torneTec.SetupGen.Helpers.Logging;
 using torneTec.SetupGen.PatchInstaller.UserInterface.Forms.Properties;
 
 namespace torneTec.SetupGen.PatchInstaller.UserInterface.Forms

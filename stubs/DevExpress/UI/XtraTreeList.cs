@@ -1,0 +1,285 @@
+// Stand-in for the rest of the UI library's tree list (DevExpress.XtraTreeList and its sub-namespaces): the
+// other half of the partial TreeList class (the event keys its events store handlers under, and its
+// IServiceProvider.GetService), the interfaces it implements, its event handler and argument types, and the
+// types of its fields, which the fragment only declares (no logic rests on them). Written from TreeList.cs.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using DevExpress.Utils;
+using DevExpress.Utils.Drawing;
+using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraTreeList.Columns;
+using DevExpress.XtraTreeList.Nodes;
+
+namespace DevExpress.XtraTreeList {
+	public partial class TreeList {
+		/// <summary>Keys of the events in the control's Events list, one per event.</summary>
+		protected static readonly object afterCheckNode = new object();
+		protected static readonly object afterCollapse = new object();
+		protected static readonly object afterDragNode = new object();
+		protected static readonly object afterExpand = new object();
+		protected static readonly object afterFocusNode = new object();
+		protected static readonly object beforeCheckNode = new object();
+		protected static readonly object beforeCollapse = new object();
+		protected static readonly object beforeDragNode = new object();
+		protected static readonly object beforeExpand = new object();
+		protected static readonly object beforeFocusNode = new object();
+		protected static readonly object calcNodeDragImageIndex = new object();
+		protected static readonly object calcNodeHeight = new object();
+		protected static readonly object columnButtonClick = new object();
+		protected static readonly object columnChanged = new object();
+		protected static readonly object columnWidthChanged = new object();
+		protected static readonly object compareNodeValues = new object();
+		protected static readonly object createCustomNode = new object();
+		protected static readonly object customDrawColumnHeader = new object();
+		protected static readonly object customDrawEmptyArea = new object();
+		protected static readonly object customDrawFooter = new object();
+		protected static readonly object customDrawFooterCell = new object();
+		protected static readonly object customDrawNodeCell = new object();
+		protected static readonly object customDrawNodeImages = new object();
+		protected static readonly object customDrawNodeIndent = new object();
+		protected static readonly object customDrawNodeIndicator = new object();
+		protected static readonly object customDrawNodePreview = new object();
+		protected static readonly object customDrawRowFooter = new object();
+		protected static readonly object customDrawRowFooterCell = new object();
+		protected static readonly object customNodeCellEdit = new object();
+		protected static readonly object customNodeCellEditForEditing = new object();
+		protected static readonly object dragCancelNode = new object();
+		protected static readonly object focusedColumnChanged = new object();
+		protected static readonly object focusedNodeChanged = new object();
+		protected static readonly object getCustomSummaryValue = new object();
+		protected static readonly object getNodeDisplayValue = new object();
+		protected static readonly object getPreviewText = new object();
+		protected static readonly object getPrintCustomSummaryValue = new object();
+		protected static readonly object getPrintPreviewText = new object();
+		protected static readonly object getSelectImage = new object();
+		protected static readonly object getStateImage = new object();
+		protected static readonly object hiddenEditor = new object();
+		protected static readonly object hideCustomizationForm = new object();
+		protected static readonly object invalidNodeException = new object();
+		protected static readonly object invalidValueException = new object();
+		protected static readonly object measurePreviewHeight = new object();
+		protected static readonly object nodeCellStyle = new object();
+		protected static readonly object nodeChanged = new object();
+		protected static readonly object selectImageClick = new object();
+		protected static readonly object selectionChanged = new object();
+		protected static readonly object showCustomizationForm = new object();
+		protected static readonly object shownEditor = new object();
+		protected static readonly object stateChanged = new object();
+		protected static readonly object stateImageClick = new object();
+		protected static readonly object validateNode = new object();
+		protected static readonly object validatingEditor = new object();
+		/// <summary>The tree list itself for any type it is; else the site's services.</summary>
+		public new object GetService(Type serviceType) {
+			if(serviceType != null && serviceType.IsInstanceOfType(this)) return this;
+			return base.GetService(serviceType);
+		}
+	}
+	[AttributeUsage(AttributeTargets.All)]
+	public class DevExpressXtraTreeListLocalizedDescriptionAttribute : DescriptionAttribute {
+		public DevExpressXtraTreeListLocalizedDescriptionAttribute(string id) : base(id) { }
+	}
+	public enum LineStyle { None, Percent50, Dark, Solid, Light, Wide, Large }
+	public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }
+	public enum TreeListDragNodesMode { Standard, Advanced }
+	public enum NodeChangeTypeEnum { Add, Remove, Expanded, Collapsed, Value, Tag, HasChildren, CheckedState, ImageIndex, SelectImageIndex, StateImageIndex, User1 }
+	public class TreeListOptionsView : BaseOptions { }
+	public class TreeListOptionsSelection : BaseOptions { }
+	public class TreeListOptionsBehavior : BaseOptions { }
+	public class TreeListOptionsPrint : BaseOptions { }
+	public class TreeListOptionsMenu : BaseOptions { }
+	public class TreeListOptionsFilter : BaseOptions { }
+	public class OptionsLayoutTreeList : BaseOptions { }
+	public class TreeListAppearanceCollection { }
+	public class TreeListMultiSelection { }
+	public class TreeListCustomizationForm : System.Windows.Forms.Form { }
+
+	public class NodeEventArgs : EventArgs {
+		public NodeEventArgs(TreeListNode node) { Node = node; }
+		public TreeListNode Node { get; private set; }
+	}
+	public class CancelNodeEventArgs : NodeEventArgs {
+		public CancelNodeEventArgs(TreeListNode node) : base(node) { CanChange = true; }
+		public bool CanChange { get; set; }
+	}
+	public class NodeChangedEventArgs : NodeEventArgs {
+		public NodeChangedEventArgs(TreeListNode node, NodeChangeTypeEnum changeType) : base(node) { ChangeType = changeType; }
+		public NodeChangeTypeEnum ChangeType { get; private set; }
+	}
+	public class FocusedNodeChangedEventArgs : NodeEventArgs {
+		public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) : base(node) { OldNode = oldNode; }
+		public TreeListNode OldNode { get; private set; }
+	}
+	public class ColumnChangedEventArgs : EventArgs {
+		public ColumnChangedEventArgs(TreeListColumn column) { Column = column; }
+		public TreeListColumn Column { get; private set; }
+	}
+	public class FocusedColumnChangedEventArgs : ColumnChangedEventArgs {
+		public FocusedColumnChangedEventArgs(TreeListColumn oldColumn, TreeListColumn column) : base(column) { OldColumn = oldColumn; }
+		public TreeListColumn OldColumn { get; private set; }
+	}
+	public class GetSelectImageEventArgs : NodeEventArgs {
+		public GetSelectImageEventArgs(TreeListNode node, int imageIndex) : base(node) { NodeImageIndex = imageIndex; }
+		public int NodeImageIndex { get; set; }
+	}
+	public class NodeClickEventArgs : NodeEventArgs {
+		public NodeClickEventArgs(TreeListNode node, Point point) : base(node) { Point = point; }
+		public Point Point { get; private set; }
+	}
+	public class GetPreviewTextEventArgs : NodeEventArgs {
+		public GetPreviewTextEventArgs(TreeListNode node, string text) : base(node) { PreviewText = text; }
+		public string PreviewText { get; set; }
+	}
+	public class NodeHeightEventArgs : NodeEventArgs {
+		public NodeHeightEventArgs(TreeListNode node, int height) : base(node) { NodeHeight = height; }
+		public int NodeHeight { get; set; }
+	}
+	public class GetCustomSummaryValueEventArgs : NodeEventArgs {
+		public GetCustomSummaryValueEventArgs(TreeListNode node, TreeListColumn column) : base(node) { Column = column; }
+		public TreeListColumn Column { get; private set; }
+		public object CustomValue { get; set; }
+	}
+	public class CreateCustomNodeEventArgs : EventArgs {
+		public CreateCustomNodeEventArgs(int nodeID, TreeListNodes owner, object tag) { NodeID = nodeID; Owner = owner; Tag = tag; }
+		public int NodeID { get; private set; }
+		public TreeListNodes Owner { get; private set; }
+		public object Tag { get; private set; }
+		public TreeListNode Node { get; set; }
+	}
+	public class GetCustomNodeCellEditEventArgs : NodeEventArgs {
+		public GetCustomNodeCellEditEventArgs(TreeListNode node, TreeListColumn column, RepositoryItem item) : base(node) { Column = column; RepositoryItem = item; }
+		public TreeListColumn Column { get; private set; }
+		public RepositoryItem RepositoryItem { get; set; }
+	}
+	public class GetCustomNodeCellStyleEventArgs : NodeEventArgs {
+		public GetCustomNodeCellStyleEventArgs(TreeListNode node, TreeListColumn column, AppearanceObject appearance) : base(node) { Column = column; Appearance = appearance; }
+		public TreeListColumn Column { get; private set; }
+		public AppearanceObject Appearance { get; private set; }
+	}
+	public class GetNodeDisplayValueEventArgs : NodeEventArgs {
+		public GetNodeDisplayValueEventArgs(TreeListNode node, TreeListColumn column, object value) : base(node) { Column = column; Value = value; }
+		public TreeListColumn Column { get; private set; }
+		public object Value { get; set; }
+	}
+	public class CompareNodeValuesEventArgs : EventArgs {
+		public CompareNodeValuesEventArgs(TreeListNode node1, TreeListNode node2, TreeListColumn column) { Node1 = node1; Node2 = node2; Column = column; }
+		public TreeListNode Node1 { get; private set; }
+		public TreeListNode Node2 { get; private set; }
+		public TreeListColumn Column { get; private set; }
+		public int Result { get; set; }
+	}
+	public class InvalidNodeExceptionEventArgs : NodeEventArgs {
+		public InvalidNodeExceptionEventArgs(TreeListNode node, Exception exception) : base(node) { Exception = exception; }
+		public Exception Exception { get; private set; }
+	}
+	public class ValidateNodeEventArgs : NodeEventArgs {
+		public ValidateNodeEventArgs(TreeListNode node) : base(node) { Valid = true; }
+		public bool Valid { get; set; }
+		public string ErrorText { get; set; }
+	}
+	public class DragNodeImageIndexEventArgs : NodeEventArgs {
+		public DragNodeImageIndexEventArgs(TreeListNode node, int imageIndex) : base(node) { ImageIndex = imageIndex; }
+		public int ImageIndex { get; set; }
+	}
+	public class CustomDrawEventArgs : EventArgs {
+		public CustomDrawEventArgs(GraphicsCache cache, Rectangle bounds) { Cache = cache; Bounds = bounds; }
+		public GraphicsCache Cache { get; private set; }
+		public Rectangle Bounds { get; private set; }
+		public bool Handled { get; set; }
+	}
+	public delegate void BeforeCollapseEventHandler(object sender, CancelNodeEventArgs e);
+	public delegate void BeforeDragNodeEventHandler(object sender, CancelNodeEventArgs e);
+	public delegate void BeforeExpandEventHandler(object sender, CancelNodeEventArgs e);
+	public delegate void BeforeFocusNodeEventHandler(object sender, CancelNodeEventArgs e);
+	public delegate void CalcNodeDragImageIndexEventHandler(object sender, DragNodeImageIndexEventArgs e);
+	public delegate void CalcNodeHeightEventHandler(object sender, NodeHeightEventArgs e);
+	public delegate void CheckNodeEventHandler(object sender, CancelNodeEventArgs e);
+	public delegate void ColumnChangedEventHandler(object sender, ColumnChangedEventArgs e);
+	public delegate void ColumnWidthChangedEventHandler(object sender, ColumnChangedEventArgs e);
+	public delegate void CompareNodeValuesEventHandler(object sender, CompareNodeValuesEventArgs e);
+	public delegate void CreateCustomNodeEventHandler(object sender, CreateCustomNodeEventArgs e);
+	public delegate void CustomDrawColumnHeaderEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void CustomDrawEmptyAreaEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void CustomDrawFooterCellEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void CustomDrawFooterEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void CustomDrawNodeCellEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void CustomDrawNodeImagesEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void CustomDrawNodeIndentEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void CustomDrawNodeIndicatorEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void CustomDrawNodePreviewEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void CustomDrawRowFooterCellEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void CustomDrawRowFooterEventHandler(object sender, CustomDrawEventArgs e);
+	public delegate void FocusedColumnChangedEventHandler(object sender, FocusedColumnChangedEventArgs e);
+	public delegate void FocusedNodeChangedEventHandler(object sender, FocusedNodeChangedEventArgs e);
+	public delegate void GetCustomNodeCellEditEventHandler(object sender, GetCustomNodeCellEditEventArgs e);
+	public delegate void GetCustomNodeCellStyleEventHandler(object sender, GetCustomNodeCellStyleEventArgs e);
+	public delegate void GetCustomSummaryValueEventHandler(object sender, GetCustomSummaryValueEventArgs e);
+	public delegate void GetNodeDisplayValueEventHandler(object sender, GetNodeDisplayValueEventArgs e);
+	public delegate void GetPreviewTextEventHandler(object sender, GetPreviewTextEventArgs e);
+	public delegate void GetSelectImageEventHandler(object sender, GetSelectImageEventArgs e);
+	public delegate void GetStateImageEventHandler(object sender, GetSelectImageEventArgs e);
+	public delegate void InvalidNodeExceptionEventHandler(object sender, InvalidNodeExceptionEventArgs e);
+	public delegate void NodeChangedEventHandler(object sender, NodeChangedEventArgs e);
+	public delegate void NodeClickEventHandler(object sender, NodeClickEventArgs e);
+	public delegate void NodeEventHandler(object sender, NodeEventArgs e);
+	public delegate void NodePreviewHeightEventHandler(object sender, NodeHeightEventArgs e);
+	public delegate void ValidateNodeEventHandler(object sender, ValidateNodeEventArgs e);
+}
+
+namespace DevExpress.XtraTreeList.Columns {
+	public class TreeListColumn { public string FieldName { get; set; } }
+	public class TreeListColumnCollection : List<TreeListColumn> { }
+	public class VisibleColumnsList : List<TreeListColumn> { }
+}
+namespace DevExpress.XtraTreeList.Nodes {
+	public class TreeListNode { public int Id { get; set; } }
+	public class TreeListNodes : List<TreeListNode> { }
+	public class TreeListAutoFilterNode : TreeListNode { }
+}
+namespace DevExpress.XtraTreeList.Nodes.Operations {
+	public class TreeListNodesIterator { }
+}
+namespace DevExpress.XtraTreeList.Data {
+	public class TreeListData { }
+	public class TreeListVirtualDataHelper { }
+}
+namespace DevExpress.XtraTreeList.FilterEditor {
+	public class TreeListFilterInfo { }
+	public class TreeListFilterInfoCollection : List<TreeListFilterInfo> { }
+	public class FilterConditionCollection { }
+	public class TreeListColumnFilterPopupBase { }
+	public class TreeListMRUFilterPopup : TreeListColumnFilterPopupBase { }
+}
+namespace DevExpress.XtraTreeList.Handler {
+	public class TreeListHandler { }
+}
+namespace DevExpress.XtraTreeList.Internal {
+	public class NodesComparer { }
+	public class CloneInfoCollection { }
+	public class TreeListFilterHelper { }
+	public class DragArrowsHelper { }
+	public class ErrorInfo { }
+}
+namespace DevExpress.XtraTreeList.Painter {
+	public class TreeListPainter { }
+}
+namespace DevExpress.XtraTreeList.Printing {
+	public class TreeListPrinter { }
+}
+namespace DevExpress.XtraTreeList.Scrolling {
+	public enum ScrollVisibility { Never, Always, Auto }
+	public class ScrollInfo { }
+}
+namespace DevExpress.XtraTreeList.StyleFormatConditions {
+	public class StyleFormatConditionCollection { }
+}
+namespace DevExpress.XtraTreeList.ViewInfo {
+	public class TreeListViewInfo { }
+}
+namespace DevExpress.XtraTreeList.Accessibility {
+	public class TreeListControlAccessible { }
+}
+namespace DevExpress.XtraTreeList.Blending {
+	public class XtraTreeListBlending { }
+}

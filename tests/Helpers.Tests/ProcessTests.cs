@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using Microsoft.Win32;
+using torneTec.SetupGen.Helpers;
+using Xunit;
+
+namespace Helpers.Tests
+{
+    public class ProcessTests : TestEnv
+    {
+        [Fact] // H6
+        public void RunOnceEntryIsWritten()
+        {
+            Assert.True(torneTec.SetupGen.Helpers.RunOnce.RunOnce.MakeOneRunceEntry("H6", "/bin/true --x"));
+            using (var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\RunOnce"))
+                Assert.Equal("/bin/true --x", key.GetValue("H6"));
+            Assert.False(torneTec.SetupGen.Helpers.RunOnce.RunOnce.MakeOneRunceEntry("H6", ""));
+        }
+
+        [Fact] // H8
+        public void RunningProgramListedInIniIsFoundAndKilled()
+        {
+            string exe = Path.Combine(Dir, "h8sleeper");
+            File.Copy("/bin/sleep", exe);
+            string ini = WriteFile("programs.ini", "[Programs]\r\np1=h8sleeper.exe\r\np2=h8absent.exe\r\n");
+            using (var process = Process.Start(exe, "60"))
+            {
+                Assert.True(RunningPrograms.CheckRunningPrograms(ini, "Programs", out IList<string> running));
+                Assert.Equal(new[] { "h8sleeper.exe" }, running);
+
+                RunningPrograms.KillProceses(running);
+                Assert.True(process.WaitForExit(5000));
+            }
+        }
+
+        [Fact] // H9
+        public void ExecuteRunsCommandAndReturnsItsOutput()
+        {
+            Assert.Equal(3, Execute.ExecuteCommand(new FileInfo("/bin/sh"), "-c \"echo hello; echo oops >&2; exit 3\"", out string output));
+            Assert.Equal("hello\n---- error output ----\noops\n", output.Replace("\r", ""));
+            Assert.Equal(-1, Execute.ExecuteCommand(new FileInfo(Path.Combine(Dir, "missing")), "", out output));
+            Assert.Empty(Execute.StopServices(new List<string> { "h9NoSuchService" }));
+        }
+    }
+}
