@@ -79,10 +79,6 @@ namespace DevExpress.XtraPrinting {
 	[BrickExporter(typeof(CompositeBrickExporter))]
 	public class CompositeBrick : BrickBase {
 		readonly List<BrickBase> innerBricks = new List<BrickBase>();
-		public CompositeBrick() { }
-		public CompositeBrick(IEnumerable<BrickBase> bricks) {
-			innerBricks.AddRange(bricks);
-		}
 		internal List<BrickBase> InnerBricks { get { return innerBricks; } }
 		public override IList InnerBrickList { get { return innerBricks; } }
 	}
@@ -101,10 +97,7 @@ namespace DevExpress.XtraPrinting {
 			return new BrickEnumerator(this);
 		}
 	}
-	public class PSPage : Page {
-		public PSPage() { }
-		public PSPage(SizeF pageSize, RectangleF usefulPageRect) : base(pageSize, usefulPageRect) { }
-	}
+	public class PSPage : Page { }
 
 	public class PageList : List<Page> { }
 
@@ -132,9 +125,8 @@ namespace DevExpress.XtraPrinting {
 	public class Document {
 		readonly PageList pages = new PageList();
 		readonly BookmarkNode rootBookmark;
-		public Document() : this(string.Empty) { }
-		public Document(string name) {
-			rootBookmark = new BookmarkNode(name, -1, string.Empty);
+		public Document() {
+			rootBookmark = new BookmarkNode(string.Empty, -1, string.Empty);
 		}
 		public PageList Pages { get { return pages; } }
 		/// <summary>The top-level bookmarks; their Owner is the document's root node.</summary>

@@ -67,7 +67,6 @@ namespace DevExpress.XtraSplashScreen {
 		public SplashScreenManagerProperties Properties { get { return properties; } }
 		public Type SplashFormType { get; set; }
 		public bool IsSplashFormVisible { get { return threadManager != null && threadManager.Form != null && !threadManager.Form.IsDisposed; } }
-		internal SplashFormBase ActiveForm { get { return threadManager == null ? null : threadManager.Form; } }
 		/// <summary>Shows the form type: a splash screen type gets the splash manager, an image alone the layer, others the wait form manager.</summary>
 		public void ShowForm() {
 			if(IsSplashFormVisible) return;

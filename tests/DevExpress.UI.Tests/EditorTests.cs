@@ -1,0 +1,94 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
+using DevExpress.XtraEditors.Controls;
+using DevExpress.XtraEditors.Repository;
+using Xunit;
+
+namespace DevExpress.UI.Tests {
+	public class EditorTests {
+		[Fact]
+		public void CheckEditTogglesThroughItsStates() {
+			using(CheckEdit edit = new CheckEdit()) {
+				edit.Properties.AllowGrayed = true;
+				int checkedChanged = 0, stateChanged = 0;
+				edit.CheckedChanged += (s, e) => checkedChanged++;
+				edit.CheckStateChanged += (s, e) => stateChanged++;
+				edit.Toggle();
+				Assert.Equal(CheckState.Checked, edit.CheckState);
+				edit.Toggle();
+				Assert.Equal(CheckState.Indeterminate, edit.CheckState);
+				edit.Toggle();
+				Assert.Equal(CheckState.Unchecked, edit.CheckState);
+				Assert.Equal(2, checkedChanged);
+				Assert.Equal(3, stateChanged);
+				edit.Properties.ReadOnly = true;
+				edit.Toggle();
+				Assert.Equal(CheckState.Unchecked, edit.CheckState);
+			}
+		}
+		[Fact]
+		public void CheckingARadioEditorUnchecksItsGroup() {
+			using(Form form = new Form()) {
+				CheckEdit a = Radio(form, 1), b = Radio(form, 1), other = Radio(form, 2);
+				a.Checked = other.Checked = true;
+				b.Toggle();
+				b.Toggle();
+				Assert.True(b.Checked);
+				Assert.False(a.Checked);
+				Assert.True(other.Checked);
+			}
+		}
+		static CheckEdit Radio(Form form, int group) {
+			CheckEdit edit = new CheckEdit();
+			edit.Properties.CheckStyle = CheckStyles.Radio;
+			edit.Properties.RadioGroupIndex = group;
+			form.Controls.Add(edit);
+			return edit;
+		}
+		[Fact]
+		public void ColorEditorsConvertValuesAndCopySettings() {
+			using(ColorEdit edit = new ColorEdit()) {
+				Assert.Equal(Color.Empty, edit.EditValue);
+				edit.EditValue = "Red";
+				Assert.Equal(Color.Red, edit.EditValue);
+			}
+			RepositoryItemColorPickEdit source = new RepositoryItemColorPickEdit() { AutomaticColor = Color.Blue };
+			source.ColorDialogOptions.ShowPreview = false;
+			source.TooltipShowing += (s, e) => e.TitleText = "custom";
+			RepositoryItemColorPickEdit target = new RepositoryItemColorPickEdit();
+			target.Assign(source);
+			Assert.Equal(Color.Blue, target.AutomaticColor);
+			Assert.False(target.ColorDialogOptions.ShowPreview);
+			Assert.NotSame(source.ColorDialogOptions, target.ColorDialogOptions);
+			ColorPickEditTooltipShowingEventArgs args = new ColorPickEditTooltipShowingEventArgs(Color.Red, "t", "c", ColorTooltipFormat.Argb);
+			target.RaiseTooltipShowing(args);
+			Assert.Equal("custom", args.TitleText);
+			Assert.Equal(6, target.ThemeColors.RowCount);
+		}
+		[Fact]
+		public void CalendarKeysMoveTheDateWithinTheRange() {
+			RepositoryItemDateEdit item = new RepositoryItemDateEdit() { MinValue = new DateTime(2020, 1, 1), MaxValue = new DateTime(2020, 12, 31) };
+			using(DateEditCalendar calendar = new DateEditCalendar(item, null)) {
+				calendar.DateFormat = new DateTimeFormatInfo() { FirstDayOfWeek = DayOfWeek.Monday };
+				calendar.DateTime = new DateTime(2021, 3, 1);
+				Assert.Equal(new DateTime(2020, 12, 31), calendar.DateTime);
+				calendar.ProcessKeyDown(new KeyEventArgs(Keys.Left));
+				Assert.Equal(new DateTime(2020, 12, 30), calendar.DateTime);
+				calendar.ProcessKeyDown(new KeyEventArgs(Keys.Home));
+				Assert.Equal(new DateTime(2020, 12, 28), calendar.DateTime);
+				calendar.ProcessKeyDown(new KeyEventArgs(Keys.End));
+				Assert.Equal(new DateTime(2020, 12, 31), calendar.DateTime);
+				int modified = 0;
+				calendar.EditDateModified += (s, e) => modified++;
+				calendar.ResetState(null, new DateTime(2020, 6, 15));
+				calendar.ProcessKeyDown(new KeyEventArgs(Keys.Return));
+				Assert.Equal(1, modified);
+				Assert.Equal(new DateTime(2020, 6, 15), calendar.SelectionStart);
+				Assert.False(calendar.IsDateCleared);
+			}
+		}
+	}
+}
