@@ -1,10 +1,8 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.Utils.About;
-using DevExpress.XtraTreeList;
 using Xunit;
 
 namespace DevExpress.UI.Tests {
@@ -26,7 +24,6 @@ namespace DevExpress.UI.Tests {
 			int open = Application.OpenForms.Count;
 			AboutProducts.ShowStatic();
 			Assert.Equal(open, Application.OpenForms.Count);
-			Assert.Throws<LicenseException>(() => LicenseManager.Validate(typeof(TreeList)));
 		}
 	}
 

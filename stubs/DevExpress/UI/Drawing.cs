@@ -284,12 +284,10 @@ namespace DevExpress.Skins {
 		public static SkinManager Default { get { return defaultManager; } }
 		readonly Dictionary<string, Skin> skins = new Dictionary<string, Skin>();
 		readonly List<Assembly> assemblies = new List<Assembly>();
-		public IList<Assembly> Assemblies { get { return assemblies; } }
 		public void RegisterAssembly(Assembly asm) { if(!assemblies.Contains(asm)) assemblies.Add(asm); }
 		public void RegisterSkin(DevExpress.Skins.Info.SkinBlobXmlCreator creator) {
 			if(!skins.ContainsKey(creator.SkinName)) skins[creator.SkinName] = new Skin(creator.SkinName);
 		}
-		public bool IsRegistered(string name) { return skins.ContainsKey(name); }
 		public Skin GetSkin(string product, ISkinProvider provider) {
 			string name = (provider == null ? null : provider.SkinName) ?? string.Empty;
 			Skin s;

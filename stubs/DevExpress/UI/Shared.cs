@@ -57,7 +57,6 @@ namespace DevExpress.Utils {
 		public virtual void EndUpdate() {
 			if(--lockUpdate == 0) OnChanged(new BaseOptionChangedEventArgs());
 		}
-		public virtual void CancelUpdate() { lockUpdate--; }
 		protected bool IsLockUpdate { get { return lockUpdate != 0; } }
 		protected void OnChanged(string option, object oldValue, object newValue) {
 			OnChanged(new BaseOptionChangedEventArgs(option, oldValue, newValue));
@@ -128,7 +127,7 @@ namespace DevExpress.Utils {
 
 	/// <summary>
 	/// Colours, font and text options of an element. Setting a value also sets its Use* option; a value
-	/// not in use is taken from the parent appearance. Option changes are raised as Changed.
+	/// not in use is taken from the parent appearance. Each change, of a value or an option, raises Changed once.
 	/// </summary>
 	public class AppearanceObject : ICloneable, IDisposable {
 		public static readonly string optUseBackColor = "UseBackColor", optUseForeColor = "UseForeColor", optUseBorderColor = "UseBorderColor",
@@ -140,16 +139,13 @@ namespace DevExpress.Utils {
 		}
 		Color foreColor, backColor, borderColor;
 		Font font;
-		Image image;
 		AppearanceOptions options;
 		TextOptions textOptions = new TextOptions();
 		AppearanceObject parentAppearance;
-		IAppearanceOwner owner;
 		string name;
 		public AppearanceObject() : this(null, null, string.Empty) { }
 		public AppearanceObject(AppearanceDefault appearanceDefault) : this() { Assign(appearanceDefault); }
 		public AppearanceObject(IAppearanceOwner owner, AppearanceObject parentAppearance, string name) {
-			this.owner = owner;
 			this.parentAppearance = parentAppearance;
 			this.name = name;
 			this.options = CreateOptions();
@@ -162,39 +158,34 @@ namespace DevExpress.Utils {
 			if(Changed != null) Changed(this, EventArgs.Empty);
 		}
 		public string Name { get { return name; } }
-		public IAppearanceOwner Owner { get { return owner; } }
 		public AppearanceObject ParentAppearance { get { return parentAppearance; } }
 		public AppearanceOptions Options { get { return options; } }
 		public TextOptions TextOptions { get { return textOptions; } }
 		public Color ForeColor {
 			get { return Options.UseForeColor || ParentAppearance == null ? foreColor : ParentAppearance.ForeColor; }
-			set { foreColor = value; Options.UseForeColor = true; OnChanged(); }
+			set { foreColor = value; if(Options.UseForeColor) OnChanged(); else Options.UseForeColor = true; }
 		}
 		public Color BackColor {
 			get { return Options.UseBackColor || ParentAppearance == null ? backColor : ParentAppearance.BackColor; }
-			set { backColor = value; Options.UseBackColor = true; OnChanged(); }
+			set { backColor = value; if(Options.UseBackColor) OnChanged(); else Options.UseBackColor = true; }
 		}
 		public Color BorderColor {
 			get { return Options.UseBorderColor || ParentAppearance == null ? borderColor : ParentAppearance.BorderColor; }
-			set { borderColor = value; Options.UseBorderColor = true; OnChanged(); }
+			set { borderColor = value; if(Options.UseBorderColor) OnChanged(); else Options.UseBorderColor = true; }
 		}
 		public Font Font {
 			get {
 				if(Options.UseFont && font != null) return font;
 				return ParentAppearance != null ? ParentAppearance.Font : (font ?? DefaultFont);
 			}
-			set { font = value; Options.UseFont = true; OnChanged(); }
-		}
-		public Image Image {
-			get { return Options.UseImage || ParentAppearance == null ? image : ParentAppearance.Image; }
-			set { image = value; Options.UseImage = true; OnChanged(); }
+			set { font = value; if(Options.UseFont) OnChanged(); else Options.UseFont = true; }
 		}
 		public virtual void Assign(AppearanceObject source) {
 			if(source == null) return;
 			Options.BeginUpdate();
 			try {
 				foreColor = source.foreColor; backColor = source.backColor; borderColor = source.borderColor;
-				font = source.font; image = source.image;
+				font = source.font;
 				textOptions.Assign(source.textOptions);
 				Options.Assign(source.Options);
 			}
@@ -225,7 +216,7 @@ namespace DevExpress.Utils {
 			Options.BeginUpdate();
 			try {
 				foreColor = backColor = borderColor = Color.Empty;
-				font = null; image = null;
+				font = null;
 				textOptions = new TextOptions();
 				Options.ResetOptions();
 			}

@@ -254,15 +254,9 @@ namespace DevExpress.XtraEditors {
 				LayoutChanged();
 			}
 		}
-		public object OldEditValue { get { return fOldEditValue; } }
 		public event ConvertEditValueEventHandler FormatEditValue;
 		public event ConvertEditValueEventHandler ParseEditValue;
 		protected virtual object ExtractParsedValue(ConvertEditValueEventArgs e) { return e.Value; }
-		protected internal object ParseValue(object value) {
-			ConvertEditValueEventArgs e = new ConvertEditValueEventArgs(value);
-			if(ParseEditValue != null) ParseEditValue(this, e);
-			return ExtractParsedValue(e);
-		}
 		protected internal virtual void OnPropertiesChanged() { OnPropertiesChanged(true); }
 		protected internal virtual void OnPropertiesChanged(bool layoutChanged) {
 			if(layoutChanged) LayoutChanged(); else Invalidate();

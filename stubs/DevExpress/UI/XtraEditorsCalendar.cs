@@ -12,7 +12,7 @@ using DevExpress.Utils.Drawing;
 using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.Calendar {
-	public enum CalendarHitInfoType { Unknown = 0, Number, DecMonth, IncMonth, DecYear, IncYear, Caption, WeekNumber }
+	public enum CalendarHitInfoType { Unknown = 0, Number, DecMonth, IncMonth, DecYear, IncYear, Caption }
 	public enum DateEditCalendarViewType { MonthInfo, YearInfo, YearsInfo, YearsGroupInfo }
 	public enum DateEditCalendarStateType { Normal, Selection, WeekSelection, Scroll }
 

@@ -106,6 +106,7 @@ namespace DevExpress.XtraEditors.ViewInfo {
 			RefreshDisplayText = true;
 			PressedInfo = EditHitInfo.Empty;
 			Reset();
+			UpdatePainters();
 		}
 		internal void SetOwner(BaseEdit edit) { ownerEdit = edit; }
 		public RepositoryItem Item { get { return item; } }

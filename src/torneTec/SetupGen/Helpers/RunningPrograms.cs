@@ -91,7 +91,7 @@ namespace torneTec.SetupGen.Helpers
                     procExeName = proc;
                 }
                 
-                var allProcs = Process.GetProcesses();
+                var allProcs = Process.GetProcessesByName(procExeName);
                 foreach (var process in allProcs)
                 {
                     // Exact, case-sensitive match against ProcessName, which carries no extension.

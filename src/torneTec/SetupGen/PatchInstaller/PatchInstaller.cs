@@ -1,11 +1,20 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
+using torneTec.SetupGen.Bootstrapper.UserInterface.Forms;
+using torneTec.SetupGen.Helpers;
+using torneTec.SetupGen.Helpers.Arp;
+using torneTec.SetupGen.Helpers.GlobalLogging;
 using torneTec.SetupGen.Helpers.Logging;
 using torneTec.SetupGen.PatchInstaller.CommandLine;
+using torneTec.SetupGen.PatchInstaller.torneTecPatch;
+using torneTec.SetupGen.PatchInstaller.torneTecPatch.Wrapper;
 using torneTec.SetupGen.PatchInstaller.UserInterface;
 using torneTec.SetupGen.PatchInstaller.UserInterface.Forms;
 using torneTec.SetupGen.PatchInstaller.UserInterface.Forms.Properties;
@@ -13,8 +22,9 @@ using torneTec.SetupGen.PatchInstaller.UserInterface.Forms.Properties;
 namespace torneTec.SetupGen.PatchInstaller
 {
    /// <summary>
-   /// Start class of the patch installer: reads the command line, opens the background window and
-   /// returns the ResConstants.MainResultCodes as exit code. Unhandled errors are shown once in the
+   /// Start class of the patch installer: reads the command line, opens the background window, installs
+   /// the patch it carries (or removes an installed one with --uninstall) and returns the
+   /// ResConstants.MainResultCodes as exit code. Unhandled errors are shown once in the
    /// InternalErrorDialog and set the error flag of the exit code.
    /// </summary>
    public static class PatchInstaller
@@ -67,6 +77,7 @@ namespace torneTec.SetupGen.PatchInstaller
                   BackgroundWindow.SetProgressBarActivity(Resources.BackgroundWindow_Activity_InitializingPatch);
                }
 
+               m_MainResult |= (Options.ClOptions.Uninstall != null) ? Uninstall() : Install();
                CopyLogFiles();
             }
          }

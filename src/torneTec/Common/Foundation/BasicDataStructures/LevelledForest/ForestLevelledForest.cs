@@ -19,6 +19,13 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest
   {
     IForest<T> m_Forest;
 
+    public ForestLevelledForest(IForest<T> forest)
+    {
+      m_Forest = forest;
+      m_Changed.SetConnectFunctors(delegate(object o) { m_Forest.Changed += RaiseEvent; },
+                                   delegate(object o) { m_Forest.Changed -= RaiseEvent; });
+    }
+
     #region ILevelledForest<T> Members
     public IEnumerable<T> TopNodes
     {

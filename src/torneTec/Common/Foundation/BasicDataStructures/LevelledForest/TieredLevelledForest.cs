@@ -22,9 +22,6 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest {
 		/// </summary>
 		private List<IForest<T>> m_Forests;
 
-		/// <summary>
-		/// Nothing in this class fills in m_Changed; it is only raised and disposed here.
-		/// </summary>
 		private EventWrapper<ILevelledForest<T>, LevelledForestChangedEventArgs<T>> m_Changed;
 		public event VoidFunctor<ILevelledForest<T>, LevelledForestChangedEventArgs<T>> Changed {
 			add { this.m_Changed.Event += value; }
@@ -37,6 +34,14 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest {
 		public void AddLevel(IForest<T> f) {
 			DisposableBase.IncrementRefCounter(f);
 			this.m_Forests.Add(f);
+			f.Changed += this.LevelChanged;
+		}
+
+		/// <summary>
+		/// A change of any level's forest is passed on as a change on every level.
+		/// </summary>
+		private void LevelChanged(IForest<T> f, ForestChangedEventArgs<T> eA) {
+			this.RaiseEvent(new ForestLevelledForestChangedEventArgs<T>(eA));
 		}
 		#region ILevelledForest<T> Members
 
@@ -153,6 +158,9 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest {
 		public override void Dispose() {
 			base.Dispose();
 			if(this.m_Forests != null) {
+				foreach(IForest<T> f in this.m_Forests) {
+					f.Changed -= this.LevelChanged;
+				}
 				DisposableBase.DecrementRefCounterList(this.m_Forests);
 				this.m_Forests = null;
 			}

@@ -303,6 +303,15 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SignalChain
 
         private void EventHandler(ISignalChain<T> sender, SignalChainChangedEventArgs<T> eA)
         {
+            // The caches are cleared before listeners are notified, as in CacheForest.
+            m_TimeStamp++;
+            m_NumberOfColumns = -1;
+            lock (m_BlocksOfColumn) m_BlocksOfColumn.Clear();
+            lock (m_LeftPinsOfBlock) m_LeftPinsOfBlock.Clear();
+            lock (m_RightPinsOfBlock) m_RightPinsOfBlock.Clear();
+            lock (m_ConnectionsOfPin) m_ConnectionsOfPin.Clear();
+            lock (m_PinsOfConnection) m_PinsOfConnection.Clear();
+            lock (m_PinDirection) m_PinDirection.Clear();
             RaiseEvent(eA);
         }
 

@@ -307,8 +307,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Steerer
         public static ISteerer ParseCmdLineFile(ISteerer steerer, string name)
         {
             // Looks for the argument file beside the executable, not the working directory.
-            FileInfo appFile = new FileInfo(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
-            DirectoryInfo appDir = appFile.Directory;
+            DirectoryInfo appDir = new DirectoryInfo(System.AppDomain.CurrentDomain.BaseDirectory);
             FileInfo[] ffs = appDir.GetFiles(name);
             // Zero matches or several wildcard matches are both ignored.
             if (ffs.Length == 1)
