@@ -25,9 +25,6 @@ namespace DevExpress.Utils {
 	public delegate void Action0();
 	public delegate void Action1<T>(T arg);
 
-	/// <summary>Resource finder of the utility part; the resources themselves are absent.</summary>
-	public class ResFinder { }
-
 	[AttributeUsage(AttributeTargets.All)]
 	public class ResourceFinderAttribute : Attribute {
 		public ResourceFinderAttribute(Type resourceFinder, string resourceFile) {
@@ -88,18 +85,5 @@ namespace DevExpress.Utils.Design {
 				return "(Collection)";
 			return base.ConvertTo(context, culture, value, destinationType);
 		}
-	}
-}
-namespace DevExpress.Utils.Serializing {
-	public enum XtraSerializationVisibility { Hidden, Visible, Content, Collection, Reference }
-
-	/// <summary>Marks a property for the library's own serializer.</summary>
-	[AttributeUsage(AttributeTargets.Property)]
-	public class XtraSerializablePropertyAttribute : Attribute {
-		public XtraSerializablePropertyAttribute() : this(XtraSerializationVisibility.Visible) { }
-		public XtraSerializablePropertyAttribute(XtraSerializationVisibility visibility) {
-			Visibility = visibility;
-		}
-		public XtraSerializationVisibility Visibility { get; private set; }
 	}
 }

@@ -33,5 +33,11 @@ namespace torneTec.SetupGen.PatchInstaller
         public const string CommonPatchInstallerPathTemplate2 = "\\Bootstrapper\\";
 
         public const string CustomBatchInstallFileName = "CustomInstall.bat";
+
+        /// <summary>
+        /// Optional INI file of the patch: the programs listed in this section must not run during the install.
+        /// </summary>
+        public const string RunningProgramsFileName = "RunningPrograms.ini";
+        public const string RunningProgramsSectionName = "RunningPrograms";
     }
 }

@@ -45,12 +45,14 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
         public bool Equals(T x, T y)
         {
             ++m_EqualCalls;
+            WaitCallDelay();
             return m_EqualityComparer.Equals(x,y);
         }
 
         public int GetHashCode(T obj)
         {
             ++m_HashCalls;
+            WaitCallDelay();
             return m_EqualityComparer.GetHashCode(obj);
         }
 

@@ -175,6 +175,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
             startUserTime = process.UserProcessorTime;
             startPriviledgedTime = process.PrivilegedProcessorTime;
 
+            isMeasuring = true;
             stopwatch.Start();
         }
 
@@ -197,7 +198,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
             peakVirtualMemorySizeChange = Math.Max(peakVirtualMemorySizeChange, currentPeakVirtual - startPeakVirtualMemorySize);
             virtualMemorySizeChange = Math.Max(virtualMemorySizeChange, currentVirtual - startVirtualMemorySize);
 
-            if (isMeasuring) { throw new Exception("Currently not measuring"); }
+            if (!isMeasuring) { throw new Exception("Currently not measuring"); }
             isMeasuring = false;
         }
 

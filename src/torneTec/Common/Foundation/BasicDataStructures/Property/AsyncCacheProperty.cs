@@ -114,6 +114,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property {
 				};
 				ISchedulerServicePoint.SubmitTask(scheduler, taskF, priority);
 			};
+			scheduleFunctor = sF;
 		}
 
 		/// <summary>

@@ -94,7 +94,13 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property
     public IProperty<T, R> Cached
     {
       get { return m_Cached; }
-      set { m_Cached = value; }
+      set
+      {
+        if (m_Cached != null) m_Cached.Changed -= PropertyEventHandler;
+        m_Cached = value;
+        CachedFunction = value == null ? null : value.GetterFunction;
+        if (m_Cached != null) m_Cached.Changed += PropertyEventHandler;
+      }
     }
 
     public IFunction<T, R> CachedFunction

@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Microsoft.Win32;
+using torneTec.SetupGen.Helpers.Arp;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PatchInstaller.Tests
+{
+    /// <summary>
+    /// Runs a patch made by tests/tools/MakePatch as its own process (mono), on an instance registered in
+    /// Mono's registry and products in the msi.dll stand-in's store of this test.
+    /// </summary>
+    public class PatchRunTests
+    {
+        const string MainCode = "{D71E17C0-D641-4A0F-9AA3-2DFD600CB150}", Instance = "{D71E17C0-D641-4A0F-9AA3-2DFD600CB153}";
+        const string MainProduct = "{38628F62-555E-4DC3-9DEA-E79AB9BDF28B}", MainPatch = "{53641A38-0E74-4A3A-B902-2EA099C57778}";
+        const string AddonProduct = "{401FD86D-8B50-472D-8AC1-1D479C0841CC}", AddonPatch = "{A757F541-74DB-4CF8-9514-AEDBC43BE26A}";
+        static readonly string Bin = Path.GetDirectoryName(typeof(PatchRunTests).Assembly.Location);
+        static readonly string Root = Path.Combine(Path.GetTempPath(), "patchinstaller-tests-" + Guid.NewGuid().ToString("N"));
+        readonly string Dir = Path.Combine(Root, Guid.NewGuid().ToString("N"));
+
+        static PatchRunTests()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
+            Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
+        }
+
+        /// <summary>A fresh registry and msi store with one instance of version instanceVersion that has both products.</summary>
+        public PatchRunTests() : this("1.2.0") { }
+
+        PatchRunTests(string instanceVersion)
+        {
+            Directory.CreateDirectory(Path.Combine(Dir, "msi"));
+            Environment.SetEnvironmentVariable("MSI_STANDIN_STORE", Path.Combine(Dir, "msi"));
+            Registry.LocalMachine.DeleteSubKeyTree("Software", false);
+            Registry.LocalMachine.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall").Close();
+            foreach (string product in new[] { MainProduct, AddonProduct })
+                File.WriteAllText(Path.Combine(Dir, "msi", product + ".product"), "VersionString=1.2.0.0\n");
+            Register(instanceVersion);
+        }
+
+        static void Register(string version) =>
+            new ArpMainEntry(Instance, new Dictionary<string, string> { { "DisplayName", "Sample Product" }, { "MainProductCode", MainCode },
+                { "MainProductVersion", version }, { "InstallLocation", @"C:\Sample" } }, new[] { MainProduct, AddonProduct })
+                .WriteArpEntryToRegistry(Path.Combine(Bin, "PatchInstaller.exe"));
+
+        /// <summary>Writes the patch exe beside the program's libraries; extra files join the payload.</summary>
+        string MakePatch(bool withDescription = true, params string[] extraFiles)
+        {
+            Directory.CreateDirectory(Path.Combine(Dir, "payload"));
+            var files = new List<string> { Write("Main.msp", "PatchCode=" + MainPatch + "\nTargetProductCodes=" + MainProduct + "\n"),
+                                           Write("Addon.msp", "PatchCode=" + AddonPatch + "\nTargetProductCodes=" + AddonProduct + "\n") };
+            if (withDescription)
+                files.Add(Write("PatchDescription.xml", File.ReadAllText(Path.Combine(Bin, "PatchDescription.xml")).Replace("MAINCODE", MainCode)));
+            string exe = Path.Combine(Bin, "Patch-" + Guid.NewGuid().ToString("N") + ".exe");
+            global::MakePatch.Program.Make(Path.Combine(Bin, "PatchInstaller.exe"), Path.Combine(Bin, "sfxArchive.exe"), exe, files.Concat(extraFiles).ToArray());
+            return exe;
+        }
+
+        string Write(string name, string text)
+        {
+            string path = Path.Combine(Dir, "payload", name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>Runs exe under Mono with its own temp folder; returns the exit code.</summary>
+        int Run(string exe, params string[] args)
+        {
+            var start = new ProcessStartInfo("mono", string.Join(" ", new[] { exe }.Concat(args).Select(a => "\"" + a + "\""))) { UseShellExecute = false };
+            start.EnvironmentVariables["TMPDIR"] = Dir;
+            using (Process process = Process.Start(start))
+            {
+                Assert.True(process.WaitForExit(120000), "the program did not end");
+                return process.ExitCode;
+            }
+        }
+
+        string Log => File.ReadAllText(Path.Combine(Dir, "torneTecInstallerUpdate", "torneTecPatchInstaller.log"));
+
+        string Store(string product) => File.ReadAllText(Path.Combine(Dir, "msi", product + ".product"));
+
+        [Fact] // P3, P4, P8
+        public void SilentInstallThenUninstallFromTheLocalCopy()
+        {
+            Assert.Equal(0, Run(MakePatch(), "--install", @"C:\Sample", "--nogui", "--noreboot"));
+            Assert.Contains("Patch=" + MainPatch, Store(MainProduct));
+            Assert.Contains("Patch=" + AddonPatch, Store(AddonProduct));
+            ArpPatchEntry entry = Assert.Single(ArpPatchEntry.GetAllPatches(new ArpMainEntry(Instance)));
+            Assert.Equal("1.0.1.0", entry.Version.ToString());
+            Assert.Equal(2, entry.PatchedMsiProductCodes.Count);
+            Assert.Contains("The update has been installed successfully.", Log);
+            string copied = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "torneTec", "PatchInstaller.exe", "torneTecInstaller", "torneTecPatchInstaller.log");
+            Assert.Contains("ends with the exit code", File.ReadAllText(copied)); // P8: the final copy of the log
+
+            string uninstall = (string)entry.Values["UninstallString"].data;
+            string localInstaller = uninstall.Substring(0, uninstall.IndexOf(" --uninstall"));
+            Assert.Equal(0, Run(localInstaller, "--uninstall", Instance, "--version", "1.0.1.0", "--nogui"));
+            Assert.DoesNotContain("Patch=", Store(MainProduct) + Store(AddonProduct));
+            Assert.Null(ArpPatchEntry.GetAllPatches(new ArpMainEntry(Instance)));
+        }
+
+        [Fact] // P5
+        public void PendingRebootStopsTheRunUnlessIgnored()
+        {
+            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\torneTec\_PendingReboot").Close();
+            string patch = MakePatch();
+            Assert.Equal(2, Run(patch, "--install", Instance, "--nogui"));
+            Assert.Contains("A previous installation requires a restart", Log);
+            Assert.DoesNotContain("Patch=", Store(MainProduct));
+            Assert.Equal(0, Run(patch, "--install", Instance, "--nogui", "--ignorependingreboot"));
+        }
+
+        [Fact] // P5
+        public void RunningMsiStopsTheRun()
+        {
+            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\InProgress").Close();
+            Assert.Equal(2, Run(MakePatch(), "--install", Instance, "--nogui"));
+            Assert.Contains("Another installation is in progress.", Log);
+        }
+
+        [Fact] // P5
+        public void ListedRunningProgramIsEndedInASilentRun()
+        {
+            using (Process sleep = Process.Start("sleep", "300"))
+            {
+                string ini = Write("RunningPrograms.ini", "[RunningPrograms]\nProgram1=sleep.exe\n");
+                Assert.Equal(0, Run(MakePatch(true, ini), "--install", Instance, "--nogui"));
+                Assert.True(sleep.WaitForExit(10000), "sleep still runs");
+            }
+        }
+
+        [Fact] // P6
+        public void PatchWithoutDescriptionFails()
+        {
+            Assert.Equal(2, Run(MakePatch(false), "--install", Instance, "--nogui"));
+            Assert.Contains("The update data could not be extracted.", Log);
+        }
+
+        [Fact] // P6
+        public void InstanceOutsideTheVersionRangeIsNotPatched()
+        {
+            Register("2.0.0");
+            Assert.Equal(2, Run(MakePatch(), "--install", Instance, "--nogui"));
+            Assert.Contains("No torneTec installation to which this update applies was found", Log);
+            Assert.DoesNotContain("Patch=", Store(MainProduct));
+        }
+
+        [Fact] // P7
+        public void VerboseWritesAVerboseMsiLog()
+        {
+            Assert.Equal(0, Run(MakePatch(), "--install", Instance, "--nogui", "--verbose"));
+            string msiLog = File.ReadAllText(Directory.GetFiles(Path.Combine(Dir, "torneTecInstallerUpdate"), "MSI_*.log").Single());
+            Assert.Contains("Command line: REBOOT=ReallySuppress", msiLog);
+        }
+    }
+}
