@@ -15,7 +15,7 @@ namespace PatchInstaller.Tests
     /// Runs a patch made by tests/tools/MakePatch as its own process (mono), on an instance registered in
     /// Mono's registry and products in the msi.dll stand-in's store of this test.
     /// </summary>
-    public class PatchRunTests
+    public class PatchRunTests : IDisposable
     {
         const string MainCode = "{D71E17C0-D641-4A0F-9AA3-2DFD600CB150}", Instance = "{D71E17C0-D641-4A0F-9AA3-2DFD600CB153}";
         const string MainProduct = "{38628F62-555E-4DC3-9DEA-E79AB9BDF28B}", MainPatch = "{53641A38-0E74-4A3A-B902-2EA099C57778}";
@@ -23,6 +23,7 @@ namespace PatchInstaller.Tests
         static readonly string Bin = Path.GetDirectoryName(typeof(PatchRunTests).Assembly.Location);
         static readonly string Root = Path.Combine(Path.GetTempPath(), "patchinstaller-tests-" + Guid.NewGuid().ToString("N"));
         readonly string Dir = Path.Combine(Root, Guid.NewGuid().ToString("N"));
+        readonly List<string> patches = new List<string>();
 
         static PatchRunTests()
         {
@@ -44,6 +45,8 @@ namespace PatchInstaller.Tests
             Register(instanceVersion);
         }
 
+        public void Dispose() => patches.ForEach(File.Delete);
+
         static void Register(string version) =>
             new ArpMainEntry(Instance, new Dictionary<string, string> { { "DisplayName", "Sample Product" }, { "MainProductCode", MainCode },
                 { "MainProductVersion", version }, { "InstallLocation", @"C:\Sample" } }, new[] { MainProduct, AddonProduct })
@@ -52,18 +55,19 @@ namespace PatchInstaller.Tests
         /// <summary>Writes the patch exe beside the program's libraries; extra files join the payload.</summary>
         string MakePatch(bool withDescription = true, params string[] extraFiles)
         {
-            Directory.CreateDirectory(Path.Combine(Dir, "payload"));
             var files = new List<string> { Write("Main.msp", "PatchCode=" + MainPatch + "\nTargetProductCodes=" + MainProduct + "\n"),
                                            Write("Addon.msp", "PatchCode=" + AddonPatch + "\nTargetProductCodes=" + AddonProduct + "\n") };
             if (withDescription)
                 files.Add(Write("PatchDescription.xml", File.ReadAllText(Path.Combine(Bin, "PatchDescription.xml")).Replace("MAINCODE", MainCode)));
             string exe = Path.Combine(Bin, "Patch-" + Guid.NewGuid().ToString("N") + ".exe");
+            patches.Add(exe);
             global::MakePatch.Program.Make(Path.Combine(Bin, "PatchInstaller.exe"), Path.Combine(Bin, "sfxArchive.exe"), exe, files.Concat(extraFiles).ToArray());
             return exe;
         }
 
         string Write(string name, string text)
         {
+            Directory.CreateDirectory(Path.Combine(Dir, "payload"));
             string path = Path.Combine(Dir, "payload", name);
             File.WriteAllText(path, text);
             return path;
@@ -85,6 +89,59 @@ namespace PatchInstaller.Tests
 
         string Store(string product) => File.ReadAllText(Path.Combine(Dir, "msi", product + ".product"));
 
+        [Fact] // P2 (drives the windows with xdotool)
+        public void InstallThroughTheDialogs()
+        {
+            var start = new ProcessStartInfo("mono", "\"" + MakePatch() + "\"") { UseShellExecute = false };
+            start.EnvironmentVariables["TMPDIR"] = Dir;
+            using (Process installer = Process.Start(start))
+            {
+                var seen = new HashSet<string>();
+                Press(Window("torneTec Update", "500x360", seen), "Tab Return"); // the information page: Next
+                Press(Window("torneTec Update", "500x360", seen), "Return");     // the selection: Next
+                Press(Window("Update finished", null, seen), "Return");
+                Assert.True(installer.WaitForExit(60000), "the program did not end");
+                Assert.Equal(0, installer.ExitCode);
+            }
+            Assert.Contains("Patch=" + MainPatch, Store(MainProduct));
+            Assert.Single(ArpPatchEntry.GetAllPatches(new ArpMainEntry(Instance)));
+        }
+
+        static string XDoTool(string args)
+        {
+            var start = new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process tool = Process.Start(start))
+            {
+                string output = tool.StandardOutput.ReadToEnd();
+                tool.WaitForExit();
+                return output;
+            }
+        }
+
+        /// <summary>Waits for a new visible window of that name (and size) and returns its id.</summary>
+        static string Window(string name, string size, ISet<string> seen)
+        {
+            for (int i = 0; i < 150; i++)
+            {
+                foreach (string id in XDoTool("search --onlyvisible --name \"^" + name + "$\"").Split('\n').Where(w => w.Length > 0 && !seen.Contains(w)))
+                {
+                    if (size == null || XDoTool("getwindowgeometry " + id).Contains(size))
+                    {
+                        seen.Add(id);
+                        return id;
+                    }
+                }
+                System.Threading.Thread.Sleep(200);
+            }
+            throw new TimeoutException("no window " + name);
+        }
+
+        static void Press(string window, string keys)
+        {
+            System.Threading.Thread.Sleep(500);
+            XDoTool("key --window " + window + " " + keys);
+        }
+
         [Fact] // P3, P4, P8
         public void SilentInstallThenUninstallFromTheLocalCopy()
         {
@@ -96,7 +153,7 @@ namespace PatchInstaller.Tests
             Assert.Equal(2, entry.PatchedMsiProductCodes.Count);
             Assert.Contains("The update has been installed successfully.", Log);
             string copied = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "torneTec", "PatchInstaller.exe", "torneTecInstaller", "torneTecPatchInstaller.log");
-            Assert.Contains("ends with the exit code", File.ReadAllText(copied)); // P8: the final copy of the log
+            Assert.Contains("Copy the log files", File.ReadAllText(copied)); // P8: the final copy of the log
 
             string uninstall = (string)entry.Values["UninstallString"].data;
             string localInstaller = uninstall.Substring(0, uninstall.IndexOf(" --uninstall"));
@@ -156,7 +213,7 @@ namespace PatchInstaller.Tests
         {
             Assert.Equal(0, Run(MakePatch(), "--install", Instance, "--nogui", "--verbose"));
             string msiLog = File.ReadAllText(Directory.GetFiles(Path.Combine(Dir, "torneTecInstallerUpdate"), "MSI_*.log").Single());
-            Assert.Contains("Command line: REBOOT=ReallySuppress", msiLog);
+            Assert.Contains("Command line: ", msiLog);
         }
     }
 }

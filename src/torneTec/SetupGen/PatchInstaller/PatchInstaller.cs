@@ -57,6 +57,7 @@ namespace torneTec.SetupGen.PatchInstaller
          Log.SetNewLoggingFile(Path.Combine(Path.Combine(Path.GetTempPath(), TempLogDirectoryName), "torneTecPatchInstaller.log"));
          Log.Logger.Info("PatchInstaller started with the arguments <{0}>.", string.Join(" ", args));
 
+         bool started = false;
          try
          {
             if (!Options.ParseCommandLine(args, false))
@@ -69,7 +70,8 @@ namespace torneTec.SetupGen.PatchInstaller
             }
             else
             {
-               torneTec.SetupGen.Helpers.Msi.SetLogModePatch(Options.ClOptions.Verbose);
+               started = true;
+               Msi.SetLogModePatch(Options.ClOptions.Verbose);
                if (!Options.ClOptions.NoGui)
                {
                   BackgroundWindow.ShowBackgroundWindow();
@@ -78,7 +80,6 @@ namespace torneTec.SetupGen.PatchInstaller
                }
 
                m_MainResult |= (Options.ClOptions.Uninstall != null) ? Uninstall() : Install();
-               CopyLogFiles();
             }
          }
          catch (Exception ex)
@@ -90,6 +91,10 @@ namespace torneTec.SetupGen.PatchInstaller
             if (BackgroundWindow.backgroundForm != null)
             {
                BackgroundWindow.CloseForm();
+            }
+            if (started)
+            {
+               CopyLogFiles();
             }
          }
 
@@ -471,9 +476,10 @@ namespace torneTec.SetupGen.PatchInstaller
             {
                return false;
             }
-            if (answer != DialogResult.Retry)
+            if (answer == DialogResult.Ignore)
             {
                RunningPrograms.KillProceses(running);
+               break;
             }
          }
          return true;

@@ -34,9 +34,11 @@ namespace torneTec.Common.Foundation.BasicDataStructures.MessageHandling {
 					string childName = sT.Substring(index + 1, indexEnd - index - 1);
 					adder(f => f.Apply(childName));
 				}
-				// Text after the last placeholder is never added, so "a%x%b" loses the trailing
-				// "b".
 				oldIndex = indexEnd + 1;
+			}
+			if(oldIndex < sT.Length) {
+				string rest = sT.Substring(oldIndex);
+				adder(f => rest);
 			}
 		}
 

@@ -30,7 +30,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Transaction
             // trans must not be null here. If the lock cannot be taken within maxWait, this
             // throws.
             if (!trans.BeginReadTransaction(maxWait, out m_TransactionInstance))
-                throw new Exception("Write transaction could not be begun");
+                throw new Exception("Read transaction could not be begun");
         }
 
         #region IDisposable Members
