@@ -12,6 +12,7 @@
  * A stand-in product package (.msi) is a database file of the automation stand-in
  * (stubs/WindowsInstaller); MsiInstallProductW reads ProductCode, ProductVersion and ProductName
  * from its [Property] table.
+ * DllGetVersion reports the installer version in MSI_STANDIN_VERSION ("major.minor.build"; default 5.0.7601).
  * Strings come in as UTF-16 (CharSet.Unicode); Windows path separators '\' are taken as '/'.
  */
 #define _GNU_SOURCE
@@ -407,10 +408,12 @@ typedef struct { unsigned cbSize, dwMajorVersion, dwMinorVersion, dwBuildNumber,
 
 unsigned DllGetVersion(DLLVERSIONINFO *info)
 {
+  const char *v = getenv("MSI_STANDIN_VERSION"); /* "major.minor.build" of the host's installer service */
   if (info == NULL || info->cbSize < sizeof(DLLVERSIONINFO)) return E_INVALIDARG;
   info->dwMajorVersion = 5;
   info->dwMinorVersion = 0;
   info->dwBuildNumber = 7601;
+  if (v != NULL) sscanf(v, "%u.%u.%u", &info->dwMajorVersion, &info->dwMinorVersion, &info->dwBuildNumber);
   info->dwPlatformID = 2; /* DLLVER_PLATFORM_NT */
   return 0;
 }

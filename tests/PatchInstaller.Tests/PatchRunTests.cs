@@ -85,7 +85,7 @@ namespace PatchInstaller.Tests
             }
         }
 
-        string Log => File.ReadAllText(Path.Combine(Dir, "torneTecInstallerUpdate", "torneTecPatchInstaller.log"));
+        string Log => File.ReadAllText(Path.Combine(Dir, "torneTecInstallerUpdate", "torneTecInstaller.log"));
 
         string Store(string product) => File.ReadAllText(Path.Combine(Dir, "msi", product + ".product"));
 
@@ -152,7 +152,7 @@ namespace PatchInstaller.Tests
             Assert.Equal("1.0.1.0", entry.Version.ToString());
             Assert.Equal(2, entry.PatchedMsiProductCodes.Count);
             Assert.Contains("The update has been installed successfully.", Log);
-            string copied = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "torneTec", "PatchInstaller.exe", "torneTecInstaller", "torneTecPatchInstaller.log");
+            string copied = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "torneTec", "PatchInstaller.exe", "torneTecInstaller", "torneTecInstaller.log");
             Assert.Contains("Copy the log files", File.ReadAllText(copied)); // P8: the final copy of the log
 
             string uninstall = (string)entry.Values["UninstallString"].data;
@@ -174,11 +174,17 @@ namespace PatchInstaller.Tests
         }
 
         [Fact] // P5
-        public void RunningMsiStopsTheRun()
+        public void OldOrBusyMsiStopsTheRun()
         {
+            string patch = MakePatch();
+            Environment.SetEnvironmentVariable("MSI_STANDIN_VERSION", "4.0.0");
+            try { Assert.Equal(2, Run(patch, "--install", Instance, "--nogui")); }
+            finally { Environment.SetEnvironmentVariable("MSI_STANDIN_VERSION", null); }
+            Assert.Contains("Windows Installer 4.5", Log);
             Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\InProgress").Close();
-            Assert.Equal(2, Run(MakePatch(), "--install", Instance, "--nogui"));
+            Assert.Equal(2, Run(patch, "--install", Instance, "--nogui"));
             Assert.Contains("Another installation is in progress.", Log);
+            Assert.DoesNotContain("Patch=", Store(MainProduct));
         }
 
         [Fact] // P5

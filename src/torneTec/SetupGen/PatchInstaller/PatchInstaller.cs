@@ -54,7 +54,7 @@ namespace torneTec.SetupGen.PatchInstaller
          Application.ThreadException += Application_ThreadException;
          AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
-         Log.SetNewLoggingFile(Path.Combine(Path.Combine(Path.GetTempPath(), TempLogDirectoryName), "torneTecPatchInstaller.log"));
+         Log.SetNewLoggingFile(Path.Combine(Path.Combine(Path.GetTempPath(), TempLogDirectoryName), Path.GetFileName(torneTec.SetupGen.Helpers.Logging.Constants.LogToFileConfigFileName)));
          Log.Logger.Info("PatchInstaller started with the arguments <{0}>.", string.Join(" ", args));
 
          bool started = false;
@@ -227,20 +227,15 @@ namespace torneTec.SetupGen.PatchInstaller
                      continue;
                   }
 
-                  bool alreadyInstalled = false;
-                  foreach (ArpPatchEntry installed in ArpPatchEntry.GetAllPatches(arp) ?? new List<ArpPatchEntry>())
-                  {
-                     string installedVersion = installed.Version.ToString();
-                     alreadyInstalled |= installedVersion == new MsiVersion(pd.PatchVersion.MainPatchVersion).ToString();
-                     if (pd.HidePatch.Any(hide => new MsiVersion(hide.MainPatchVersion).ToString() == installedVersion))
-                     {
-                        DataStorePatch.PreReleasesList.Add(installed.ArpRegistryKeyName);
-                     }
-                  }
-                  if (alreadyInstalled)
+                  List<ArpPatchEntry> installedPatches = ArpPatchEntry.GetAllPatches(arp) ?? new List<ArpPatchEntry>();
+                  if (installedPatches.Any(installed => installed.Version.ToString() == new MsiVersion(pd.PatchVersion.MainPatchVersion).ToString()))
                   {
                      Log.Logger.Info("The patch is already installed on instance \"{0}\".", arp.ArpRegistryKeyName);
                      continue;
+                  }
+                  foreach (ArpPatchEntry installed in installedPatches.Where(i => pd.HidePatch.Any(hide => new MsiVersion(hide.MainPatchVersion).ToString() == i.Version.ToString())))
+                  {
+                     DataStorePatch.PreReleasesList.Add(installed.ArpRegistryKeyName);
                   }
 
                   Log.Logger.Info("Target installation: \"{0}\" in \"{1}\".", arp.ArpRegistryKeyName, arp.InstallLocation);
@@ -306,7 +301,6 @@ namespace torneTec.SetupGen.PatchInstaller
       /// </summary>
       private static ResConstants.MainResultCodes ApplyPatch(PatchDescription pd)
       {
-         const string installProperties = "REBOOT=ReallySuppress";
          List<TargetInstallation> selected = TargetInstallationsSets.InstSetsList.Where(t => t.SelectedToUpdate).ToList();
          Dictionary<TargetInstallation, List<MsiProductCodePatchGuidPair>> applied = new Dictionary<TargetInstallation, List<MsiProductCodePatchGuidPair>>();
 
@@ -326,7 +320,7 @@ namespace torneTec.SetupGen.PatchInstaller
                {
                   if (success && target.TargetArpEntry.InstalledMsiProductCodes.Contains(code.ProductCode, StringComparer.OrdinalIgnoreCase))
                   {
-                     uint result = SetupGenMsiHelper.InstallPatch(pd.MsiPatchFilesOnDisk[file], code.ProductCode, installProperties, out reboot);
+                     uint result = SetupGenMsiHelper.InstallPatch(pd.MsiPatchFilesOnDisk[file], code.ProductCode, string.Empty, out reboot);
                      Log.Logger.Info("Applying \"{0}\" to product {1}: result {2}.", file.FileName, code.ProductCode, result);
                      success = (result == 0) || (result == 3010);
                      rebootNeeded |= reboot;
@@ -354,7 +348,7 @@ namespace torneTec.SetupGen.PatchInstaller
                localInstaller);
             new GlobalLog().CreateGlobalLogEntry(GetDisplayName(mainEntry), "Update", "Installed " + pd.Arp.DisplayPostfix + " " + pd.PatchVersion.MainPatchVersion, Log.LogFileName);
          }
-         foreach (string preRelease in DataStorePatch.PreReleasesList)
+         foreach (string preRelease in DataStorePatch.PreReleasesList.Where(p => applied.Any(a => a.Value.Count > 0 && p.StartsWith(a.Key.TargetArpEntry.ArpRegistryKeyName, StringComparison.OrdinalIgnoreCase))))
          {
             Log.Logger.Info("Remove the ARP entry of the pre-release \"{0}\".", preRelease);
             new ArpEntry(preRelease).RemoveArpEntryFromRegistry();
@@ -411,7 +405,7 @@ namespace torneTec.SetupGen.PatchInstaller
          {
             if (success)
             {
-               uint result = SetupGenMsiHelper.UninstallPatch(pair.PatchGuid, pair.ProductCode, "REBOOT=ReallySuppress", out reboot);
+               uint result = SetupGenMsiHelper.UninstallPatch(pair.PatchGuid, pair.ProductCode, string.Empty, out reboot);
                Log.Logger.Info("Removing patch {0} from product {1}: result {2}.", pair.PatchGuid, pair.ProductCode, result);
                success = (result == 0) || (result == 3010);
                rebootNeeded |= reboot;
@@ -436,7 +430,8 @@ namespace torneTec.SetupGen.PatchInstaller
       /// </summary>
       private static bool CheckPreconditions()
       {
-         if (SetupGenMsiHelper.GetMsiVersion().CompareTo(new MsiVersion("4.5")) < 0)
+         MsiVersion msiVersion = SetupGenMsiHelper.GetMsiVersion();
+         if (msiVersion == null || msiVersion.CompareTo(new MsiVersion("4.5")) < 0)
          {
             ShowMessage(Resources.CheckPreconditionsPatch_NotMsi45ErrorBoxMessage_Text, Resources.CheckPreconditions_NotMsi45ErrorBoxMessage_Caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
             return false;
@@ -524,7 +519,6 @@ namespace torneTec.SetupGen.PatchInstaller
          values["ParentKeyName"] = mainEntry.ArpRegistryKeyName;
          values["ParentDisplayName"] = GetDisplayName(mainEntry);
          values["SystemComponent"] = pd.Arp.Visible ? "0" : "1";
-         values["NoRemove"] = pd.Arp.Uninstall ? "0" : "1";
          return values.Where(v => !string.IsNullOrEmpty(v.Value)).ToDictionary(v => v.Key, v => v.Value);
       }
 
@@ -620,6 +614,7 @@ namespace torneTec.SetupGen.PatchInstaller
          ReportUnhandledError(e.ExceptionObject);
          if (e.IsTerminating)
          {
+            CopyLogFiles();
             Environment.Exit((int)m_MainResult);
          }
       }
