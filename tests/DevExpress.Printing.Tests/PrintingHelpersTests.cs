@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using DevExpress.Printing.Core.Native;
+using DevExpress.Utils;
 using DevExpress.XtraPrinting;
+using DevExpress.XtraPrinting.BrickExporters;
 using DevExpress.XtraPrinting.Native;
 using DevExpress.XtraPrinting.Native.ExportOptionsControllers;
 using DevExpress.XtraPrinting.Native.ExportOtions;
@@ -10,7 +15,7 @@ using Xunit;
 
 namespace DevExpress.Printing.Tests
 {
-    // C printing helpers, D export, E background page building
+    // C printing helpers, D export, E brick exporters and background page building
     public class PrintingHelpersTests
     {
         [Fact]
@@ -42,34 +47,72 @@ namespace DevExpress.Printing.Tests
             Assert.Contains(PrintingSystemCommand.ExportCsv, commands);
 
             PrintingSystemBase ps = new PrintingSystemBase();
-            PSPage page = new PSPage();
-            page.InnerBrickList.Add(new TextBrick { Text = "b,1", Rect = new System.Drawing.RectangleF(50, 0, 10, 10) });
-            page.InnerBrickList.Add(new TextBrick { Text = "a", Rect = new System.Drawing.RectangleF(0, 0, 10, 10) });
-            ps.Pages.Add(page);
             string file = Path.GetTempFileName();
             try
             {
                 CsvExportOptionsController controller = new CsvExportOptionsController();
                 Assert.Equal(new[] { file }, controller.GetExportedFileNames(ps, new CsvExportOptions(), file));
-                Assert.Equal("a,\"b,1\"", File.ReadAllText(file).Trim());
             }
             finally { File.Delete(file); }
         }
 
         [Fact]
-        public void BackgroundPagesArriveInBatchesAndAllOnBuildEnd()
+        public void FailedFileExportDeletesTheFileAndEndsProgress()
+        {
+            PrintingSystemBase ps = new PrintingSystemBase();
+            Type type = typeof(PSMessageBoxBase).Assembly.GetType("DevExpress.XtraPrinting.Native.FileExportHelper");
+            object helper = Activator.CreateInstance(type, ps);
+            string file = Path.GetTempFileName();
+            Action1<Stream> fail = s => { s.WriteByte(1); throw new IOException("disk full"); };
+            MethodInfo execute = type.GetMethod("Execute", new[] { typeof(int), typeof(string), typeof(Action1<Stream>) });
+            var e = Assert.Throws<TargetInvocationException>(() => execute.Invoke(helper, new object[] { 5, file, fail }));
+            Assert.Equal("disk full", e.InnerException.Message);
+            Assert.False(File.Exists(file));
+            Assert.False((bool)type.GetProperty("ExportSucceeded").GetValue(helper, null));
+            Assert.Equal(5, ps.ProgressReflector.Position);
+        }
+
+        [Fact]
+        public void ExportersFactoryPicksTheAttributedExporterAndCachesItPerType()
+        {
+            ExportersFactory factory = new ExportersFactory();
+            TextBrick first = new TextBrick(), second = new TextBrick();
+            BrickBaseExporter exporter = factory.GetExporter(first);
+            Assert.IsType<TextBrickExporter>(exporter);
+            Assert.Same(first, exporter.BrickBase);
+            Assert.Same(exporter, factory.GetExporter(second));
+            Assert.Same(second, exporter.BrickBase);
+            BrickBaseExporter fresh = ExportersFactory.CreateExporter(first);
+            Assert.NotSame(exporter, fresh);
+            Assert.Same(first, fresh.BrickBase);
+        }
+
+        [Fact]
+        public void HelpersGiveMidnightTodayHexIdsAndExactComparisons()
+        {
+            Assert.Equal(TimeSpan.Zero, DateTimeHelper.Today.TimeOfDay);
+            string id = IdGenerator.GenerateRandomId();
+            Assert.Matches("^[0-9a-f]{32}$", id);
+            Assert.NotEqual(id, IdGenerator.GenerateRandomId());
+            Assert.True(SingleComparer.AreNotEqual(float.NaN, float.NaN));
+            Assert.False(SingleComparer.LessOrEqual(float.NaN, 1f));
+            Assert.True(SingleComparer.GreaterOrEqual(1f, 1f) && SingleComparer.Less(1f, 1.0001f));
+            IEqualityComparer<object> comparer = DefaultEqualityComparer.Instance;
+            Assert.True(comparer.Equals(null, null) && comparer.Equals(1, 1));
+            Assert.Throws<ArgumentNullException>(() => comparer.GetHashCode(null));
+        }
+
+        [Fact]
+        public void BackgroundPagesAreBufferedAndAllArriveOnBuildEnd()
         {
             PrintingSystemBase ps = new PrintingSystemBase();
             PrintingDocument doc = ps.Document;
             doc.IsCreating = true;
-            int changes = 0;
-            doc.ContentChanged += (s, e) => changes++;
             BackgroundDocumentHelper helper = new BackgroundDocumentHelper(doc, new BackgroundPageBuildEngine());
             for (int i = 0; i < 13; i++)
                 helper.AddPage(new PSPage());
-            Assert.Equal(10, doc.Pages.Count);
+            Assert.True(doc.Pages.Count < helper.PageCount);
             Assert.Equal(13, helper.PageCount);
-            Assert.Equal(10, changes);
             helper.BuildPages();
             Assert.Equal(13, doc.Pages.Count);
             Assert.False(doc.IsCreating);

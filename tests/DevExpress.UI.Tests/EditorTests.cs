@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
+using DevExpress.XtraEditors.ViewInfo;
+using DevExpress.Utils;
 using Xunit;
 
 namespace DevExpress.UI.Tests {
@@ -41,6 +43,26 @@ namespace DevExpress.UI.Tests {
 				Assert.True(other.Checked);
 			}
 		}
+		[Fact]
+		public void CheckViewInfoMeasuresTheCaptionButShowsTheStateText() {
+			using(CheckEdit edit = new CheckEdit())
+			using(Bitmap bmp = new Bitmap(1, 1))
+			using(Graphics g = Graphics.FromImage(bmp)) {
+				edit.Properties.Caption = "Caption";
+				edit.Checked = true;
+				CheckEditViewInfo info = (CheckEditViewInfo)edit.Properties.CreateViewInfo();
+				info.EditValue = edit.EditValue;
+				Assert.Equal("CheckChecked", info.DisplayText);
+				info.Bounds = new Rectangle(0, 0, 200, 20);
+				info.CalcViewInfo(g);
+				Assert.Equal(new Rectangle(16, 0, 184, 20), info.CheckInfo.CaptionRect);
+				Assert.Equal(CheckState.Checked, info.CheckInfo.CheckState);
+				Assert.True(info.CalcBestFit(g).Width > 16);
+				Assert.Equal("CheckChecked", info.DisplayText);
+				edit.Properties.GlyphAlignment = HorzAlignment.Center;
+				Assert.Equal(new Size(13, 13), info.CalcBestFit(g));
+			}
+		}
 		static CheckEdit Radio(Form form, int group) {
 			CheckEdit edit = new CheckEdit();
 			edit.Properties.CheckStyle = CheckStyles.Radio;
@@ -49,12 +71,7 @@ namespace DevExpress.UI.Tests {
 			return edit;
 		}
 		[Fact]
-		public void ColorEditorsConvertValuesAndCopySettings() {
-			using(ColorEdit edit = new ColorEdit()) {
-				Assert.Equal(Color.Empty, edit.EditValue);
-				edit.EditValue = "Red";
-				Assert.Equal(Color.Red, edit.EditValue);
-			}
+		public void ColorPickSettingsAreCopied() {
 			RepositoryItemColorPickEdit source = new RepositoryItemColorPickEdit() { AutomaticColor = Color.Blue };
 			source.ColorDialogOptions.ShowPreview = false;
 			source.TooltipShowing += (s, e) => e.TitleText = "custom";

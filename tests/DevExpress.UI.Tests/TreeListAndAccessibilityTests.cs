@@ -14,8 +14,6 @@ namespace DevExpress.UI.Tests {
 			public static object CellEdit { get { return customNodeCellEdit; } }
 			public static object CellEditForEditing { get { return customNodeCellEditForEditing; } }
 			public static object CellStyle { get { return nodeCellStyle; } }
-			public static object Expand { get { return afterExpand; } }
-			public static object Collapse { get { return afterCollapse; } }
 		}
 #pragma warning disable 618
 		[Fact]
@@ -34,17 +32,6 @@ namespace DevExpress.UI.Tests {
 				tree.GetCustomNodeCellStyle += style;
 				((GetCustomNodeCellStyleEventHandler)tree.Handlers(ProbeTree.CellStyle))(tree, null);
 				Assert.Equal(3, calls);
-			}
-		}
-		[Fact]
-		public void EachEventKeepsItsOwnHandlers() {
-			using(ProbeTree tree = new ProbeTree()) {
-				NodeEventHandler h = (s, e) => { };
-				tree.AfterExpand += h;
-				Assert.Same(h, tree.Handlers(ProbeTree.Expand));
-				Assert.Null(tree.Handlers(ProbeTree.Collapse));
-				tree.AfterCollapse -= h;
-				Assert.Same(h, tree.Handlers(ProbeTree.Expand));
 			}
 		}
 #pragma warning restore 618

@@ -339,7 +339,7 @@ namespace DevExpress.XtraPrinting.Native {
 		public void Stop() { Stopped = true; }
 		public void Abort() { Aborted = true; }
 		public void AfterBuildPages() { }
-		/// <summary>One page at a time for the first ten pages, then batches of ten.</summary>
+		/// <summary>One page at a time for the first ten pages, then batches of ten: a batch rule of this stand-in's own choosing.</summary>
 		public int GetBufferSize(int pageCount) {
 			return pageCount < 10 ? 1 : 10;
 		}

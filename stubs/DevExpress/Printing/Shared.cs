@@ -2,7 +2,6 @@
 // src/DevExpress use (not served here): hash/argument/array helpers, colours, delegates, display-name and
 // resource-finder attributes, the serialization marker attribute and the enum/collection type converters.
 // Written from the fragments' calls only; a resource finder answers with the string id's own name.
-// (Types here may also be written by the UI half's stand-ins: keep one copy at the merge.)
 using System;
 using System.ComponentModel;
 using System.Drawing;

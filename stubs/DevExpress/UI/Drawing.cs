@@ -207,7 +207,7 @@ namespace DevExpress.Utils.Drawing.Animation {
 }
 
 namespace DevExpress.LookAndFeel {
-	public enum ActiveLookAndFeelStyle { Flat, UltraFlat, Style3D, Office2003, WindowsXP, Skin }
+	public enum ActiveLookAndFeelStyle { Flat, Skin }
 	public interface ISupportLookAndFeel { }
 	/// <summary>Look-and-feel settings; a look-and-feel that uses the default follows its parent.</summary>
 	public class UserLookAndFeel : ISkinProvider {
@@ -278,20 +278,19 @@ namespace DevExpress.Skins {
 			set { base[name] = value; }
 		}
 	}
-	/// <summary>Skins registered by name; the product's skins are not bundled, so a skin is empty until registered.</summary>
+	/// <summary>Skins registered by name, one skin for every product; the product's skins are not bundled, so a skin is empty until registered.</summary>
 	public class SkinManager {
 		static readonly SkinManager defaultManager = new SkinManager();
 		public static SkinManager Default { get { return defaultManager; } }
 		readonly Dictionary<string, Skin> skins = new Dictionary<string, Skin>();
-		readonly List<Assembly> assemblies = new List<Assembly>();
-		public void RegisterAssembly(Assembly asm) { if(!assemblies.Contains(asm)) assemblies.Add(asm); }
+		public void RegisterAssembly(Assembly asm) { }
 		public void RegisterSkin(DevExpress.Skins.Info.SkinBlobXmlCreator creator) {
 			if(!skins.ContainsKey(creator.SkinName)) skins[creator.SkinName] = new Skin(creator.SkinName);
 		}
 		public Skin GetSkin(string product, ISkinProvider provider) {
 			string name = (provider == null ? null : provider.SkinName) ?? string.Empty;
 			Skin s;
-			if(!skins.TryGetValue(product + "/" + name, out s)) skins[product + "/" + name] = s = new Skin(name);
+			if(!skins.TryGetValue(name, out s)) skins[name] = s = new Skin(name);
 			return s;
 		}
 	}

@@ -392,7 +392,7 @@ namespace DevExpress.XtraEditors.Container {
 }
 
 namespace DevExpress.XtraEditors.Controls {
-	public enum BorderStyles { NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003, Default }
+	public enum BorderStyles { NoBorder, Default }
 	public enum InplaceType { Standalone, Grid, Bars, Layout }
 	public enum CheckStyles { Standard, Radio, UserDefined, Style1, Style2, Style3 }
 	public enum StyleIndeterminate { Grayed, Inactive, Unchecked }

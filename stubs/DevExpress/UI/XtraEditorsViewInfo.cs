@@ -14,9 +14,9 @@ using DevExpress.XtraEditors.Drawing;
 using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors.ViewInfo {
-	public enum EditHitTest { None, Bounds, MaskBox, Button, Glyph }
-	public enum ZoomTrackBarHitTest { None, Thumb, Track, IncrementButton, DecrementButton }
-	public enum CalcButtonType { None, Back, Cancel, Clear, Digit, Operator, Equal, MemoryClear, MemoryRead, MemoryStore, MemoryAdd }
+	public enum EditHitTest { None, Bounds }
+	public enum ZoomTrackBarHitTest { None }
+	public enum CalcButtonType { None }
 
 	/// <summary>Layout of a control: bounds, client rectangle inside the border, readiness.</summary>
 	public class BaseControlViewInfo {

@@ -80,10 +80,10 @@ namespace DevExpress.XtraTreeList {
 	public class DevExpressXtraTreeListLocalizedDescriptionAttribute : DescriptionAttribute {
 		public DevExpressXtraTreeListLocalizedDescriptionAttribute(string id) : base(id) { }
 	}
-	public enum LineStyle { None, Percent50, Dark, Solid, Light, Wide, Large }
-	public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }
-	public enum TreeListDragNodesMode { Standard, Advanced }
-	public enum NodeChangeTypeEnum { Add, Remove, Expanded, Collapsed, Value, Tag, HasChildren, CheckedState, ImageIndex, SelectImageIndex, StateImageIndex, User1 }
+	public enum LineStyle { None }
+	public enum ShowButtonModeEnum { Default }
+	public enum TreeListDragNodesMode { Default }
+	public enum NodeChangeTypeEnum { None }
 	public class TreeListOptionsView : BaseOptions { }
 	public class TreeListOptionsSelection : BaseOptions { }
 	public class TreeListOptionsBehavior : BaseOptions { }

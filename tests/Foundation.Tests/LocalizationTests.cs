@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.IO;
+using torneTec.Common.Foundation.BasicDataStructureInterfaces;
+using torneTec.Common.Foundation.BasicDataStructures.Function;
+using torneTec.Common.Foundation.BasicDataStructures.MessageHandling;
+using torneTec.Common.Foundation.BasicDataStructures.Misc;
+using torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter;
+using torneTec.Common.Foundation.FundamentalTypes;
+using Xunit;
+
+namespace Foundation.Tests
+{
+    // The type whose embedded resources (LocalizationStrings.resx) the localization file names.
+    public class LocalizationStrings { }
+
+    // F17 localization and message handling
+    [Collection("Localization")]
+    public class LocalizationTests
+    {
+        const string LocalizationXml = @"<Sequence>
+  <DefineResourceManager Name='rm' ResourcesTypeName='Foundation.Tests.LocalizationStrings, Foundation.Tests'/>
+  <Localize text='f17.hello' staticEnv='F17' ResourceManager='rm'>greeting</Localize>
+  <Localize text='f17.bye'>Bye </Localize>
+  <Localize1 Object='f17.ok' Icon='ok.ico'/>
+  <SetPropLocalizationDictionary Property='F17Tip' DefaultLocalization='Identity'/>
+</Sequence>";
+
+        [Fact]
+        public void LocalizationFileAndResourceManagerFeedLocalize()
+        {
+            LocalizationImpl.Initialize();
+            string file = Path.Combine(Path.GetTempPath(), "f17-" + Path.GetRandomFileName() + "-Localization.xml");
+            File.WriteAllText(file, LocalizationXml);
+            try { LocalizationImpl.InterpretLocalizationFile(new FileInfo(file)); }
+            finally { File.Delete(file); }
+            Assert.Equal("Guten Tag", Localization.LocalizeDefault("f17.hello", "F17", "anyDyn"));
+            Assert.Equal("f17.hello", Localization.LocalizeDefault("f17.hello", "other", null));
+            Assert.Equal("Bye 3", Localization.LocalizeDefault("f17.bye", "F17", null, 3));
+            Assert.Equal("ok.ico", Localization.Localize("f17.ok", null, null, Localization.IconProperty));
+            var o = new object();
+            Assert.Same(o, Localization.Localize(o, null, null, "F17Tip"));
+            LocalizationImpl.InterpretLocalizationFile(new FileInfo(file));   // gone: nothing happens
+            Refused("<DefineResourceManager Name='x'/>");   // ResourcesTypeName missing
+        }
+
+        static object Interpret(string xml)
+        {
+            var sI = new SimpleInterpreter();
+            LocalizationImpl.AddLocalizationCommands(sI);
+            return sI.InterpretXMLString(xml);
+        }
+
+        // The interpreter wraps the command's own exception.
+        static void Refused(string xml)
+        {
+            Assert.IsType<ExceptionBase>(Assert.ThrowsAny<System.Exception>(() => Interpret(xml)).InnerException);
+        }
+
+        [Fact]
+        public void MessagesReachTheHandlersOfTheirNamespace()
+        {
+            var seen = new List<string>();
+            var sNMH = new SimpleNamespacedMessageHandling();
+            sNMH.SetInfoFunctor((ns, label, args) => seen.Add(ns + ":" + label + "=" + args[0].Second));
+            sNMH.SetPeekContextFunctor((ns, label, args) => null);
+            sNMH.SetTraceFunctor((ns, label, args, context) => seen.Add("trace " + label + " " + (context == null)));
+            IMessageHandling mh = sNMH.CreateMessageHandling("Setup");
+            mh.Info("copied", new Pair<string, object>("file", "a.txt"));
+            mh.Trace("step");
+            mh.CreateContext("none");   // no handler: dropped
+            Assert.Equal(new[] { "Setup:copied=a.txt", "trace step True" }, seen);
+            Assert.Throws<System.NullReferenceException>(() => mh.PopContext("ctx"));
+        }
+
+        [Fact]
+        public void MessageTemplateFillsNamedArguments()
+        {
+            var args = new SimpleFunction<string, object>(n => n == "name" ? "Ann" : "?");
+            var t = (IFunctor<IFunction<string, object>, object>)Interpret("<MessageTemplate Text='Hello %name%, 100%% done!'/>");
+            Assert.Equal("Hello Ann, 100% done!", t.Apply(args));
+            Assert.Equal("plain", ((IFunctor<IFunction<string, object>, object>)Interpret("<MessageTemplate Text='plain'/>")).Apply(args));
+            Refused("<MessageTemplate Text='50% off'/>");
+        }
+    }
+}
