@@ -78,7 +78,7 @@ public static class ProcessHelper
         }
         // A timed-out process is killed and given up to one more minute to exit before ExitCode is
         // read.
-        process.WaitForExit(timeoutInMilliseconds);
+        if (process.WaitForExit(timeoutInMilliseconds)) process.WaitForExit();
         if(!process.HasExited)
         {
             steerer.Error("Terminating", process);
