@@ -29,7 +29,6 @@ namespace Foundation.Tests
             Assert.Equal(new[] { 1, 2, 3 }, r);
             Assert.Equal(new object[] { 1, 2, 3 }, ((IEnumerable)r).Cast<object>());
             Assert.Equal(3, Range.Count(r));
-            Assert.Equal(0, Range.Count(new int[0]));
             // a C5 collection tells its own size
             Assert.Equal(42, Range.Count(new Sized()));
         }

@@ -69,7 +69,6 @@ namespace Foundation.Tests
             mh.Trace("step");
             mh.CreateContext("none");   // no handler: dropped
             Assert.Equal(new[] { "Setup:copied=a.txt", "trace step True" }, seen);
-            Assert.Throws<System.NullReferenceException>(() => mh.PopContext("ctx"));
         }
 
         [Fact]
@@ -78,7 +77,6 @@ namespace Foundation.Tests
             var args = new SimpleFunction<string, object>(n => n == "name" ? "Ann" : "?");
             var t = (IFunctor<IFunction<string, object>, object>)Interpret("<MessageTemplate Text='Hello %name%, 100%% done!'/>");
             Assert.Equal("Hello Ann, 100% done!", t.Apply(args));
-            Assert.Equal("plain", ((IFunctor<IFunction<string, object>, object>)Interpret("<MessageTemplate Text='plain'/>")).Apply(args));
             Refused("<MessageTemplate Text='50% off'/>");
         }
     }

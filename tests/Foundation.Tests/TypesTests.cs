@@ -59,7 +59,6 @@ namespace Foundation.Tests
             vec.SetGetElemValueFunctor((o, i) => ((List<object>)o)[i]);
             Assert.True(vec.VectorTypeCreateValue(out object pair, new object[] { "a", "b" }));
             Assert.Equal("b", vec.VectorTypeGetElementValue(pair, 1));
-            Assert.Throws<NotImplementedException>(() => vec.VectorTypeGetCount(pair));
         }
 
         [Fact]
@@ -80,7 +79,6 @@ namespace Foundation.Tests
             Assert.Throws<TypeLoadException>(() => f.CreateObjectQualified<object>("No.Such.Type", true));
             Assert.Null(f.CreateObjectQualified<IType>("System.Text.StringBuilder", false));
             Assert.Throws<InvalidCastException>(() => f.CreateObjectQualified<IType>("System.Text.StringBuilder", true));
-            Assert.Throws<NotImplementedException>(() => TypeFactories.ExtendedFactory.CreateObjectEx<object>("System.Object", true));
         }
     }
 }

@@ -27,11 +27,6 @@ namespace torneTec.Common.Foundation.FundamentalTypes
             get { return m_Second; }
         }
 
-        public static A FirstComponent(Pair<A, B> p)
-        {
-            return p.First;
-        }
-
         public static B SecondComponent(Pair<A, B> p)
         {
             return p.Second;

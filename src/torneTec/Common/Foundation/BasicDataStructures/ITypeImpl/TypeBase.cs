@@ -43,10 +43,6 @@ namespace torneTec.Common.Foundation.BasicDataStructures.ITypeImpl
         #region Member Declarations
 
 
-        /// <summary>
-        /// This starts as null and nothing in this class assigns it. Subscribing to Changed or
-        /// calling RaiseEvent throws NullReferenceException until a subclass or caller sets it.
-        /// </summary>
         public EventWrapper<object, ITypeChangedEventArgs> ChangedWrapper;
         
         #endregion

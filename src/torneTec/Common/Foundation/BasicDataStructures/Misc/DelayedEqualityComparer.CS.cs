@@ -17,8 +17,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
         private int m_HashCalls;
 
         /// <summary>
-        /// Sleeps for CallDelay, the zero TimeSpan by default; the comparer methods shown here do
-        /// not call it.
+        /// Sleeps for CallDelay, the zero TimeSpan by default.
         /// </summary>
         private void WaitCallDelay()
         {

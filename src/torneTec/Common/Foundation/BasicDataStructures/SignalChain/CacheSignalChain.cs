@@ -304,7 +304,6 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SignalChain
         private void EventHandler(ISignalChain<T> sender, SignalChainChangedEventArgs<T> eA)
         {
             // The caches are cleared before listeners are notified, as in CacheForest.
-            m_TimeStamp++;
             m_NumberOfColumns = -1;
             lock (m_BlocksOfColumn) m_BlocksOfColumn.Clear();
             lock (m_LeftPinsOfBlock) m_LeftPinsOfBlock.Clear();
