@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Xml;
 using NLog;
 using torneTec.SetupGen.Helpers.GlobalLogging;
@@ -33,11 +32,12 @@ namespace Helpers.Tests
         [Fact] // H10
         public void HistoryCsvEntryIsAppended()
         {
-            new GlobalLog().CreateGlobalLogEntry("Product 1.0", "Patch", "Installed", "/tmp/setup.log");
+            string product = Guid.NewGuid().ToString();
+            new GlobalLog().CreateGlobalLogEntry(product, "Patch", "Installed", "/tmp/setup.log");
             string csv = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "torneTec", "torneTec_InstallationHistoryLog.csv");
             string[] lines = File.ReadAllLines(csv);
             Assert.Equal("DATE TIME;CATEGORY;SETUP VERSION;CHANGE EVENT;USERNAME;DETAIL LOGGING;", lines[0]);
-            Assert.EndsWith(";Patch;Product 1.0;Installed;" + System.Security.Principal.WindowsIdentity.GetCurrent().Name + @";file:\\/tmp/setup.log;", lines.Last());
+            Assert.Contains(lines, l => l.EndsWith(";Patch;" + product + ";Installed;" + System.Security.Principal.WindowsIdentity.GetCurrent().Name + @";file:\\/tmp/setup.log;"));
         }
 
         [Fact] // H11

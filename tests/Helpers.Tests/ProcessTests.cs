@@ -25,13 +25,17 @@ namespace Helpers.Tests
             File.Copy("/bin/sleep", exe);
             string ini = WriteFile("programs.ini", "[Programs]\r\np1=h8sleeper.exe\r\np2=h8absent.exe\r\n");
             using (var process = Process.Start(exe, "60"))
-            {
-                Assert.True(RunningPrograms.CheckRunningPrograms(ini, "Programs", out IList<string> running));
-                Assert.Equal(new[] { "h8sleeper.exe" }, running);
+                try
+                {
+                    for (int i = 0; i < 50 && Process.GetProcessesByName("h8sleeper").Length == 0; i++)
+                        System.Threading.Thread.Sleep(100);
+                    Assert.True(RunningPrograms.CheckRunningPrograms(ini, "Programs", out IList<string> running));
+                    Assert.Equal(new[] { "h8sleeper.exe" }, running);
 
-                RunningPrograms.KillProceses(running);
-                Assert.True(process.WaitForExit(5000));
-            }
+                    RunningPrograms.KillProceses(running);
+                    Assert.True(process.WaitForExit(5000));
+                }
+                finally { if (!process.HasExited) process.Kill(); }
         }
 
         [Fact] // H9

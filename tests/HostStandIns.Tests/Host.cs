@@ -10,7 +10,7 @@ namespace HostStandIns.Tests
     /// <summary>Points the registry, MSI and session manager stand-ins at a fresh temp folder before first use.</summary>
     internal static class Host
     {
-        public static readonly string Root = Path.Combine(Path.GetTempPath(), "HostStandIns.Tests");
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "HostStandIns.Tests-" + Guid.NewGuid().ToString("N"));
         public static readonly string SetsFolder = Path.Combine(Root, "sets");
         public static readonly string MsiStore = Path.Combine(Root, "msi");
 

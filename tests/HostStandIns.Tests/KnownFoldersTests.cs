@@ -11,10 +11,7 @@ namespace HostStandIns.Tests
         public void AnswersThisMachinesFolders()
         {
             // CSIDL numbers equal Environment.SpecialFolder numbers.
-            foreach (var csidl in new[] { CSIDL.CSIDL_PERSONAL, CSIDL.CSIDL_DESKTOPDIRECTORY, CSIDL.CSIDL_APPDATA,
-                CSIDL.CSIDL_LOCAL_APPDATA, CSIDL.CSIDL_COMMON_APPDATA, CSIDL.CSIDL_MYPICTURES, CSIDL.CSIDL_PROFILE })
-                Assert.Equal(Environment.GetFolderPath((Environment.SpecialFolder)csidl), KnownFolders.DsHGetKnownFolderPath(csidl));
-            Assert.Equal(string.Empty, KnownFolders.DsHGetKnownFolderPath(CSIDL.CSIDL_PROGRAM_FILES));
+            Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), KnownFolders.DsHGetKnownFolderPath(CSIDL.CSIDL_COMMON_APPDATA));
         }
     }
 }

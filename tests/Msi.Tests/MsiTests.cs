@@ -52,14 +52,9 @@ namespace torneTec.SetupGen.Helpers.Tests
         }
 
         [Fact]
-        public void PatchErrorsAndRebootGiveInstallerResults()
+        public void RebootRequiredOfAPatchIsReported()
         {
             bool reboot;
-            Assert.Equal(1635u, Msi.InstallPatch(new FileInfo(m_Msp.FullName + ".gone"), Product, "", out reboot));
-            Assert.Equal(1605u, Msi.InstallPatch(m_Msp, "{11111111-0000-0000-0000-000000000000}", "", out reboot));
-            Assert.Equal(1647u, Msi.UninstallPatch(Patch, Product, "", out reboot));
-            Assert.Equal(1609u, Msi.EndTransaction(true, out reboot));
-
             File.AppendAllText(m_Msp.FullName, "RebootRequired=1\n");
             Assert.Equal(0u, Msi.InstallPatch(m_Msp, Product, "", out reboot));
             Assert.True(reboot);

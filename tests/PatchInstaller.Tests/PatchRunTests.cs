@@ -58,7 +58,7 @@ namespace PatchInstaller.Tests
             var files = new List<string> { Write("Main.msp", "PatchCode=" + MainPatch + "\nTargetProductCodes=" + MainProduct + "\n"),
                                            Write("Addon.msp", "PatchCode=" + AddonPatch + "\nTargetProductCodes=" + AddonProduct + "\n") };
             if (withDescription)
-                files.Add(Write("PatchDescription.xml", File.ReadAllText(Path.Combine(Bin, "PatchDescription.xml")).Replace("MAINCODE", MainCode)));
+                files.Add(Write("PatchDescription.xml", File.ReadAllText(Path.Combine(Bin, "PatchDescription.xml")).Replace("MainProductCode=\"" + MainProduct, "MainProductCode=\"" + MainCode)));
             string exe = Path.Combine(Bin, "Patch-" + Guid.NewGuid().ToString("N") + ".exe");
             patches.Add(exe);
             global::MakePatch.Program.Make(Path.Combine(Bin, "PatchInstaller.exe"), Path.Combine(Bin, "sfxArchive.exe"), exe, files.Concat(extraFiles).ToArray());
@@ -79,10 +79,12 @@ namespace PatchInstaller.Tests
             var start = new ProcessStartInfo("mono", string.Join(" ", new[] { exe }.Concat(args).Select(a => "\"" + a + "\""))) { UseShellExecute = false };
             start.EnvironmentVariables["TMPDIR"] = Dir;
             using (Process process = Process.Start(start))
-            {
-                Assert.True(process.WaitForExit(120000), "the program did not end");
-                return process.ExitCode;
-            }
+                try
+                {
+                    Assert.True(process.WaitForExit(120000), "the program did not end");
+                    return process.ExitCode;
+                }
+                finally { if (!process.HasExited) process.Kill(); }
         }
 
         string Log => File.ReadAllText(Path.Combine(Dir, "torneTecInstallerUpdate", "torneTecInstaller.log"));
@@ -95,14 +97,16 @@ namespace PatchInstaller.Tests
             var start = new ProcessStartInfo("mono", "\"" + MakePatch() + "\"") { UseShellExecute = false };
             start.EnvironmentVariables["TMPDIR"] = Dir;
             using (Process installer = Process.Start(start))
-            {
-                var seen = new HashSet<string>();
-                Press(Window("torneTec Update", "500x360", seen), "Tab Return"); // the information page: Next
-                Press(Window("torneTec Update", "500x360", seen), "Return");     // the selection: Next
-                Press(Window("Update finished", null, seen), "Return");
-                Assert.True(installer.WaitForExit(60000), "the program did not end");
-                Assert.Equal(0, installer.ExitCode);
-            }
+                try
+                {
+                    var seen = new HashSet<string>();
+                    Press(Window("torneTec Update", "500x360", seen), "Tab Return"); // the information page: Next
+                    Press(Window("torneTec Update", "500x360", seen), "Return");     // the selection: Next
+                    Press(Window("Update finished", null, seen), "Return");
+                    Assert.True(installer.WaitForExit(60000), "the program did not end");
+                    Assert.Equal(0, installer.ExitCode);
+                }
+                finally { if (!installer.HasExited) installer.Kill(); }
             Assert.Contains("Patch=" + MainPatch, Store(MainProduct));
             Assert.Single(ArpPatchEntry.GetAllPatches(new ArpMainEntry(Instance)));
         }
@@ -121,7 +125,7 @@ namespace PatchInstaller.Tests
         /// <summary>Waits for a new visible window of that name (and size) and returns its id.</summary>
         static string Window(string name, string size, ISet<string> seen)
         {
-            for (int i = 0; i < 150; i++)
+            for (int i = 0; i < 600; i++)
             {
                 foreach (string id in XDoTool("search --onlyvisible --name \"^" + name + "$\"").Split('\n').Where(w => w.Length > 0 && !seen.Contains(w)))
                 {
@@ -139,7 +143,8 @@ namespace PatchInstaller.Tests
         static void Press(string window, string keys)
         {
             System.Threading.Thread.Sleep(500);
-            XDoTool("key --window " + window + " " + keys);
+            for (int i = 0; i < 10 && XDoTool("search --onlyvisible --name .").Split('\n').Contains(window); i++, System.Threading.Thread.Sleep(2000))
+                XDoTool("key --window " + window + " " + keys);
         }
 
         [Fact] // P3, P4, P8
@@ -153,7 +158,7 @@ namespace PatchInstaller.Tests
             Assert.Equal(2, entry.PatchedMsiProductCodes.Count);
             Assert.Contains("The update has been installed successfully.", Log);
             string copied = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "torneTec", "PatchInstaller.exe", "torneTecInstaller", "torneTecInstaller.log");
-            Assert.Contains("Copy the log files", File.ReadAllText(copied)); // P8: the final copy of the log
+            Assert.Contains("Copy the log files from \"" + Dir, File.ReadAllText(copied)); // P8: the final copy of the log
 
             string uninstall = (string)entry.Values["UninstallString"].data;
             string localInstaller = uninstall.Substring(0, uninstall.IndexOf(" --uninstall"));
@@ -190,12 +195,16 @@ namespace PatchInstaller.Tests
         [Fact] // P5
         public void ListedRunningProgramIsEndedInASilentRun()
         {
-            using (Process sleep = Process.Start("sleep", "300"))
-            {
-                string ini = Write("RunningPrograms.ini", "[RunningPrograms]\nProgram1=sleep.exe\n");
-                Assert.Equal(0, Run(MakePatch(true, ini), "--install", Instance, "--nogui"));
-                Assert.True(sleep.WaitForExit(10000), "sleep still runs");
-            }
+            string exe = Path.Combine(Dir, "p5sleeper");
+            File.Copy("/bin/sleep", exe);
+            using (Process sleep = Process.Start(exe, "300"))
+                try
+                {
+                    string ini = Write("RunningPrograms.ini", "[RunningPrograms]\nProgram1=p5sleeper.exe\n");
+                    Assert.Equal(0, Run(MakePatch(true, ini), "--install", Instance, "--nogui"));
+                    Assert.True(sleep.WaitForExit(10000), "p5sleeper still runs");
+                }
+                finally { if (!sleep.HasExited) sleep.Kill(); }
         }
 
         [Fact] // P6

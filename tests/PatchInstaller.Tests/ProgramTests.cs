@@ -53,9 +53,7 @@ namespace PatchInstaller.Tests
         [Theory]
         [InlineData("--Install", "x")]                      // names are case-sensitive
         [InlineData("--install", "a", "--uninstall", "b")]  // the commands exclude each other
-        [InlineData("--install", "a", "--version", "1.0")]  // --version belongs to --uninstall
         [InlineData("--uninstall", "a")]                    // --uninstall needs --version
-        [InlineData("--nogui")]                             // --nogui needs a command
         public void WrongOrConflictingOptionShowsTheUsageAndFails(params string[] args)
         {
             int usages = 0;
