@@ -162,7 +162,7 @@ namespace PatchInstaller.Tests
 
             string uninstall = (string)entry.Values["UninstallString"].data;
             string localInstaller = uninstall.Substring(0, uninstall.IndexOf(" --uninstall"));
-            Assert.Equal(0, Run(localInstaller, "--uninstall", Instance, "--version", "1.0.1.0", "--nogui"));
+            Assert.Equal(0, Run(localInstaller, "--uninstall", @"C:\Sample", "--version", "1.0.1.0", "--nogui"));
             Assert.DoesNotContain("Patch=", Store(MainProduct) + Store(AddonProduct));
             Assert.Null(ArpPatchEntry.GetAllPatches(new ArpMainEntry(Instance)));
         }

@@ -383,7 +383,7 @@ namespace torneTec.SetupGen.PatchInstaller
          ArpPatchEntry patchEntry = null;
          try
          {
-            patchEntry = ArpPatchEntryHelper.GetArpPatchEntry(Options.ClOptions.Uninstall, Options.ClOptions.Version);
+            patchEntry = ArpPatchEntryHelper.GetArpPatchEntry(GetMainKeyName(Options.ClOptions.Uninstall), Options.ClOptions.Version);
          }
          catch (Exception ex)
          {
@@ -423,6 +423,31 @@ namespace torneTec.SetupGen.PatchInstaller
          patchEntry.RemoveArpEntryFromRegistry();
          new GlobalLog().CreateGlobalLogEntry(Options.ClOptions.Uninstall, "Update", "Removed " + patchEntry.ArpRegistryKeyName, Log.LogFileName);
          return Finish(rebootNeeded, Resources.AskUserForReboot_UninstallPatch_Text, null);
+      }
+
+      /// <summary>
+      /// The main ARP key of an installation given by its key name or by its installation folder.
+      /// </summary>
+      private static string GetMainKeyName(string keyNameOrFolder)
+      {
+         using (Microsoft.Win32.RegistryKey uninstallKeys = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall", false))
+         {
+            foreach (string keyName in (uninstallKeys != null) ? uninstallKeys.GetSubKeyNames() : new string[0])
+            {
+               try
+               {
+                  if (string.Equals(keyNameOrFolder.TrimEnd('\\', '/'), (new ArpMainEntry(keyName).InstallLocation ?? "").TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase))
+                  {
+                     return keyName;
+                  }
+               }
+               catch (Exception)
+               {
+                  // no main entry of this installer
+               }
+            }
+         }
+         return keyNameOrFolder;
       }
 
       /// <summary>
