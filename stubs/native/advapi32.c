@@ -481,18 +481,26 @@ int32_t RegCloseKey(void *hKey)
     return ERROR_SUCCESS;
 }
 
-int32_t RegQueryValueExW(void *hKey, const WCHAR *lpValueName, void *lpReserved, uint32_t *lpType, uint8_t *lpData, uint32_t *lpcbData)
+/* Reads the values.xml of the key behind hKey; its path is left in file. */
+static int32_t read_values(void *hKey, char *file, char **xml)
 {
     int hive, err;
-    char *path, file[4200], *xml, *name;
+    char *path;
+    if ((err = resolve(hKey, "", &hive, &path))) return err;
+    if (!key_exists(hive, path)) { free(path); return ERROR_FILE_NOT_FOUND; }
+    *xml = read_all(values_file(hive, path, file));
+    free(path);
+    return *xml == NULL ? ERROR_FILE_NOT_FOUND : ERROR_SUCCESS;
+}
+
+int32_t RegQueryValueExW(void *hKey, const WCHAR *lpValueName, void *lpReserved, uint32_t *lpType, uint8_t *lpData, uint32_t *lpcbData)
+{
+    int err;
+    char file[4200], *xml, *name;
     const char *pos;
     struct value v;
     int32_t result = ERROR_FILE_NOT_FOUND;
-    if ((err = resolve(hKey, "", &hive, &path))) return err;
-    if (!key_exists(hive, path)) { free(path); return ERROR_FILE_NOT_FOUND; }
-    xml = read_all(values_file(hive, path, file));
-    free(path);
-    if (xml == NULL) return ERROR_FILE_NOT_FOUND;
+    if ((err = read_values(hKey, file, &xml))) return err;
     name = wide_to_utf8(lpValueName, 0);
     pos = xml;
     while (result == ERROR_FILE_NOT_FOUND && next_value(&pos, &v)) {
@@ -629,16 +637,12 @@ int32_t RegDeleteTreeW(void *hKey, const WCHAR *lpSubKey)
 
 int32_t RegDeleteValueW(void *hKey, const WCHAR *lpValueName)
 {
-    int hive, err;
-    char *path, file[4200], *xml, *name;
+    int err;
+    char file[4200], *xml, *name;
     const char *pos;
     struct value v;
     int32_t result = ERROR_FILE_NOT_FOUND;
-    if ((err = resolve(hKey, "", &hive, &path))) return err;
-    if (!key_exists(hive, path)) { free(path); return ERROR_FILE_NOT_FOUND; }
-    xml = read_all(values_file(hive, path, file));
-    free(path);
-    if (xml == NULL) return ERROR_FILE_NOT_FOUND;
+    if ((err = read_values(hKey, file, &xml))) return err;
     name = wide_to_utf8(lpValueName, 0);
     pos = xml;
     while (result == ERROR_FILE_NOT_FOUND && next_value(&pos, &v)) {

@@ -203,7 +203,7 @@ namespace torneTec.SetupGen.PatchInstaller
                      continue;
                   }
                   if (!string.IsNullOrEmpty(target) &&
-                      !string.Equals(target.TrimEnd('\\', '/'), (arp.InstallLocation ?? "").TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase) &&
+                      !IsInstallLocation(arp, target) &&
                       !string.Equals(target, arp.ArpRegistryKeyName, StringComparison.OrdinalIgnoreCase))
                   {
                      continue;
@@ -436,7 +436,7 @@ namespace torneTec.SetupGen.PatchInstaller
             {
                try
                {
-                  if (string.Equals(keyNameOrFolder.TrimEnd('\\', '/'), (new ArpMainEntry(keyName).InstallLocation ?? "").TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase))
+                  if (IsInstallLocation(new ArpMainEntry(keyName), keyNameOrFolder))
                   {
                      return keyName;
                   }
@@ -448,6 +448,14 @@ namespace torneTec.SetupGen.PatchInstaller
             }
          }
          return keyNameOrFolder;
+      }
+
+      /// <summary>
+      /// True when folder is the installation folder of the ARP entry (trailing separators and case aside).
+      /// </summary>
+      private static bool IsInstallLocation(ArpEntry arp, string folder)
+      {
+         return string.Equals(folder.TrimEnd('\\', '/'), (arp.InstallLocation ?? "").TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase);
       }
 
       /// <summary>
