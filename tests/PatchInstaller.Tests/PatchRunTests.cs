@@ -29,6 +29,7 @@ namespace PatchInstaller.Tests
         {
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
             Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
+            Environment.SetEnvironmentVariable("SESSIONMANAGER_STANDIN_SETS", Path.Combine(Bin, "sets")); // the sample's set of the instance
         }
 
         /// <summary>A fresh registry and msi store with one instance of version instanceVersion that has both products.</summary>
@@ -53,12 +54,12 @@ namespace PatchInstaller.Tests
                 .WriteArpEntryToRegistry(Path.Combine(Bin, "PatchInstaller.exe"));
 
         /// <summary>Writes the patch exe beside the program's libraries; extra files join the payload.</summary>
-        string MakePatch(bool withDescription = true, params string[] extraFiles)
+        string MakePatch(bool withDescription = true, string locks = "<Locks />", params string[] extraFiles)
         {
             var files = new List<string> { Write("Main.msp", "PatchCode=" + MainPatch + "\nTargetProductCodes=" + MainProduct + "\n"),
                                            Write("Addon.msp", "PatchCode=" + AddonPatch + "\nTargetProductCodes=" + AddonProduct + "\n") };
             if (withDescription)
-                files.Add(Write("PatchDescription.xml", File.ReadAllText(Path.Combine(Bin, "PatchDescription.xml")).Replace("MainProductCode=\"" + MainProduct, "MainProductCode=\"" + MainCode)));
+                files.Add(Write("PatchDescription.xml", File.ReadAllText(Path.Combine(Bin, "PatchDescription.xml")).Replace("<Locks />", locks)));
             string exe = Path.Combine(Bin, "Patch-" + Guid.NewGuid().ToString("N") + ".exe");
             patches.Add(exe);
             global::MakePatch.Program.Make(Path.Combine(Bin, "PatchInstaller.exe"), Path.Combine(Bin, "sfxArchive.exe"), exe, files.Concat(extraFiles).ToArray());
@@ -201,10 +202,22 @@ namespace PatchInstaller.Tests
                 try
                 {
                     string ini = Write("RunningPrograms.ini", "[RunningPrograms]\nProgram1=p5sleeper.exe\n");
-                    Assert.Equal(0, Run(MakePatch(true, ini), "--install", Instance, "--nogui"));
+                    Assert.Equal(0, Run(MakePatch(true, "<Locks />", ini), "--install", Instance, "--nogui"));
                     Assert.True(sleep.WaitForExit(10000), "p5sleeper still runs");
                 }
                 finally { if (!sleep.HasExited) sleep.Kill(); }
+        }
+
+        [Fact] // P2, H13: a lock on the instance's installed product Core blocks it; one on another product does not
+        public void LockOfAnInstalledProductBlocksTheInstance()
+        {
+            Func<string, string> locks = product => "<Locks><Lock Level=\"Product\" Action=\"Installed\" UniqueName=\"" + product + "\" SetupGuid=\"" +
+                MainCode.Trim('{', '}') + "\" Version=\"1.0\" Message=\"" + product + " is installed: remove it first.\" /></Locks>";
+            Assert.Equal(2, Run(MakePatch(true, locks("Core")), "--install", Instance, "--nogui", "--noreboot"));
+            Assert.Contains("Core is installed: remove it first.", Log);
+            Assert.DoesNotContain("Patch=", Store(MainProduct));
+            Assert.Equal(0, Run(MakePatch(true, locks("Other")), "--install", Instance, "--nogui", "--noreboot"));
+            Assert.Contains("Patch=" + MainPatch, Store(MainProduct));
         }
 
         [Fact] // P6
