@@ -56,5 +56,20 @@ namespace Foundation.Tests
             f.RaiseEvent(null);
             Assert.Equal(3, changes);
         }
+
+        [Fact]
+        public void CacheForestRefreshesOnAChangeOfItsSource()
+        {
+            var kids = new Dictionary<string, string[]> { { "r", new[] { "x" } } };
+            var f = new FunctorBasedForest<string>(() => new[] { "r" }) { ChildNodesFunctor = n => kids.TryGetValue(n, out var c) ? c : new string[0] };
+            var cache = new CacheForest<string>(f);
+            int changes = 0;
+            cache.Changed += (s, e) => changes++;   // connecting clears the cache and tells so
+            Assert.Equal(new[] { "x" }, cache.Children("r").ToArray());
+            kids["r"] = new[] { "y" };
+            f.RaiseEvent(null);
+            Assert.Equal(new[] { "y" }, cache.Children("r").ToArray());
+            Assert.Equal(2, changes);
+        }
     }
 }

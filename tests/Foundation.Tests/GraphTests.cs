@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using torneTec.Common.Foundation.BasicDataStructures.BackForthManipulator;
+using torneTec.Common.Foundation.BasicDataStructures.Containers;
 using torneTec.Common.Foundation.BasicDataStructures.DirectedGraph;
 using torneTec.Common.Foundation.GraphAlgorithms;
 using Xunit;
@@ -57,6 +59,39 @@ namespace Foundation.Tests
                 (dG, e, from, to) => edges.Add(from + "-" + to));
             expand.Apply(Graph(true), new[] { "a" }, 0);
             Assert.Equal(new[] { "b2-c2", "c2-b2", "b1-c2", "a0-b1" }, edges);
+        }
+
+        [Fact]
+        public void SimpleDirectedGraphKeepsItsEndSetsWhenArcsAndNodesGo()
+        {
+            // a -> b -> c, a -> c and a lone d
+            var g = new SimpleDirectedGraph<string>();
+            g.AddArc("a", "b");
+            g.AddArc("b", "c");
+            g.AddArc("a", "c");
+            g.AddNode("d");
+            g.RemoveArc("b", "c");
+            Assert.Equal("b,c,d", string.Join(",", g.NoSuccessorSet.OrderBy(n => n)));
+            g.BeginTransaction(true);
+            g.RemoveNode("a");
+            var undo = g.EndTransaction();
+            Assert.Empty(g.GetPredecessors("b"));
+            Assert.Equal("b,c,d", string.Join(",", g.NoPredecessorSet.OrderBy(n => n)));
+            undo.Undo();
+            Assert.Equal("a,d", string.Join(",", g.NoPredecessorSet.OrderBy(n => n)));
+            Assert.Equal("b,c,d", string.Join(",", g.NoSuccessorSet.OrderBy(n => n)));
+        }
+
+        [Theory]
+        [InlineData(5, false, true)]
+        [InlineData(4, false, false)]
+        [InlineData(5, true, true)]   // job 2 taking 4 leaves no room for job 3, taking 2 does
+        public void MapToResourcesTellsWhetherTheJobsFit(int capacity, bool twoWays, bool fits)
+        {
+            // Job j takes j of the capacity, with twoWays first tried as 2 * j.
+            var take = new SimpleBackForthManipulator<int, int>((r, c) => r - c);
+            Assert.Equal(fits, new MapToResources<int, int>().Apply(new[] { 2, 3 }, 0, capacity,
+                (r, j) => (twoWays ? new[] { 2 * j, j } : new[] { j }).Where(c => c <= r), take));
         }
     }
 }

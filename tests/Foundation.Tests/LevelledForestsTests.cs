@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using torneTec.Common.Foundation.BasicDataStructureInterfaces;
+using torneTec.Common.Foundation.BasicDataStructures.Containers;
 using torneTec.Common.Foundation.BasicDataStructures.Enumerable;
 using torneTec.Common.Foundation.BasicDataStructures.Forest;
 using torneTec.Common.Foundation.BasicDataStructures.LevelledForest;
+using torneTec.Common.Foundation.BasicDataStructures.Property;
 using torneTec.Common.Foundation.BasicDataStructures.SignalChain;
 using torneTec.Common.Foundation.FundamentalTypes;
 using Xunit;
@@ -44,6 +46,33 @@ namespace Foundation.Tests
             Assert.True(seen[1].LevelledChildrenChanged.Apply(new Pair<int, string>(3, "b")));
         }
 
+        [Fact]
+        public void PropertyLevelledForestsGroupThePoolByTheirProperties()
+        {
+            var pool = new Set<string>();
+            pool.Add(new[] { "apple", "avocado", "banana" });
+            var kind = SimpleProperty2<string, string>.CreateSimpleStorage();
+            foreach (var s in new[] { "apple", "avocado", "banana", "cherry" })
+                kind.SetterFunction.Apply(new Pair<string, string>(s, s.Substring(0, 1)));
+            var forests = new PropertyLevelledForestBase<string, string>[] { new PropertyLevelledForest<string, string>(), new PropertyLevelledForestReconverge<string, string>() };
+            int changes = 0;
+            System.Func<string> tops = () => string.Join(";", forests.Select(f => string.Join(",", f.TopNodes.OrderBy(n => n))));
+            foreach (var f in forests)
+            {
+                f.ObjectPool = pool;
+                f.AddProperty(kind);
+                f.Changed += (s, e) => changes++;
+            }
+            Assert.Equal("a,b;a,b", tops());
+            pool.Add("cherry");
+            pool.RaiseEvent(null);
+            Assert.Equal("a,b,c;a,b,c", tops());
+            Assert.Equal(new[] { "apple", "avocado" }, forests[1].Children(0, "a").OrderBy(n => n));
+            kind.SetterFunction.Apply(new Pair<string, string>("banana", "a"));
+            Assert.Equal("a,c;a,c", tops());
+            Assert.Equal(4, changes);
+        }
+
         // Block B with left pin p (connected by c to q) and right pin q.
         static ForestBasedSignalChain<string> Chain(out FunctorBasedForest<string> column)
         {
@@ -66,6 +95,8 @@ namespace Foundation.Tests
             var cache = new CacheSignalChain<string>(chain);
             var events = new List<SignalChainChangedEventArgs<string>>();
             cache.Changed += (s, e) => events.Add(e);
+            int delayed = 0;
+            new DelayedSignalChain<string>(chain).Changed += (s, e) => delayed++;
             Assert.Equal(1, cache.NumberOfColumns);
             Assert.Equal(new[] { "p" }, cache.LeftPinsOfBlock("B").TopNodes.ToArray());
             column.RaiseEvent(null);
@@ -74,6 +105,7 @@ namespace Foundation.Tests
             Assert.Equal(2, events.Count);
             Assert.Equal(2, cache.NumberOfColumns);   // the change cleared the cache
             Assert.Equal(new[] { "C" }, cache.BlocksOfColumn(1).ToArray());
+            Assert.Equal(2, delayed);
         }
     }
 }

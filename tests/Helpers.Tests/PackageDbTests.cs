@@ -60,6 +60,15 @@ namespace Helpers.Tests
             Assert.Contains("Common>Base", loops);
         }
 
+        [Fact] // D1
+        public void ChildDescriptionIsCheckedNotTheParents()
+        {
+            BuildTree(out Package top, out Package driver, out _);
+            driver.UIDescription = null;
+            Assert.Equal("tool", driver.NewChildPackage("Tool", false, true, false, "Tool", "tool", null, Guid.NewGuid(), null, null, null, null, null).UIDescription);
+            Assert.Throws<ArgumentNullException>(() => top.NewChildPackage("Bare", false, true, false, "Bare", null, null, Guid.NewGuid(), null, null, null, null, null));
+        }
+
         [Fact] // D2
         public void XmlSavedAndLoadedAsFileGzipAndArchiveAndValidated()
         {

@@ -389,7 +389,7 @@ namespace torneTec.SetupGen.PackageDB
             {
                 throw new ArgumentException("uiName must not be an empty string.", "name");
             }           
-            if (UIDescription == null)
+            if (uiDescription == null)
             {
                 throw new ArgumentNullException("uiDescription", "uiDescription must not be null");
             }

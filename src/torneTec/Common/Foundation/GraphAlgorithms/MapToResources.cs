@@ -55,9 +55,8 @@ namespace torneTec.Common.Foundation.GraphAlgorithms
       // get next element
       if (currentElemIndex >= elems.Count)
       { // no further elements!
-        // An empty element list, or an index at or past the end, reports false, so the deepest
-        // call of every chain returns false.
-        return false;
+        // all elements have been added to the resources
+        return true;
       }
       // create alternatives
       IEnumerable<Change> changes = finder.Invoke(resources, elems[currentElemIndex]);
@@ -70,12 +69,12 @@ namespace torneTec.Common.Foundation.GraphAlgorithms
         bool success = Apply(elems, currentElemIndex + 1, ir, finder, manipulator);
         // go back, i.e. restore improved situation: restore the used resources 
         resources = manipulator.Revert(ir, resources, c);
-        // if the next element could'nt be handled return current state as overhanded by previous call
-        if (!success)
-          return false;
+        // if the next elements could be handled, a solution is found; else try the next alternative
+        if (success)
+          return true;
       }
-      // all elements could be processed and no further resources are needed to allocate them
-      return true;
+      // no alternative of this element fits the resources
+      return false;
     }
 
   }

@@ -393,11 +393,13 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers
             {
                 return false;
             }
-            // remove all arcs to this node
-            foreach (T v in m_Successors[node])
+            // remove all arcs from and to this node (copies, as RemoveArc changes the sets)
+            foreach (T v in new List<T>(m_Successors[node]))
             {
-                // The loop iterates over successors but passes each one as pred with node as succ,
-                // which is the reverse of the arc's direction.
+                this.RemoveArc(node, v);
+            }
+            foreach (T v in new List<T>(m_Predecessors[node]))
+            {
                 this.RemoveArc(v, node);
             }
             // remove from the predecessors & successors lists
@@ -479,9 +481,9 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers
             // handle predecessors
             Set<T> preds = m_Predecessors[succ];
             preds.Remove(pred);
-            // When the last predecessor goes, the change is recorded as re-adding succ to the
-            // no-predecessor set. This method itself does not change m_NoPredecessorSet.
-            if ((m_RecordChanges != null) && (preds.Count == 0))
+            // When the last predecessor goes, succ joins the no-predecessor set and the change is
+            // recorded.
+            if ((preds.Count == 0) && m_NoPredecessorSet.AddHelper(succ) && (m_RecordChanges != null))
             {
                 m_RecordChanges.Add(new RecordChangesImpl.ChangeSetMembers(
                     m_NoPredecessorSet, succ, true));
@@ -489,8 +491,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers
             // handle successors
             Set<T> succs = m_Successors[pred];
             succs.Remove(succ);
-            // Same for pred when its last successor goes, recorded against the no-successor set.
-            if ((m_RecordChanges != null) && (succs.Count == 0))
+            // Same for pred when its last successor goes, with the no-successor set.
+            if ((succs.Count == 0) && m_NoSuccessorSet.AddHelper(pred) && (m_RecordChanges != null))
             {
                 m_RecordChanges.Add(new RecordChangesImpl.ChangeSetMembers(
                     m_NoSuccessorSet, pred, true));

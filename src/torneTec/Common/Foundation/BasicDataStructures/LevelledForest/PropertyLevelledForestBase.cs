@@ -66,6 +66,19 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest {
 		}
 
 		/// <summary>
+		/// Adds the property of the next level; its changes are passed on for that level.
+		/// </summary>
+		public void AddProperty(IProperty<T, R> prop) {
+			int level = m_Properties.Count;
+			VoidFunctor<object, PropertyChangedEventArgs<T, R>> handler = (t, eA) => PropertyChanged(t, eA, level);
+			DisposableBase.IncrementRefCounter(prop);
+			m_Properties.Add(prop);
+			m_PropertyEventHandler.Add(handler);
+			prop.Changed += handler;
+			InvalidateCache();
+		}
+
+		/// <summary>
 		/// Null arguments to ReadSetChanged mean that anything may have changed.
 		/// </summary>
 		protected virtual void InvalidateCache() {
@@ -83,6 +96,14 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest {
 		public IReadSet<T> ObjectPool {
 			get {
 				return m_ReadSet;
+			}
+			set {
+				if (m_ReadSet != null)
+					m_ReadSet.Changed -= ReadSetChanged;
+				DisposableBase.ReplaceAndReferenceCount(ref m_ReadSet, value);
+				if (m_ReadSet != null)
+					m_ReadSet.Changed += ReadSetChanged;
+				InvalidateCache();
 			}
 		}
 

@@ -570,10 +570,11 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
 		{
 			m_Cached = cached;
 			m_Children = new ExtendedDictionary<T, List<T>>(eC);
-			// Connecting or disconnecting a change listener clears the cache, because the cache
-			// could have gone stale while nobody was listening for changes.
-			this.ChangedWrapper.ConnectFunctor = delegate { this.EventHandler(null, null); };
-			this.ChangedWrapper.UnConnectFunctor = delegate { this.EventHandler(null, null); };
+			// While someone listens, the changes of the cached forest clear the cache and are
+			// passed on. Connecting or disconnecting clears it too, as it could have gone stale
+			// while nobody was listening for changes.
+			this.ChangedWrapper.ConnectFunctor = delegate { this.EventHandler(null, null); m_Cached.Changed += EventHandler; };
+			this.ChangedWrapper.UnConnectFunctor = delegate { m_Cached.Changed -= EventHandler; this.EventHandler(null, null); };
 		}
 
 		public override IEnumerable<T> TopNodes

@@ -162,13 +162,14 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SignalChain
     public DelayedSignalChain(ISignalChain<T> sC)
     {
       m_SignalChain = sC;
-      // The event wrapper is given connect and unconnect hooks that do nothing, so subscribing
-      // never reaches the wrapped chain.
+      // Forwards the wrapped chain's Changed event only while someone is connected.
       m_Changed.ConnectFunctor = delegate(object a)
       {
+        m_SignalChain.Changed += RaiseEvent;
       };
       m_Changed.UnConnectFunctor = delegate(object a)
       {
+        m_SignalChain.Changed -= RaiseEvent;
       };
     }
     public int NumberOfColumns
