@@ -111,5 +111,13 @@ namespace DevExpress.Printing.Tests
             Assert.Equal(ListChangedType.ItemChanged, received[2].StandartArgs.ListChangedType);
             Assert.Equal(2, received[2].StandartArgs.NewIndex);
         }
+
+        [Fact]
+        public void DataDescriptionsAreReadFromTheEmbeddedSet()
+        {
+            Type type = typeof(SortState).Assembly.GetType("DevExpress.Data.DevExpressDataLocalizedDescriptionAttribute");
+            // the set holds no key, as no fragment names one: an absent key describes as null
+            Assert.Null(((DescriptionAttribute)Activator.CreateInstance(type, "RealTimeQueue")).Description);
+        }
     }
 }

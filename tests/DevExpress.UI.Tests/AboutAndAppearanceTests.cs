@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.Utils.About;
+using DevExpress.Utils.Frames;
 using Xunit;
 
 namespace DevExpress.UI.Tests {
@@ -24,6 +25,15 @@ namespace DevExpress.UI.Tests {
 			int open = Application.OpenForms.Count;
 			AboutProducts.ShowStatic();
 			Assert.Equal(open, Application.OpenForms.Count);
+		}
+		[Fact]
+		public void AboutWithoutItsArtShowsTheTextInFull() {
+			using(AboutForm form = new AboutForm(new ProductInfo("", typeof(AboutTests), ProductKind.XtraEditors)))
+			using(Graphics g = form.CreateGraphics()) {
+				LabelInfo label = (LabelInfo)form.Controls[0];
+				Assert.True(form.ClientRectangle.Contains(label.Bounds));
+				Assert.All(label.Texts, t => Assert.True(g.MeasureString(t.Text, label.Font).Width <= label.Width));
+			}
 		}
 	}
 

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
+using DevExpress.Utils.CodedUISupport;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -84,6 +85,44 @@ namespace DevExpress.UI.Tests {
 			target.RaiseTooltipShowing(args);
 			Assert.Equal("custom", args.TitleText);
 			Assert.Equal(6, target.ThemeColors.RowCount);
+		}
+		[Fact]
+		public void ColorEditReportsEachNewColor() {
+			using(ColorEdit edit = new ColorEdit()) {
+				int changed = 0;
+				edit.ColorChanged += (s, e) => changed++;
+				edit.Color = Color.Red;
+				edit.EditValue = Color.Blue;
+				edit.EditValue = "Green";
+				edit.Color = Color.Green;
+				Assert.Equal(3, changed);
+			}
+		}
+		[Fact]
+		public void CodedUIIdentifiesTheCheckedListBox() {
+			using(CheckedListBoxControl list = new CheckedListBoxControl()) {
+				object[] args = { Message.Create(IntPtr.Zero, CodedUIUtils.WM_IdentifyControl, IntPtr.Zero, IntPtr.Zero), list };
+				typeof(ColorEdit).Assembly.GetType("DevExpress.XtraEditors.CodedUISupport.CodedUIMessagesHandler").GetMethod("ProcessMessage").Invoke(null, args);
+				Assert.Equal(DXControlsSupported.CheckedListBoxControl, (DXControlsSupported)(int)((Message)args[0]).Result);
+			}
+		}
+		[Fact]
+		public void PictureEditKeepsItsSizeSoOnlyAnOversizedImageGetsBars() {
+			using(Form form = new Form())
+			using(PictureEdit edit = new PictureEdit() { Size = new Size(200, 150), Parent = form }) {
+				form.Show();
+				Assert.Equal(new Size(200, 150), edit.Size);
+				edit.Properties.ShowScrollBars = true;
+				Type type = typeof(PictureEdit).Assembly.GetType("DevExpress.XtraEditors.PictureEditScrollers");
+				object scrollers = Activator.CreateInstance(type, edit);
+				Func<Bitmap, string> bars = image => {
+					edit.Image = image;
+					type.GetMethod("ForceDisplayScrollBars").Invoke(scrollers, null);
+					return ((int)type.GetProperty("HScrollBarPosition").GetValue(scrollers) < 0 ? "" : "H") + ((int)type.GetProperty("VScrollBarPosition").GetValue(scrollers) < 0 ? "" : "V");
+				};
+				Assert.Equal("", bars(new Bitmap(100, 80)));
+				Assert.Equal("V", bars(new Bitmap(100, 400)));
+			}
 		}
 		[Fact]
 		public void CalendarKeysMoveTheDateWithinTheRange() {

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraBars.Alerter;
@@ -34,6 +35,18 @@ namespace DevExpress.UI.Tests {
 			manager.CloseForm();
 			Assert.True(ProbeSplash.Last.IsDisposed);
 			Assert.False(manager.IsSplashFormVisible);
+		}
+		[Fact]
+		public void SplashScreenClosedOnItsParentsThreadIsClosedAtOnce() {
+			using(Form parent = new Form()) {
+				parent.Show();
+				SplashScreenManager manager = new SplashScreenManager(parent, typeof(ProbeSplash));
+				manager.ShowForm();
+				Stopwatch watch = Stopwatch.StartNew();
+				manager.CloseForm();
+				Assert.True(watch.ElapsedMilliseconds < 2000);
+				Assert.True(ProbeSplash.Last.IsDisposed);
+			}
 		}
 		[Fact]
 		public void ProgressPanelIsAsTallAsItsImageOrText() {

@@ -194,14 +194,11 @@ namespace DevExpress.XtraPrinting.Native {
 		protected IList bricks;
 		protected int fIndex;
 		readonly PointF offset;
-		readonly RectangleF clipRect;
 		public BrickIterator(IList bricks, PointF offset, RectangleF clipRect) {
 			this.bricks = bricks;
 			this.offset = offset;
-			this.clipRect = clipRect;
 			fIndex = -1;
 		}
-		public RectangleF ClipRect { get { return clipRect; } }
 		public BrickBase CurrentBrick { get { return (BrickBase)bricks[fIndex]; } }
 		public RectangleF CurrentBrickRectangle {
 			get {

@@ -22,7 +22,6 @@ namespace DevExpress.XtraBars.Alerter {
 		public Image Image { get; set; }
 		public string GetCaption() { return Caption ?? string.Empty; }
 	}
-	public enum AlertButtonStyle { Button, CheckButton }
 	public class AlertButton {
 		public AlertButton(Image image) { Image = image; }
 		public Image Image { get; set; }

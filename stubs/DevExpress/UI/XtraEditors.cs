@@ -489,7 +489,7 @@ namespace DevExpress.XtraEditors.Repository {
 		public AppearanceObject Appearance { get { return appearance; } }
 		internal event EventHandler PropertiesChanged;
 		public event EventHandler EditValueChanged { add { Events.AddHandler(editValueChanged, value); } remove { Events.RemoveHandler(editValueChanged, value); } }
-		protected internal void RaiseEditValueChanged(EventArgs e) {
+		protected internal virtual void RaiseEditValueChanged(EventArgs e) {
 			EventHandler h = (EventHandler)Events[editValueChanged];
 			if(h != null) h(GetEventSender(), e);
 		}
@@ -618,6 +618,7 @@ namespace DevExpress.XtraEditors.Repository {
 			EventHandler h = (EventHandler)Events[colorChanged];
 			if(h != null) h(GetEventSender(), e);
 		}
+		protected internal override void RaiseEditValueChanged(EventArgs e) { base.RaiseEditValueChanged(e); RaiseColorChanged(e); }
 		/// <summary>A Color as is; an ARGB integer; a name or "#RRGGBB"/"R,G,B" text; anything else Empty.</summary>
 		public virtual Color ConvertToColor(object value) {
 			if(value is Color) return (Color)value;
@@ -720,6 +721,7 @@ namespace DevExpress.XtraEditors.Repository {
 		ContentAlignment pictureAlignment = ContentAlignment.MiddleCenter;
 		Padding padding;
 		PictureSizeMode sizeMode = PictureSizeMode.Clip;
+		public RepositoryItemPictureEdit() { AutoHeight = false; }
 		public override string EditorTypeName { get { return "PictureEdit"; } }
 		public bool AllowScrollViaMouseDrag { get { return allowScrollViaMouseDrag; } set { Set(ref allowScrollViaMouseDrag, value); } }
 		public bool AllowSubMenu { get { return allowSubMenu; } set { Set(ref allowSubMenu, value); } }

@@ -118,7 +118,6 @@ namespace DevExpress.XtraEditors.ViewInfo {
 		public BorderStyles BorderStyle { get { return ownerEdit == null ? BorderStyles.Default : ownerEdit.BorderStyle; } }
 		public AppearanceObject PaintAppearance { get { return paintAppearance; } }
 		public Rectangle ContentRect { get { return fContentRect; } }
-		public Rectangle FocusRect { get { return fFocusRect; } }
 		public Rectangle ErrorIconBounds { get; protected set; }
 		public ObjectState State { get; protected set; }
 		public EditHitInfo PressedInfo { get; set; }

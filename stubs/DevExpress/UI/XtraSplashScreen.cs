@@ -115,8 +115,13 @@ namespace DevExpress.XtraSplashScreen {
 		public void CloseForm() {
 			SplashFormBase form = Form;
 			if(form != null && form.IsHandleCreated && !form.IsDisposed)
-				form.Invoke(new ScreenAction(form.Close));
-			if(thread != null && thread != Thread.CurrentThread) thread.Join(5000);
+				form.BeginInvoke(new ScreenAction(form.Close));
+			if(thread == null || thread == Thread.CurrentThread) return;
+			Control parent = manager.Properties.ParentForm;
+			// Closing activates the parent on the parent's thread: when that is this thread, it keeps its messages going.
+			if(parent != null && parent.IsHandleCreated && !parent.InvokeRequired)
+				while(!thread.Join(10)) Application.DoEvents();
+			else thread.Join(5000);
 		}
 		public void Dispose() { Dispose(true); }
 		protected virtual void Dispose(bool disposing) { }

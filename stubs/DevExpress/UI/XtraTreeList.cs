@@ -5,12 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Drawing;
 using DevExpress.Utils;
-using DevExpress.Utils.Drawing;
-using DevExpress.XtraEditors.Repository;
-using DevExpress.XtraTreeList.Columns;
-using DevExpress.XtraTreeList.Nodes;
 
 namespace DevExpress.XtraTreeList {
 	public partial class TreeList {
@@ -83,7 +78,6 @@ namespace DevExpress.XtraTreeList {
 	public enum LineStyle { None }
 	public enum ShowButtonModeEnum { Default }
 	public enum TreeListDragNodesMode { Default }
-	public enum NodeChangeTypeEnum { None }
 	public class TreeListOptionsView : BaseOptions { }
 	public class TreeListOptionsSelection : BaseOptions { }
 	public class TreeListOptionsBehavior : BaseOptions { }
@@ -95,99 +89,26 @@ namespace DevExpress.XtraTreeList {
 	public class TreeListMultiSelection { }
 	public class TreeListCustomizationForm : System.Windows.Forms.Form { }
 
-	public class NodeEventArgs : EventArgs {
-		public NodeEventArgs(TreeListNode node) { Node = node; }
-		public TreeListNode Node { get; private set; }
-	}
-	public class CancelNodeEventArgs : NodeEventArgs {
-		public CancelNodeEventArgs(TreeListNode node) : base(node) { CanChange = true; }
-		public bool CanChange { get; set; }
-	}
-	public class NodeChangedEventArgs : NodeEventArgs {
-		public NodeChangedEventArgs(TreeListNode node, NodeChangeTypeEnum changeType) : base(node) { ChangeType = changeType; }
-		public NodeChangeTypeEnum ChangeType { get; private set; }
-	}
-	public class FocusedNodeChangedEventArgs : NodeEventArgs {
-		public FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) : base(node) { OldNode = oldNode; }
-		public TreeListNode OldNode { get; private set; }
-	}
-	public class ColumnChangedEventArgs : EventArgs {
-		public ColumnChangedEventArgs(TreeListColumn column) { Column = column; }
-		public TreeListColumn Column { get; private set; }
-	}
-	public class FocusedColumnChangedEventArgs : ColumnChangedEventArgs {
-		public FocusedColumnChangedEventArgs(TreeListColumn oldColumn, TreeListColumn column) : base(column) { OldColumn = oldColumn; }
-		public TreeListColumn OldColumn { get; private set; }
-	}
-	public class GetSelectImageEventArgs : NodeEventArgs {
-		public GetSelectImageEventArgs(TreeListNode node, int imageIndex) : base(node) { NodeImageIndex = imageIndex; }
-		public int NodeImageIndex { get; set; }
-	}
-	public class NodeClickEventArgs : NodeEventArgs {
-		public NodeClickEventArgs(TreeListNode node, Point point) : base(node) { Point = point; }
-		public Point Point { get; private set; }
-	}
-	public class GetPreviewTextEventArgs : NodeEventArgs {
-		public GetPreviewTextEventArgs(TreeListNode node, string text) : base(node) { PreviewText = text; }
-		public string PreviewText { get; set; }
-	}
-	public class NodeHeightEventArgs : NodeEventArgs {
-		public NodeHeightEventArgs(TreeListNode node, int height) : base(node) { NodeHeight = height; }
-		public int NodeHeight { get; set; }
-	}
-	public class GetCustomSummaryValueEventArgs : NodeEventArgs {
-		public GetCustomSummaryValueEventArgs(TreeListNode node, TreeListColumn column) : base(node) { Column = column; }
-		public TreeListColumn Column { get; private set; }
-		public object CustomValue { get; set; }
-	}
-	public class CreateCustomNodeEventArgs : EventArgs {
-		public CreateCustomNodeEventArgs(int nodeID, TreeListNodes owner, object tag) { NodeID = nodeID; Owner = owner; Tag = tag; }
-		public int NodeID { get; private set; }
-		public TreeListNodes Owner { get; private set; }
-		public object Tag { get; private set; }
-		public TreeListNode Node { get; set; }
-	}
-	public class GetCustomNodeCellEditEventArgs : NodeEventArgs {
-		public GetCustomNodeCellEditEventArgs(TreeListNode node, TreeListColumn column, RepositoryItem item) : base(node) { Column = column; RepositoryItem = item; }
-		public TreeListColumn Column { get; private set; }
-		public RepositoryItem RepositoryItem { get; set; }
-	}
-	public class GetCustomNodeCellStyleEventArgs : NodeEventArgs {
-		public GetCustomNodeCellStyleEventArgs(TreeListNode node, TreeListColumn column, AppearanceObject appearance) : base(node) { Column = column; Appearance = appearance; }
-		public TreeListColumn Column { get; private set; }
-		public AppearanceObject Appearance { get; private set; }
-	}
-	public class GetNodeDisplayValueEventArgs : NodeEventArgs {
-		public GetNodeDisplayValueEventArgs(TreeListNode node, TreeListColumn column, object value) : base(node) { Column = column; Value = value; }
-		public TreeListColumn Column { get; private set; }
-		public object Value { get; set; }
-	}
-	public class CompareNodeValuesEventArgs : EventArgs {
-		public CompareNodeValuesEventArgs(TreeListNode node1, TreeListNode node2, TreeListColumn column) { Node1 = node1; Node2 = node2; Column = column; }
-		public TreeListNode Node1 { get; private set; }
-		public TreeListNode Node2 { get; private set; }
-		public TreeListColumn Column { get; private set; }
-		public int Result { get; set; }
-	}
-	public class InvalidNodeExceptionEventArgs : NodeEventArgs {
-		public InvalidNodeExceptionEventArgs(TreeListNode node, Exception exception) : base(node) { Exception = exception; }
-		public Exception Exception { get; private set; }
-	}
-	public class ValidateNodeEventArgs : NodeEventArgs {
-		public ValidateNodeEventArgs(TreeListNode node) : base(node) { Valid = true; }
-		public bool Valid { get; set; }
-		public string ErrorText { get; set; }
-	}
-	public class DragNodeImageIndexEventArgs : NodeEventArgs {
-		public DragNodeImageIndexEventArgs(TreeListNode node, int imageIndex) : base(node) { ImageIndex = imageIndex; }
-		public int ImageIndex { get; set; }
-	}
-	public class CustomDrawEventArgs : EventArgs {
-		public CustomDrawEventArgs(GraphicsCache cache, Rectangle bounds) { Cache = cache; Bounds = bounds; }
-		public GraphicsCache Cache { get; private set; }
-		public Rectangle Bounds { get; private set; }
-		public bool Handled { get; set; }
-	}
+	public class NodeEventArgs : EventArgs { }
+	public class CancelNodeEventArgs : NodeEventArgs { }
+	public class NodeChangedEventArgs : NodeEventArgs { }
+	public class FocusedNodeChangedEventArgs : NodeEventArgs { }
+	public class ColumnChangedEventArgs : EventArgs { }
+	public class FocusedColumnChangedEventArgs : ColumnChangedEventArgs { }
+	public class GetSelectImageEventArgs : NodeEventArgs { }
+	public class NodeClickEventArgs : NodeEventArgs { }
+	public class GetPreviewTextEventArgs : NodeEventArgs { }
+	public class NodeHeightEventArgs : NodeEventArgs { }
+	public class GetCustomSummaryValueEventArgs : NodeEventArgs { }
+	public class CreateCustomNodeEventArgs : EventArgs { }
+	public class GetCustomNodeCellEditEventArgs : NodeEventArgs { }
+	public class GetCustomNodeCellStyleEventArgs : NodeEventArgs { }
+	public class GetNodeDisplayValueEventArgs : NodeEventArgs { }
+	public class CompareNodeValuesEventArgs : EventArgs { }
+	public class InvalidNodeExceptionEventArgs : NodeEventArgs { }
+	public class ValidateNodeEventArgs : NodeEventArgs { }
+	public class DragNodeImageIndexEventArgs : NodeEventArgs { }
+	public class CustomDrawEventArgs : EventArgs { }
 	public delegate void BeforeCollapseEventHandler(object sender, CancelNodeEventArgs e);
 	public delegate void BeforeDragNodeEventHandler(object sender, CancelNodeEventArgs e);
 	public delegate void BeforeExpandEventHandler(object sender, CancelNodeEventArgs e);

@@ -110,7 +110,7 @@ namespace DevExpress.XtraEditors
 {
     using DevExpress.XtraEditors.Controls;
 
-    public class CheckedListBoxControl : Control, ISupportInitialize
+    public class CheckedListBoxControl : BaseListBoxControl, ISupportInitialize
     {
         internal readonly CheckedListBox List = new CheckedListBox();
         internal bool Filling;
