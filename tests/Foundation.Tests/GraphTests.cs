@@ -72,9 +72,12 @@ namespace Foundation.Tests
             g.AddNode("d");
             g.RemoveArc("b", "c");
             Assert.Equal("b,c,d", string.Join(",", g.NoSuccessorSet.OrderBy(n => n)));
+            int changes = 0;
+            g.Changed += (s, e) => changes++;
             g.BeginTransaction(true);
             g.RemoveNode("a");
             var undo = g.EndTransaction();
+            Assert.Equal(1, changes);
             Assert.Empty(g.GetPredecessors("b"));
             Assert.Equal("b,c,d", string.Join(",", g.NoPredecessorSet.OrderBy(n => n)));
             undo.Undo();

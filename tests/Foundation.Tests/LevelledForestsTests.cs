@@ -67,10 +67,13 @@ namespace Foundation.Tests
             pool.Add("cherry");
             pool.RaiseEvent(null);
             Assert.Equal("a,b,c;a,b,c", tops());
-            Assert.Equal(new[] { "apple", "avocado" }, forests[1].Children(0, "a").OrderBy(n => n));
             kind.SetterFunction.Apply(new Pair<string, string>("banana", "a"));
             Assert.Equal("a,c;a,c", tops());
             Assert.Equal(4, changes);
+            foreach (var f in forests)
+                Assert.Equal(new[] { "apple", "avocado", "banana" }, f.Children(0, "a").OrderBy(n => n));
+            kind.SetterFunction.Apply(new Pair<string, string>("banana", "b"));
+            Assert.Equal("a,b,c;a,b,c", tops());
         }
 
         // Block B with left pin p (connected by c to q) and right pin q.

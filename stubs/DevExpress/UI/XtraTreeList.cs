@@ -149,12 +149,12 @@ namespace DevExpress.XtraTreeList {
 }
 
 namespace DevExpress.XtraTreeList.Columns {
-	public class TreeListColumn { public string FieldName { get; set; } }
+	public class TreeListColumn { }
 	public class TreeListColumnCollection : List<TreeListColumn> { }
 	public class VisibleColumnsList : List<TreeListColumn> { }
 }
 namespace DevExpress.XtraTreeList.Nodes {
-	public class TreeListNode { public int Id { get; set; } }
+	public class TreeListNode { }
 	public class TreeListNodes : List<TreeListNode> { }
 	public class TreeListAutoFilterNode : TreeListNode { }
 }

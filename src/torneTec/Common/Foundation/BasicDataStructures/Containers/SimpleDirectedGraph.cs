@@ -510,6 +510,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers
         /// <param name="eA">the event wrapper</param>
         public void RaiseEvent(SimpleDirectedGraphChangedEventArgs<T> eA)
         {
+            ChangedWrapper.RaiseEvent(this, eA);
         }
 
         /// <summary>
@@ -532,7 +533,6 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers
         /// <returns>An IUndo implementation to support Undo/Redo</returns>
         public IUndo EndTransaction()
         {
-            // RaiseEvent is empty, so no Changed notification is sent.
             RaiseEvent(null);
             // Returns null when the transaction was begun without undo. Recording stops after this
             // call.
@@ -625,8 +625,6 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers
         /// <exclude/>
         public event VoidFunctor<ISimpleDirectedGraph<T>, SimpleDirectedGraphChangedEventArgs<T>> Changed
         {
-            // ChangedWrapper is never assigned here, so subscribing throws a
-            // NullReferenceException unless it is set from outside.
             add { ChangedWrapper.Event += value; }
             remove { ChangedWrapper.Event -= value; }
         }

@@ -33,6 +33,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest
             m_ParentChildCache = new List<ExtendedDictionary<T, Pair<Set<T>, Set<T>>>>();
             m_EqualityComparers = new ExtendedDictionary<int, IEqualityComparer<T>>();
             DisposeEvent += PropertyLevelledForestDisposeEvent;
+            ChildConverter = null;
         }
 
         public Functor<T, R, T> ChildConverter {

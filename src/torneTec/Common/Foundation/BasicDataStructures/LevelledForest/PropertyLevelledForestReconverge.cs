@@ -70,8 +70,9 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest
         }
         
         protected override void PropertyChanged(object t1, PropertyChangedEventArgs<T, R> t2, int level) {
-            // Nothing is cached at this level yet, so there is nothing to drop.
-            if (m_ParentChildCache.Count - 1 < level) {
+            // Nothing is cached at this level yet, so there is nothing to drop; level 0 still
+            // clears the cached top nodes.
+            if (level > 0 && m_ParentChildCache.Count - 1 < level) {
                 return;
             }
 
