@@ -493,30 +493,40 @@ static int32_t read_values(void *hKey, char *file, char **xml)
     return *xml == NULL ? ERROR_FILE_NOT_FOUND : ERROR_SUCCESS;
 }
 
-int32_t RegQueryValueExW(void *hKey, const WCHAR *lpValueName, void *lpReserved, uint32_t *lpType, uint8_t *lpData, uint32_t *lpcbData)
+/* Reads the key's values and finds the one named lpValueName; on success v and *xml stay for the caller to free. */
+static int32_t find_value(void *hKey, const WCHAR *lpValueName, char *file, char **xml, struct value *v)
 {
-    int err;
-    char file[4200], *xml, *name;
+    char *name;
     const char *pos;
-    struct value v;
-    int32_t result = ERROR_FILE_NOT_FOUND;
-    if ((err = read_values(hKey, file, &xml))) return err;
+    int32_t result = read_values(hKey, file, xml);
+    if (result) return result;
+    result = ERROR_FILE_NOT_FOUND;
     name = wide_to_utf8(lpValueName, 0);
-    pos = xml;
-    while (result == ERROR_FILE_NOT_FOUND && next_value(&pos, &v)) {
-        if (!strcasecmp(v.name, name)) {
-            uint32_t type, size;
-            uint8_t *data = value_data(&v, &type, &size);
-            if (lpType) *lpType = type;
-            result = ERROR_SUCCESS;
-            if (lpData != NULL && lpcbData != NULL && *lpcbData < size) result = ERROR_MORE_DATA;
-            else if (lpData != NULL) memcpy(lpData, data, size);
-            if (lpcbData) *lpcbData = size;
-            free(data);
-        }
-        free_value(&v);
+    pos = *xml;
+    while (result == ERROR_FILE_NOT_FOUND && next_value(&pos, v)) {
+        if (!strcasecmp(v->name, name)) result = ERROR_SUCCESS;
+        else free_value(v);
     }
     free(name);
+    if (result) free(*xml);
+    return result;
+}
+
+int32_t RegQueryValueExW(void *hKey, const WCHAR *lpValueName, void *lpReserved, uint32_t *lpType, uint8_t *lpData, uint32_t *lpcbData)
+{
+    char file[4200], *xml;
+    struct value v;
+    uint32_t type, size;
+    uint8_t *data;
+    int32_t result = find_value(hKey, lpValueName, file, &xml, &v);
+    if (result) return result;
+    data = value_data(&v, &type, &size);
+    if (lpType) *lpType = type;
+    if (lpData != NULL && lpcbData != NULL && *lpcbData < size) result = ERROR_MORE_DATA;
+    else if (lpData != NULL) memcpy(lpData, data, size);
+    if (lpcbData) *lpcbData = size;
+    free(data);
+    free_value(&v);
     free(xml);
     return result;
 }
@@ -637,29 +647,19 @@ int32_t RegDeleteTreeW(void *hKey, const WCHAR *lpSubKey)
 
 int32_t RegDeleteValueW(void *hKey, const WCHAR *lpValueName)
 {
-    int err;
-    char file[4200], *xml, *name;
-    const char *pos;
+    char file[4200], *xml;
     struct value v;
-    int32_t result = ERROR_FILE_NOT_FOUND;
-    if ((err = read_values(hKey, file, &xml))) return err;
-    name = wide_to_utf8(lpValueName, 0);
-    pos = xml;
-    while (result == ERROR_FILE_NOT_FOUND && next_value(&pos, &v)) {
-        if (!strcasecmp(v.name, name)) {
-            const char *end = v.end + (*v.end == '\n');
-            FILE *f = fopen(file, "wb");
-            if (f == NULL) result = ERROR_ACCESS_DENIED;
-            else {
-                fwrite(xml, 1, v.start - xml, f);
-                fputs(end, f);
-                fclose(f);
-                result = ERROR_SUCCESS;
-            }
-        }
-        free_value(&v);
+    FILE *f;
+    int32_t result = find_value(hKey, lpValueName, file, &xml, &v);
+    if (result) return result;
+    f = fopen(file, "wb");
+    if (f == NULL) result = ERROR_ACCESS_DENIED;
+    else {
+        fwrite(xml, 1, v.start - xml, f);
+        fputs(v.end + (*v.end == '\n'), f);
+        fclose(f);
     }
-    free(name);
+    free_value(&v);
     free(xml);
     return result;
 }
