@@ -560,6 +560,7 @@ namespace DevExpress.Data {
 
 			// The first reset is queued under SyncRoot, so its snapshot cannot interleave with a
 			// change raised on another thread.
+			if(source != null)
 			lock(source.SyncRoot) {
 				EnqueueOutputItem(new ResetCommand(new SortState(source)));
 			}
