@@ -167,7 +167,6 @@ namespace DevExpress.Serialization.Services {
 					// Names are cached per holder. Clearing the cache makes the next read use the
 					// new site name.
 					rh.ResetName();
-					return;
 				}
 			}
 		}
