@@ -22,7 +22,12 @@ namespace DevExpress.XtraWaitForm {
             // outside a paint pass.
             GraphicsInfo info = new GraphicsInfo();
             info.AddGraphics(null);
-            return TextUtils.GetStringSize(info.Graphics, value, font, format, maxWidth);
+            try {
+                return TextUtils.GetStringSize(info.Graphics, value, font, format, maxWidth);
+            }
+            finally {
+                info.ReleaseGraphics();
+            }
         }
         public new ProgressPanel OwnerControl { get { return base.OwnerControl as ProgressPanel; } }
     }
