@@ -33,10 +33,9 @@ namespace torneTec.Common.Foundation.BasicDataStructureInterfaces
                 // Non-IGenericObject values, including null, are never equal, not even to
                 // themselves.
                 if (paramX == null || paramY == null) return false;
-                // Uses == on object, so this is reference equality of the returned equality
-                // objects, not Equals. Values that are equal but distinct, or boxed, compare
-                // unequal.
-                return paramX.GetEqualityObject1(m_EqualName, m_AddArgs) == paramY.GetEqualityObject1(m_EqualName, m_AddArgs);
+                // Uses object.Equals on the returned equality objects, so values that are equal
+                // but distinct, or boxed, compare equal.
+                return object.Equals(paramX.GetEqualityObject1(m_EqualName, m_AddArgs), paramY.GetEqualityObject1(m_EqualName, m_AddArgs));
             }
 
             public override int GetHashCode(T obj)
