@@ -414,11 +414,19 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers
         /// <param name="index"></param>
         void ICollection.CopyTo(Array array, int index)
         {
-            // This non-generic CopyTo writes only the keys, in order, not DictionaryEntry or
-            // KeyValuePair items.
-            foreach (TKey key in OrderedKeysEnumerator)
+            // This non-generic CopyTo writes the entries in order, as KeyValuePair items when the
+            // array holds them and as DictionaryEntry items otherwise.
+            bool pairs = array is KeyValuePair<TKey, TValue>[];
+            foreach (KeyValuePair<TKey, TValue> pair in orderedList)
             {
-                array.SetValue(key, index++);
+                if (pairs)
+                {
+                    array.SetValue(pair, index++);
+                }
+                else
+                {
+                    array.SetValue(new DictionaryEntry(pair.Key, pair.Value), index++);
+                }
             }
         }
 
