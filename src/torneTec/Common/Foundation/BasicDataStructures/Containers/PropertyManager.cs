@@ -402,7 +402,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers {
 				foreach (object childObj in allChildren) {
 					IProperty<T, object> prop = GetAsProperty(childObj, sI);
 					if (prop != null) {
-						SetTypeProperty(prop, typeName, view); 
+						SetTypeProperty(prop, type, view); 
 					}
 				}
 				return type;
