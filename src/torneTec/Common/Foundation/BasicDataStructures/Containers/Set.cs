@@ -35,10 +35,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers
         {
             // Removing first makes the newly passed instance replace an equal one already stored
             // as the key.
-            SetImpl.Remove(t);
+            bool wasPresent = SetImpl.Remove(t);
             SetImpl[t] = true;
 
-            if( RecordChanges != null )
+            if( RecordChanges != null && !wasPresent )
             {
                 RecordChanges.Add(new RecordChangesImpl.ChangeAdd(t));
             }
