@@ -228,9 +228,16 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
                 lock (childrenCache)
                 {
                     // Without a key set, the whole child cache is invalidated. The top-nodes cache
-                    // is not touched here.
+                    // is reset below only when top nodes changed.
                     childrenCache.Clear();
                 } // end lock(childrenCache)
+            }
+            if (topNodesChanged)
+            {
+                lock (childrenCache)
+                {
+                    topNodesCache = null;
+                }
             }
             RaiseEvent(eAN);
         }
