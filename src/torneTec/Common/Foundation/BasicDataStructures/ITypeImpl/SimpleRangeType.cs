@@ -58,7 +58,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.ITypeImpl
 				--upperBound;
 			// If the bounds cross after adjustment the count comes out zero or negative and the
 			// enumeration yields nothing.
-			int num = upperBound - lowerBound + 1;
+			int num = (int)Math.Min((long)upperBound - lowerBound + 1, Int32.MaxValue);
 			sRT.NumberOfValuesFunctor = (dummy) => { return num; };
 			sRT.ValuesFunctor =
 				(dummy) => { return IntRangeEnumerable(lowerBound,
