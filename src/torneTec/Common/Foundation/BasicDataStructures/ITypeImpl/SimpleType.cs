@@ -563,7 +563,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.ITypeImpl
           // An exception from the converter is caught, and the search goes on with the scan of
           // Values.
           v = converter(s);
-          return true;
+          if (v != null || IsValue(null))
+            return true;
         }
         catch
         {
