@@ -158,6 +158,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest
                 return new EmptyEnumerable<T>();
             }
 
+            EnsureCachedLevel(level);
+
             // At the last level the children are the pooled objects grouped under the node.
             if ((level + 1) == PropertyList.Count) {
                 return m_ParentChildCache[level][_t].First;
@@ -210,6 +212,25 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest
             }
 
             return m_ParentChildCache[level][_t].Second;
+        }
+
+        /// <summary>
+        /// Rebuilds missing cache levels up to the given level from the levels above.
+        /// </summary>
+        private void EnsureCachedLevel(Int32 level) {
+            if (m_ParentChildCache.Count == 0) {
+                GetTopNodes();
+            }
+            while (m_ParentChildCache.Count > 0 && m_ParentChildCache.Count <= level) {
+                int last = m_ParentChildCache.Count - 1;
+                foreach (T key in new List<T>(m_ParentChildCache[last].Keys)) {
+                    m_ParentChildCache[last][key].Second.Clear();
+                    Children(last, key);
+                }
+                if (m_ParentChildCache.Count - 1 == last) {
+                    break;
+                }
+            }
         }
 
         /// <summary>
