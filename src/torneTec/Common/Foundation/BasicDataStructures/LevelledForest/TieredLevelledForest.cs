@@ -183,9 +183,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest {
 
 		// raw state information    
 		private void Init() {
-			// m_TopNodesChanged is not cleared here, so once set it stays set until the next
-			// combined result, and even after it.
+			// m_TopNodesChanged is cleared here, so once set it stays set until the next
+			// combined result.
 			this.m_AllChangesPossible = false;
+			this.m_TopNodesChanged = false;
 			this.m_ChildrenChanged = new Set<T>();
 		}
 
