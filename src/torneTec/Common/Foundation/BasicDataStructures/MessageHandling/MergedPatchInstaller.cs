@@ -387,9 +387,13 @@ namespace torneTec.Common.Foundation.BasicDataStructures.ITypeImpl
 					
 					// this may be not efficient, but for complicated things ok
 					object result = creator();
-					// Split keeps empty entries, so an empty string or a trailing comma yields an
-					// empty element that is still passed to the element type's StringToValue. For
-					// example, "a, b," produces three elements: "a", "b" and "".
+					// An empty string is an empty set. Otherwise Split keeps empty entries, so a
+					// trailing comma yields an empty element that is still passed to the element
+					// type's StringToValue. For example, "a, b," produces three elements: "a", "b" and "".
+					if (s.Length == 0)
+					{
+						return result;
+					}
 					string[] elems = s.Split(separators, StringSplitOptions.None);
 					foreach (string elem in elems)
 					{
