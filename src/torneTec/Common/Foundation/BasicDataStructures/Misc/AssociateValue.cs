@@ -33,14 +33,14 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc {
 				return this.m_Value == null;
 			}
 			if(obj is AssociateValue<T, A> av) {
-				// Throws when this wrapper's value is null and obj is not null.
-				return this.m_Value.Equals(av.m_Value);
+				// A wrapper whose value is null equals only another wrapper whose value is null.
+				return object.Equals(this.m_Value, av.m_Value);
 			}
 			// A bare T compares equal only on an exact type match, so a subtype of T is never
 			// equal.
 			if(obj.GetType() == typeof(T)) {
 				T val = (T)obj;
-				return this.m_Value.Equals(val);
+				return object.Equals(this.m_Value, val);
 			}
 			return (false);
 		}
