@@ -198,13 +198,14 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
             }  
             else
             {
-                // With no handlers left, only the connected flag is cleared here; UnConnectFunctor
-                // is not called on this path.
+                // With no handlers left, the connected flag is cleared here and UnConnectFunctor
+                // is called on this path.
                 if (m_IsConnected && IsUnConnectNowFunctor != null && UnConnectFunctor != null)
                 {
                     if (IsUnConnectNowFunctor(this))
                     {
                         m_IsConnected = false;
+                        UnConnectFunctor(this);
                     }
                 }
             }
