@@ -110,8 +110,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
         /// </summary>
         public void RemoveEventHandler(VoidFunctor<SENDER, EVENTARGS> value)
         {
-            // Removal also serves SignalEvent, but it removes only from evt. Signal handlers stay
-            // in signalledEvent.
+            // Removes only from evt. Signal handlers are removed through SignalEvent.
             this.evt = Delegate.Remove(this.evt, value);
         }
 
@@ -124,7 +123,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
             }
             remove
             {
-                this.RemoveEventHandler(value);
+                this.signalledEvent = Delegate.Remove(this.signalledEvent, value);
             }
         }
 
