@@ -292,10 +292,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc {
 				}
 			} else {
 				// With several names, each one is appended in turn by recursion. Each of those
-				// calls forces the folder to exist, whatever forceExist says. With no names, dI is
+				// calls passes forceExist on. With no names, dI is
 				// returned as it is.
 				foreach(string dirName in dirNames) {
-					dI = FileHelper.CreateDirectoryInfo(steerer, dI, dirName);
+					dI = FileHelper.CreateDirectoryInfo(steerer, forceExist, dI, dirName);
 				}
 			}
 			if(forceExist) {
