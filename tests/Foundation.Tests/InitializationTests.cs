@@ -20,7 +20,7 @@ namespace Foundation.Tests
             Assert.Equal(7, Arithmetic<int>.Add(3, 4));
             Assert.Equal(5, ITypeServicePoint.intType.StringToValue("5"));
             Assert.Equal("x", Localization.Localize("x", null, null, Localization.TextProperty));
-            Assert.True(File.Exists(ProductEnvironment.GetProductDirectory1(new string[0]).FullName));   // the executable itself
+            Assert.True(Directory.Exists(ProductEnvironment.GetProductDirectory1(new string[0]).FullName));   // the executable's folder
 
             string root = Path.Combine(Path.GetTempPath(), "f18-" + Path.GetRandomFileName());
             Environment.SetEnvironmentVariable("TEST_INSTALLATIONSET_DIR", root);

@@ -43,9 +43,9 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
             Setter.SetSubDirectoryFunctor(
                 ((direc,subDirs)=>FileHelper.CreateDirectoryInfo(steerer,false,direc,subDirs))
                                          );
-            // The product directory is built from the executable's full path, file name included,
-            // as Application.ExecutablePath returns it.
-            Setter.SetProductDirectory(new DirectoryInfo(System.Windows.Forms.Application.ExecutablePath));
+            // The product directory is the folder containing the executable, taken from the path
+            // Application.ExecutablePath returns.
+            Setter.SetProductDirectory(new DirectoryInfo(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath)));
         }
 
         public static void TestInitialization()
