@@ -135,11 +135,12 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property
       if (outerSetFunction != null)
         return PropertyIsSettable<T, M>(innerProperty, t);
       IFunction<T, M> innerFunction = m_InnerFunction;
-      if (innerFunction == null)
+      IProperty<M, R> outerProperty = m_OuterProperty;
+      if ((innerFunction == null) || (outerProperty == null))
         return Bool3.False;
       M m = innerFunction.Apply(t);
-      // m_OuterProperty is not checked for null here, unlike in DoSet.
-      return PropertyIsSettable<M, R>(m_OuterProperty, m);
+      // m_OuterProperty is checked for null here, as in DoSet.
+      return PropertyIsSettable<M, R>(outerProperty, m);
     }
 
     /// <summary>
