@@ -28,9 +28,15 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SchedulerResource
       VoidFunctor<IAsyncResult> taskComplete = new VoidFunctor<IAsyncResult>(
         (aR) =>
         {
-          // EndInvoke rethrows any exception from the task here, so the completion functor is
-          // skipped when the task fails.
-          algorithm.EndInvoke(aR);
+          // EndInvoke rethrows any exception from the task here; it is caught so the completion
+          // functor still runs when the task fails.
+          try
+          {
+            algorithm.EndInvoke(aR);
+          }
+          catch (Exception)
+          {
+          }
           // Runs on the worker thread, not the caller's, so the scheduler must handle completion
           // from another thread.
           completeFunctor(scheduler, this, sT);
