@@ -181,9 +181,21 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
             string setElementString = sI.GetStringAttribute(node, "SetElement", null);
             if (setElementString != null)
             {
-               // The attribute value is a string and is cast through object to T, so using the
-               // SetElement attribute throws InvalidCastException unless T is string.
-               passedReadSet.Add((T)(object)setElementString);
+               // The attribute value is a string; it is used directly if T accepts strings and is
+               // otherwise parsed with the type service for T.
+               if (setElementString is T)
+               {
+                  passedReadSet.Add((T)(object)setElementString);
+               }
+               else
+               {
+                  IType elementType = ITypeServicePoint.TypeForType(typeof(T));
+                  object setElementObject;
+                  if (elementType != null && elementType.TryStringToValue(setElementString, out setElementObject))
+                  {
+                     passedReadSet.Add((T)setElementObject);
+                  }
+               }
             }
 
             bool invert = sI.GetBoolAttribute(node, "Invert", false);
@@ -925,7 +937,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
                            }
                            break;
                         }
-                     // The role checked here is 'InheritanceForest'; children must use this name.
+                     // The role is accepted as registered ('InheritanceForst') and as 'InheritanceForest'.
+                     case "InheritanceForst":
                      case "InheritanceForest":
                         {
                            inheritFullTree = sI.ConvertToIForest<T>(childNode, interpretedObject);
