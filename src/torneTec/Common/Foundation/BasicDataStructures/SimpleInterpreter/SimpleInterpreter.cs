@@ -858,7 +858,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
                 {
                     break;
                 }
-                FileInfo[] files = info.GetFiles(filePattern, searchOption);
+                FileInfo[] files = info.GetFiles(filePattern ?? "*", searchOption);
                 foreach (System.IO.FileInfo f in files)
                 {
                     lastResult = this.Interpret(f.FullName);
