@@ -78,9 +78,8 @@ namespace torneTec.Common.Foundation.GraphAlgorithms
 
     public BreadthFirstSearch()
     {
-		  // The default queue is refilled by each Apply and is never cleared. After an aborted
-		  // run, leftover nodes stay in it and are processed first by the next Apply on this
-		  // instance.
+		  // The default queue is refilled by each Apply. Nodes left over from an aborted run
+		  // are removed at the start of the next Apply on this instance.
 		  PriorityQueue = new QueuePriorityQueue<T>();
     }
 
@@ -106,6 +105,8 @@ namespace torneTec.Common.Foundation.GraphAlgorithms
       {
         return true;
       }
+
+			PriorityQueue.Clear();
 
 			// All start nodes are queued before any visit, so they are processed ahead of every
 			// child in FIFO order.
