@@ -41,7 +41,7 @@ namespace Foundation.Tests
         {
             var loops = new List<string>();
             var dfs = new DepthFirstSearch<string>();
-            dfs.LoopDetected = (parent, node) => loops.Add(parent + ">" + node);
+            dfs.LoopDetected = (node, parent) => loops.Add(parent + ">" + node);
             dfs.Apply(Graph(withLoop).NodeForest);
             Assert.Equal(expected, string.Join(",", loops));
             Assert.Equal(3, DepthFirstSearch<string>.DetermineVisitedNodes(Graph(withLoop).NodeForest).Count);

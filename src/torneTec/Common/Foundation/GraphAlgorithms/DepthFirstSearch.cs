@@ -142,7 +142,7 @@ namespace torneTec.Common.Foundation.GraphAlgorithms
         // nodes.
         if (loopFunc == null)
         {
-          loopFunc = delegate(T t1, T t2, IReadSet<T> rS) { value(t1, t2); };
+          loopFunc = delegate(T t1, T t2, IReadSet<T> rS) { value(t2, t1); };
         }
 				LoopDetectedFunctor = loopFunc;
 			}
