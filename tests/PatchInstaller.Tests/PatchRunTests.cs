@@ -162,7 +162,7 @@ namespace PatchInstaller.Tests
             Assert.Contains("Copy the log files from \"" + Dir, File.ReadAllText(copied)); // P8: the final copy of the log
 
             string uninstall = (string)entry.Values["UninstallString"].data;
-            string localInstaller = uninstall.Substring(0, uninstall.IndexOf(" --uninstall"));
+            string localInstaller = uninstall.Substring(0, uninstall.IndexOf(" --uninstall")).Trim('"');
             Assert.Equal(0, Run(localInstaller, "--uninstall", @"C:\Sample", "--version", "1.0.1.0", "--nogui"));
             Assert.DoesNotContain("Patch=", Store(MainProduct) + Store(AddonProduct));
             Assert.Null(ArpPatchEntry.GetAllPatches(new ArpMainEntry(Instance)));

@@ -176,11 +176,11 @@ namespace torneTec.SetupGen.Helpers.Arp
                 Values["torneTecCreated"] = new RegistryData(RegistryValueKind.String, torneTecCreatedValueBuilder.ToString());
                 // The bootstrapper is called with its full path and the quoted key name, so that
                 // Modify and Uninstall from Add/Remove Programs reach the same entry again.
-                string modifyPathValue = string.Format("{0} --modify \"{1}\"",
+                string modifyPathValue = string.Format("\"{0}\" --modify \"{1}\"",
                     bootstrapperFileInfo.FullName,
                     ArpRegistryKeyName);
 
-                string uninstallPathValue = string.Format("{0} --uninstall \"{1}\"",
+                string uninstallPathValue = string.Format("\"{0}\" --uninstall \"{1}\"",
                      bootstrapperFileInfo.FullName,
                      ArpRegistryKeyName);
                 Log.Logger.Trace("Write new ModifyPath value: \"{0}\": \"{1}\".", "ModifyPath", modifyPathValue);

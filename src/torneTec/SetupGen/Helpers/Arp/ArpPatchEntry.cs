@@ -207,7 +207,7 @@ namespace torneTec.SetupGen.Helpers.Arp
 
                 {
                     // Update the uninstall string
-                    String uninstStr = String.Format("{0} --uninstall \"{1}\" --version \"{2}\"", patchInstaller.FullName
+                    String uninstStr = String.Format("\"{0}\" --uninstall \"{1}\" --version \"{2}\"", patchInstaller.FullName
                             , this.MainKeyName
                             , this.Version.ToString());
 
