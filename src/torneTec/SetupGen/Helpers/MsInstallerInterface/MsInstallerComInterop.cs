@@ -31,7 +31,7 @@ namespace torneTec.SetupGen.Helpers.MsInstallerInterface
         {
             INSTALLLEVEL_DEFAULT = 0,   // install all features with Level field > 0 and less than or equal to the PolicyFeatureLevel property
             INSTALLLEVEL_MINIMUM = 1,
-            INSTALLLEVEL_MAXIMUM = -1,  // install all features regardless of install level
+            INSTALLLEVEL_MAXIMUM = 0xFFFF,  // install all features regardless of install level
         };
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace torneTec.SetupGen.Helpers.MsInstallerInterface
             MSITRANSACTION_JOIN_EXISTING_EMBEDDEDUI = 0x00000002
         }
 
-        public enum MsiTransactionState : ulong
+        public enum MsiTransactionState : uint
         {
             MSITRANSACTIONSTATE_ROLLBACK = 0,
             MSITRANSACTIONSTATE_COMMIT = 1
