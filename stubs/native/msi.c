@@ -297,7 +297,7 @@ unsigned MsiBeginTransactionW(const wchar16 *name, unsigned attributes, unsigned
   return ERROR_SUCCESS;
 }
 
-unsigned MsiEndTransaction(unsigned long long state)
+unsigned MsiEndTransaction(unsigned state)
 {
   const char *dir = store_dir();
   char tx[4096], path[4096];

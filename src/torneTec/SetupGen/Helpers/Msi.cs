@@ -298,7 +298,7 @@ namespace torneTec.SetupGen.Helpers
       INSTALLTYPE_SINGLE_INSTANCE = 2
     }
 
-    private enum MsiTransactionState : ulong
+    private enum MsiTransactionState : uint
     {
       MSITRANSACTIONSTATE_ROLLBACK = 0,
       MSITRANSACTIONSTATE_COMMIT = 1
