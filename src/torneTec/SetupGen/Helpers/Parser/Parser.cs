@@ -74,7 +74,7 @@ namespace torneTec.SetupGen.Helpers.Parser
                         // Given "A=\"x y\" B=2", the value is "x y" because spaces inside the
                         // quotes are kept; a missing closing quote makes IndexOf return -1 and
                         // Substring throw.
-                        int secondDoubleQuote = strToParse.IndexOf(DOUBLE_QUOTE, firstDoubleQuote + 1, StringComparison.Ordinal);
+                        int secondDoubleQuote = strToParse.IndexOf(DOUBLE_QUOTE, firstDoubleQuote, StringComparison.Ordinal);
 
                         property = strToParse.Substring(firstDoubleQuote, secondDoubleQuote - firstDoubleQuote);
                     }
