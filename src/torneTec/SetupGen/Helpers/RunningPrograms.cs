@@ -57,10 +57,9 @@ namespace torneTec.SetupGen.Helpers
             // without invalidating the enumerator.
             foreach (var proc in new List<string>(listProcesses))
             {
-                // Drops the last four characters without checking them, so every entry is assumed
-                // to end in ".exe"; "app.exe" becomes "app", while a name shorter than four
-                // characters throws.
-                var procExeName = proc.Substring(0, proc.Length - 4);
+                // Drops a trailing ".exe" when present; "app.exe" becomes "app", while other
+                // names are used as they are.
+                var procExeName = proc.EndsWith(".exe", StringComparison.OrdinalIgnoreCase) ? proc.Substring(0, proc.Length - 4) : proc;
                 var foundProc = Process.GetProcessesByName(procExeName);
 
                 if (foundProc.Length != 0)
