@@ -211,6 +211,7 @@ namespace PatchInstaller.Tests
         [Fact] // P2, H13: a lock on the instance's installed product Core blocks it; one on another product does not
         public void LockOfAnInstalledProductBlocksTheInstance()
         {
+            File.WriteAllText(Path.Combine(Dir, "msi", "{D71E17C0-D641-4A0F-9AA3-2DFD600CB15D}.product"), "VersionString=3.3.1.0\n"); // the Session Manager that reports the sets
             Func<string, string> locks = product => "<Locks><Lock Level=\"Product\" Action=\"Installed\" UniqueName=\"" + product + "\" SetupGuid=\"" +
                 MainCode.Trim('{', '}') + "\" Version=\"1.0\" Message=\"" + product + " is installed: remove it first.\" /></Locks>";
             Assert.Equal(2, Run(MakePatch(true, locks("Core")), "--install", Instance, "--nogui", "--noreboot"));

@@ -178,14 +178,14 @@ namespace torneTec.SetupGen.Helpers
 
               switch (lockEnumAction)
               {
-                // Lock version is parsed from the raw xml string here, not the expanded
-                // lockFullVersion, so its parts are compared as written.
+                // Lock version is the expanded lockFullVersion, compared with each extension's
+                // full version.
                 case "ExactVersion":
                   if (curInstShortGuid.Equals(lockShortGuid, StringComparison.OrdinalIgnoreCase) && curInstProduct.UniqueName.Equals(lockUniqueName))
                   {
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = new Version(lockXmlVersion);
+                      var lockFullVersionStr = lockFullVersion;
 
                       string instProdExtFullVersion;
                       if (extension.MajorVersion == 0)
@@ -215,7 +215,7 @@ namespace torneTec.SetupGen.Helpers
                   {
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = new Version(lockXmlVersion);
+                      var lockFullVersionStr = lockFullVersion;
 
                       string curCompFullVersion;
                       if (extension.MajorVersion == 0)
@@ -247,7 +247,7 @@ namespace torneTec.SetupGen.Helpers
                     {
                       foreach (var extension in curInstProduct.Extensions)
                       {
-                        var lockFullVersionStr = new Version(lockXmlVersion);
+                        var lockFullVersionStr = lockFullVersion;
 
                         string curCompFullVersion;
                         if (extension.MajorVersion == 0)
@@ -329,7 +329,7 @@ namespace torneTec.SetupGen.Helpers
 
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = new Version(lockXmlVersion);
+                      var lockFullVersionStr = lockFullVersion;
 
                       string extVersion;
                       if (extension.MajorVersion == 0)
@@ -366,7 +366,7 @@ namespace torneTec.SetupGen.Helpers
                     }
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = new Version(lockXmlVersion);
+                      var lockFullVersionStr = lockFullVersion;
 
                       string curCompFullVersion;
                       if (extension.MajorVersion == 0)
@@ -406,7 +406,7 @@ namespace torneTec.SetupGen.Helpers
 
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = new Version(lockXmlVersion);
+                      var lockFullVersionStr = lockFullVersion;
 
                       string curCompFullVersion;
                       if (extension.MajorVersion == 0)
@@ -446,7 +446,7 @@ namespace torneTec.SetupGen.Helpers
                     }
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = new Version(lockXmlVersion);
+                      var lockFullVersionStr = lockFullVersion;
 
                       string curCompFullVersion;
                       if (extension.MajorVersion == 0)
@@ -483,7 +483,7 @@ namespace torneTec.SetupGen.Helpers
                     }
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = new Version(lockXmlVersion);
+                      var lockFullVersionStr = lockFullVersion;
 
                       string curCompFullVersion;
                       if (extension.MajorVersion == 0)
@@ -538,12 +538,12 @@ namespace torneTec.SetupGen.Helpers
     /// </summary>
     private static void InitializeSessionmanagerInfo()
     {
-      // When the version check fails an empty list is set, but loading still continues below and
-      // may replace it.
+      // When the version check fails an empty list is set and loading stops.
       if (!SessionManagerVersionInformation.CheckValidSessionManagerVersion(""))
       {
         Log.Logger.Warn("CheckValidSessionManagerVersion returned false.");
         InstalledSets = new List<InstallationSet>();
+        return;
       }
       Log.Logger.Trace("CheckValidSessionManagerVersion returned true.");
 
