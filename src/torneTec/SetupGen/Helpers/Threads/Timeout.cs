@@ -19,10 +19,19 @@ namespace torneTec.SetupGen.Helpers.Threads
         public static void CallWithTimeout(Action action, int timeoutMilliseconds)
         {
             Thread threadToKill = null;
+            object syncRoot = new object();
+            bool timedOut = false;
             Action wrappedAction = () =>
             {
                 // The worker thread stores itself here so the timeout branch can abort it.
-                threadToKill = Thread.CurrentThread;
+                lock (syncRoot)
+                {
+                    if (timedOut)
+                    {
+                        return;
+                    }
+                    threadToKill = Thread.CurrentThread;
+                }
                 action();
             };
 
@@ -39,8 +48,15 @@ namespace torneTec.SetupGen.Helpers.Threads
                 var sec = timeoutMilliseconds / 1000;
                 Log.Logger.Trace("Timed out after {0} milliseconds ({1} seconds).", timeoutMilliseconds.ToString(), sec.ToString());
                 // threadToKill stays null if the wrapper has not started running when the wait
-                // times out.
-                threadToKill.Abort();
+                // times out; the wrapper then skips the action.
+                lock (syncRoot)
+                {
+                    timedOut = true;
+                    if (threadToKill != null)
+                    {
+                        threadToKill.Abort();
+                    }
+                }
                 throw new TimeoutException();
             }
         }
