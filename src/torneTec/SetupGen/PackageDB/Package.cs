@@ -492,6 +492,13 @@ namespace torneTec.SetupGen.PackageDB
                         if (childPackageRelation.IsOptional != isOptional)
                         {
                             childPackageRelation.IsOptional = isOptional;
+                            foreach (PackageRelation parentRelationInChild in childPackage.WritableRelatedParents)
+                            {
+                                if (object.ReferenceEquals(parentRelationInChild.DestinationPackage, this))
+                                {
+                                    parentRelationInChild.IsOptional = isOptional;
+                                }
+                            }
                             return true;
                         }
                         return false;
@@ -1074,7 +1081,7 @@ namespace torneTec.SetupGen.PackageDB
                 PackageXml packageInXml = sourcePackageTreeXml.GetPackageByName(currentPathRelation.DestinationPackage);
                 if (System.Guid.Empty == packageInXml.GUID)
                 {
-                    packageInXml.GUID = Guid.Empty;
+                    packageInXml.GUID = Guid.NewGuid();
                 }
                 retVal.NewTopLevelPackage(
                     currentPathRelation.DestinationPackage,
@@ -1133,6 +1140,10 @@ namespace torneTec.SetupGen.PackageDB
                     // Any later time, only the additional relation is added.
                     if (childInDestinationPackageTree == null)
                     {
+                        if (System.Guid.Empty == childPackageInfoInSourcePackageTreeXml.GUID)
+                        {
+                            childPackageInfoInSourcePackageTreeXml.GUID = Guid.NewGuid();
+                        }
                         childInDestinationPackageTree = parentInDestinationPackageTree.NewChildPackage(
                             childName,
                             currentChildRelation.IsRequired,
@@ -1147,11 +1158,6 @@ namespace torneTec.SetupGen.PackageDB
                             childPackageInfoInSourcePackageTreeXml.Shared,
                             childPackageInfoInSourcePackageTreeXml.Permanent,
                             currentChildRelation.UseDependencyExpression);
-
-                        if (System.Guid.Empty == childPackageInfoInSourcePackageTreeXml.GUID)
-                        {
-                            childPackageInfoInSourcePackageTreeXml.GUID = Guid.Empty;
-                        }
                     }
                     else
                     {
