@@ -155,6 +155,7 @@ namespace torneTec.SetupGen.PackageDB
             isRequired = template.IsRequired;
             isOptional = template.IsOptional;
             isForbidden = template.IsForbidden;
+            useDependencyExpression = template.UseDependencyExpression;
             sourceParam.AddRelationToRelatedChilds(this);
         }
 
