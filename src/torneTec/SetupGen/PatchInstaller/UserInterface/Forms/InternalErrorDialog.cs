@@ -222,10 +222,10 @@ namespace torneTec.SetupGen.PatchInstaller.UserInterface.Forms
 
          if (PatchInstaller.MainResultErrorReported == false)
          {
-            if (BackgroundWindow.backgroundForm != null)
+            if ((BackgroundWindow.backgroundForm != null) && (BackgroundWindow.backgroundForm.IsHandleCreated))
             {
-               // When the background form exists, the dialog is created through Invoke on that
-               // form's thread. Invoke blocks until the dialog is closed.
+               // When the background form's window exists, the dialog is created through Invoke on
+               // that form's thread. Invoke blocks until the dialog is closed.
                BackgroundWindow.backgroundForm.Invoke(new AsyncShowInternalErrorDialogDelegate(AsyncShowInternalErrorDialog), new object[] { shortErrorMsg, longErrorMsg });
             }
             else
@@ -260,7 +260,7 @@ namespace torneTec.SetupGen.PatchInstaller.UserInterface.Forms
             if ((BackgroundWindow.backgroundForm != null) && (BackgroundWindow.backgroundForm.Created))
                dlgErrorMessage.Owner = BackgroundWindow.backgroundForm;
 
-            dlgResult = dlgErrorMessage.ShowDialog(BackgroundWindow.backgroundForm);
+            dlgResult = dlgErrorMessage.ShowDialog(dlgErrorMessage.Owner);
          }
 
          return dlgResult;
