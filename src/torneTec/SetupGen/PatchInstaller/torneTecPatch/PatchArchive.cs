@@ -316,7 +316,7 @@ namespace torneTec.SetupGen.PatchInstaller.torneTecPatch
     /// </summary>
     public static void LocalDeleteDirectoryRecursiveWrapper()
     {
-      Log.Logger.Trace("Delete temporary folder \"{0}\".", PatchInstaller.TempExtractionDirectory.FullName);
+      Log.Logger.Trace("Delete temporary folder \"{0}\".", (null != PatchInstaller.TempExtractionDirectory) ? PatchInstaller.TempExtractionDirectory.FullName : String.Empty);
       // Try to delete tmpdir
       if ((null != PatchInstaller.TempExtractionDirectory) && 
           (String.Empty != PatchInstaller.TempExtractionDirectory.FullName) && 
