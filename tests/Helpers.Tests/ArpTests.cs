@@ -29,6 +29,8 @@ namespace Helpers.Tests
             var patch = Assert.Single(ArpPatchEntry.GetAllPatches(main));
             Assert.Equal("1.2.0.0", patch.Version.ToString());
             Assert.Equal(pair.ToString(), Assert.Single(patch.PatchedMsiProductCodes).ToString());
+            Assert.StartsWith("\"" + exe + "\" --uninstall", main.UninstallString);
+            Assert.StartsWith("\"" + exe + "\" --uninstall", patch.UninstallString);
 
             main.RemoveArpEntryFromRegistry();
             Assert.Empty(ArpMainEntry.GetAllInstalledInstances(MainCode));

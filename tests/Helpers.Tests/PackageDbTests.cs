@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using torneTec.SetupGen.PackageDB;
 using Xunit;
 
@@ -38,6 +39,8 @@ namespace Helpers.Tests
             Assert.True(tree.GetRelation(null, top).IsRequired);
             Assert.Throws<RelationAlreadyExistsException>(() => top.NewChildRelation(common, true, false, false, null));
             Assert.Throws<NoLoopAllowedException>(() => common.NewChildRelation(common, true, false, false, null));
+            Assert.True(top.OverwriteChildRelation(driver, true));
+            Assert.True(tree.GetRelation(top, driver).IsOptional);
 
             var graph = PackageTree.GetAsDirectedGraph(tree);
             Assert.Equal(new[] { top }, graph.NoPredecessorSet);
@@ -49,6 +52,7 @@ namespace Helpers.Tests
             var expanded = PackageTree.ExpandPackageTree(tree);
             Assert.Equal(new[] { "Base", "Common", "DriverX64" }, expanded.Packages.Select(p => p.Name).OrderBy(n => n));
             Assert.Equal("Common", expanded.GetPackageByName("DriverX64").RelatedChilds.Single().DestinationPackage.Name);
+            Assert.Equal("Cond", expanded.GetPackageByName("Base").RelatedChilds.Single(r => r.DestinationPackage.Name == "DriverX64").UseDependencyExpression);
             Assert.Equal(common.GUID, expanded.GetPackageByName("Common").GUID);
             Assert.Empty(PackageTree.TestExpandPackageTree(tree));
 
@@ -85,6 +89,10 @@ namespace Helpers.Tests
             string archive = Path.Combine(Dir, "archive.xml");
             PackageTree.SaveToArchive(tree, archive);
             Assert.Equal(Describe(tree), Describe(PackageTree.LoadFromArchive(archive)));
+
+            // Packages stored without a GUID get one each when loaded.
+            File.WriteAllText(archive, Regex.Replace(File.ReadAllText(file), "[0-9a-fA-F]{8}(-[0-9a-fA-F]{4}){3}-[0-9a-fA-F]{12}", Guid.Empty.ToString()));
+            Assert.Equal(3, PackageTree.DeSerializePackageTree(archive).Packages.Select(p => p.GUID).Where(g => g != Guid.Empty).Distinct().Count());
 
             File.WriteAllText(archive, File.ReadAllText(file).Replace("<UIName>Driver</UIName>", "<Title>Driver</Title>"));
             Assert.False(PackageTreeXml.ValidatePackageDBFile(new FileInfo(archive)));

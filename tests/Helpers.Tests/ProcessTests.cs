@@ -23,7 +23,7 @@ namespace Helpers.Tests
         {
             string exe = Path.Combine(Dir, "h8sleeper");
             File.Copy("/bin/sleep", exe);
-            string ini = WriteFile("programs.ini", "[Programs]\r\np1=h8sleeper.exe\r\np2=h8absent.exe\r\n");
+            string ini = WriteFile("programs.ini", "[Programs]\r\np1=h8sleeper.exe\r\np2=h8absent.exe\r\np3=ab\r\n");
             using (var process = Process.Start(exe, "60"))
                 try
                 {

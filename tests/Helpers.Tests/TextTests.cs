@@ -24,6 +24,7 @@ namespace Helpers.Tests
             Assert.Equal("ALL", Parser.GetPropertyFromString("REINSTALL", properties));
             Assert.Equal("", Parser.GetPropertyFromString("DSBOOTSTRAP", properties));
             Assert.Equal("", Parser.GetPropertyFromString("MISSING", properties));
+            Assert.Equal("", Parser.GetPropertyFromString("EMPTY", "EMPTY=\"\" TARGETDIR=\"x\""));
 
             string big = new string('x', 40000) + "ü";
             Assert.Equal(big, Text.Expand(Text.Compact(big)));
