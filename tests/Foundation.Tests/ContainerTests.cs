@@ -16,6 +16,10 @@ namespace Foundation.Tests
             Assert.Equal(1, s.Count);
             Assert.True(s.IsIn("a"));
             Assert.True(s.IsNotIn("b"));
+            s.BeginTransaction(true);
+            s.ForceAdd("a");
+            s.EndTransaction().Undo();
+            Assert.True(s.IsIn("a"));   // adding an element already there leaves nothing to undo
         }
 
         [Fact]
@@ -44,6 +48,9 @@ namespace Foundation.Tests
             d.Remove("a");
             Assert.Equal(new[] { "c", "b" }, d.Keys.ToArray());
             Assert.Equal(new[] { 4, 3 }, d.Values.ToArray());
+            var entries = new System.Collections.DictionaryEntry[2];
+            ((System.Collections.ICollection)d).CopyTo(entries, 0);
+            Assert.Equal(4, entries[0].Value);
         }
     }
 }

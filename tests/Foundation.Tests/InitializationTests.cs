@@ -32,6 +32,7 @@ namespace Foundation.Tests
                 DirectoryInfo sub = ProductEnvironment.GetInstallationSetDirectory("sub");
                 Assert.True(sub.FullName.StartsWith(root) && sub.FullName.EndsWith("sub"));
                 Assert.False(sub.Exists);   // named, not created
+                Assert.False(ProductEnvironment.GetInstallationSetDirectory("sub", "deeper").Exists);
                 Assert.Equal(root, ProductEnvironment.GetProductRootDirectory1(new string[0]).FullName);
             }
             finally { Environment.SetEnvironmentVariable("TEST_INSTALLATIONSET_DIR", null); }

@@ -31,6 +31,7 @@ namespace Foundation.Tests
   <Create VariableName='answer'><Let><Expr><Variable VariableName='twice'/><Variable VariableName='y'/></Expr><Int Name='y'>21</Int></Let></Create>
   <Create VariableName='six'><If><Equal><Variable VariableName='total'/><Int>6</Int></Equal><String>yes</String><String>no</String></If></Create>
   <Include File='INCLUDE'/>
+  <Include Path='FOLDER'/>
   <Create VariableName='echo'><Execute Command='/bin/echo' Arguments='hello script'/></Create>
   <Create VariableName='queried'><QuerySteerer><Steerer><String>k</String><Int>5</Int></Steerer><String>k</String></QuerySteerer></Create>
   <Create VariableName='forest'><CreateFunctorBasedForest><StringList Role='TopNodesFunctor' Implementation='Constant'><String>r</String></StringList><Variable Role='ChildNodesFunctor' VariableName='children'/></CreateFunctorBasedForest></Create>
@@ -70,14 +71,16 @@ namespace Foundation.Tests
 
             string include = Path.GetTempFileName();
             File.WriteAllText(include, "<Create VariableName='included'><String>yes</String></Create>");
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            File.WriteAllText(Path.Combine(folder, "a.xml"), "<Create VariableName='fromFolder'><String>yes</String></Create>");
             var smtp = new TcpListener(IPAddress.Loopback, 0);
             smtp.Start();
             Task<string> received = Task.Run(() => Smtp(smtp));
             try
             {
-                sI.InterpretXMLString(Script.Replace("INCLUDE", include).Replace("PORT", ((IPEndPoint)smtp.LocalEndpoint).Port.ToString()));
+                sI.InterpretXMLString(Script.Replace("INCLUDE", include).Replace("FOLDER", folder).Replace("PORT", ((IPEndPoint)smtp.LocalEndpoint).Port.ToString()));
             }
-            finally { File.Delete(include); smtp.Stop(); }
+            finally { File.Delete(include); Directory.Delete(folder, true); smtp.Stop(); }
 
             object V(string name) => sI.VariableContents(name);
             Assert.Equal(6, V("total"));
@@ -85,6 +88,7 @@ namespace Foundation.Tests
             Assert.Equal(42, V("answer"));
             Assert.Equal("yes", V("six"));
             Assert.Equal("yes", V("included"));
+            Assert.Equal("yes", V("fromFolder"));
             var echo = (Triple<int, string, string>)V("echo");
             Assert.Equal(0, echo.First);
             Assert.Equal("hello script", echo.Second.Trim());

@@ -66,6 +66,7 @@ namespace Foundation.Tests
             Assert.Equal("a,b;a,b", tops());
             pool.Add("cherry");
             pool.RaiseEvent(null);
+            Assert.Equal(new[] { "apple", "avocado" }, forests[0].Children(0, "a").OrderBy(n => n));   // asked before TopNodes
             Assert.Equal("a,b,c;a,b,c", tops());
             kind.SetterFunction.Apply(new Pair<string, string>("banana", "a"));
             Assert.Equal("a,c;a,c", tops());

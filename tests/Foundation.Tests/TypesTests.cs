@@ -36,6 +36,7 @@ namespace Foundation.Tests
             Assert.Equal("]1, 5]", range.ToString());
             Assert.Equal(new object[] { 2, 3, 4, 5 }, range.Values.ToArray());
             Assert.Equal(4, range.NumberOfValues);
+            Assert.Equal(int.MaxValue, SimpleRangeType.CreateRange(0, true, int.MaxValue, true).NumberOfValues);
             Assert.Null(range.StringToValue("1"));
 
             var set = SimpleSetType.Create1(intT);
@@ -44,6 +45,7 @@ namespace Foundation.Tests
             s = set.SetTypeRemoveElements(set.SetTypeAddElements(s, new object[] { 5 }), new object[] { 3 });
             Assert.Equal(new object[] { 1, 5 }, set.SetTypeElements(s).OrderBy(o => o).ToArray());
             Assert.True(set.SetTypeElementIsInSet("2, 4", 4));   // text is converted to a set
+            Assert.False(set.SetTypeElementIsInSet("", 4));   // the empty set's text
             Assert.Equal("Not a value", set.ValueToString(null));
 
             var yesNo = SimpleTranslationType.Create(ITypeServicePoint.boolType,
