@@ -465,7 +465,7 @@ namespace torneTec.SetupGen.PackageDB
         /// <param name="childPackage">The child package.</param>
         /// <param name="isOptional">The child package is optional when this package is installed.</param>
         /// <returns>True if a overwrite of a child relation occured.</returns>
-        /// <remarks>BUG #58774: Only required relations can be overwritten. Otherwise return false.</remarks>
+        /// <remarks>Only required relations can be overwritten. Otherwise return false.</remarks>
         public bool OverwriteChildRelation(Package childPackage, bool isOptional)
         {
             // Only the first relation that points to childPackage is considered, matched by
