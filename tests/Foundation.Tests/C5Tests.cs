@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F20 C5's EnumerableBase
+    // C5's EnumerableBase
     public class C5Tests
     {
         class Range : EnumerableBase<int>

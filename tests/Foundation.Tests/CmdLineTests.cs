@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F15 command-line arguments into a steerer
+    // command-line arguments into a steerer
     public class CmdLineTests
     {
         class Cmd : CmdLineArgsBase

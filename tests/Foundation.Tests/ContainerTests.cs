@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F1 containers
+    // containers
     public class ContainerTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using MergeE = torneTec.Common.Foundation.BasicDataStructures.Enumerable.MergeEn
 
 namespace Foundation.Tests
 {
-    // F8 enumerable and enumerator combinators
+    // enumerable and enumerator combinators
     public class EnumerablesTests
     {
         static List<T> All<T>(IEnumerator<T> e) { var l = new List<T>(); while (e.MoveNext()) l.Add(e.Current); return l; }

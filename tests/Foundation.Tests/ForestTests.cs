@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F6 forests and their enumeration
+    // forests and their enumeration
     public class ForestTests
     {
         // r1 -> (x -> (x1), y), r2

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F2 tuples and three-valued logic
+    // tuples and three-valued logic
     public class FundamentalTypeTests
     {
         [Fact]

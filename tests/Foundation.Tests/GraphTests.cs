@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F4 directed graphs, F5 graph algorithms
+    // directed graphs, graph algorithms
     public class GraphTests
     {
         // a -> b -> c, and edge "cb" closing the loop b -> c -> b when withLoop.

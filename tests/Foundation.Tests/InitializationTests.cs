@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F18 initialization and host hooks
+    // initialization and host hooks
     [Collection("Localization")]
     public class InitializationTests
     {
@@ -22,7 +22,7 @@ namespace Foundation.Tests
             Assert.Equal("x", Localization.Localize("x", null, null, Localization.TextProperty));
             Assert.True(Directory.Exists(ProductEnvironment.GetProductDirectory1(new string[0]).FullName));   // the executable's folder
 
-            string root = Path.Combine(Path.GetTempPath(), "f18-" + Path.GetRandomFileName());
+            string root = Path.Combine(Path.GetTempPath(), "product-" + Path.GetRandomFileName());
             Environment.SetEnvironmentVariable("TEST_INSTALLATIONSET_DIR", root);
             try
             {

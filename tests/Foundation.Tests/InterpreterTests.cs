@@ -19,7 +19,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F16 the XML script interpreter and its command families
+    // the XML script interpreter and its command families
     public class InterpreterTests
     {
         const string Script = @"<Sequence>
@@ -43,9 +43,9 @@ namespace Foundation.Tests
   <Create VariableName='dict'><Construct Type='torneTec.Common.Foundation.BasicDataStructures.Containers.ExtendedDictionary`2[[System.String, mscorlib],[System.Int32, mscorlib]], torneTec.Common.Foundation'/></Create>
   <SetProperty ConstantValue='7'><Variable Role='Property' VariableName='dict'/><String Role='Element'>a</String></SetProperty>
   <Create VariableName='hasA'><CallMethod Method='ContainsKey'><Variable VariableName='dict'/><String>a</String></CallMethod></Create>
-  <Localize text='f16.greeting' staticEnv='F16'>Hallo </Localize>
+  <Localize text='script.greeting' staticEnv='Script'>Hallo </Localize>
   <AddCategories><String>General</String></AddCategories>
-  <Create VariableName='mail'><MailMessage><String Role='To'>someone@example.org</String><String Role='Subject'>F16</String><String Role='Body'>mail body</String>
+  <Create VariableName='mail'><MailMessage><String Role='To'>someone@example.org</String><String Role='Subject'>Script mail</String><String Role='Body'>mail body</String>
     <Construct Type='System.Net.Mail.SmtpClient, System' Role='SmtpClient'><String>127.0.0.1</String><Int>PORT</Int></Construct></MailMessage></Create>
 </Sequence>";
 
@@ -99,11 +99,11 @@ namespace Foundation.Tests
             Assert.True(((Functor<bool, Bool3>)V("toBool3"))(false).IsTrue);
             Assert.Equal(7, ((ExtendedDictionary<string, int>)V("dict"))["a"]);
             Assert.Equal(true, V("hasA"));
-            Assert.Equal("Hallo Welt", Localization.Localize("f16.greeting", "F16", null, Localization.TextProperty, "Welt"));
+            Assert.Equal("Hallo Welt", Localization.Localize("script.greeting", "Script", null, Localization.TextProperty, "Welt"));
             Assert.Single(pm.GetCompleteForest().TopNodes);
             string mail = received.Result;
             Assert.Contains("RCPT TO:<someone@example.org>", mail);
-            Assert.Contains("Subject: F16", mail);
+            Assert.Contains("Subject: Script mail", mail);
             Assert.Contains("mail body", mail);
         }
 

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F7 levelled forests and signal chains
+    // levelled forests and signal chains
     public class LevelledForestsTests
     {
         static FunctorBasedForest<string> Forest(Dictionary<string, string[]> children, params string[] top)

@@ -13,32 +13,32 @@ namespace Foundation.Tests
     // The type whose embedded resources (LocalizationStrings.resx) the localization file names.
     public class LocalizationStrings { }
 
-    // F17 localization and message handling
+    // localization and message handling
     [Collection("Localization")]
     public class LocalizationTests
     {
         const string LocalizationXml = @"<Sequence>
   <DefineResourceManager Name='rm' ResourcesTypeName='Foundation.Tests.LocalizationStrings, Foundation.Tests'/>
-  <Localize text='f17.hello' staticEnv='F17' ResourceManager='rm'>greeting</Localize>
-  <Localize text='f17.bye'>Bye </Localize>
-  <Localize1 Object='f17.ok' Icon='ok.ico'/>
-  <SetPropLocalizationDictionary Property='F17Tip' DefaultLocalization='Identity'/>
+  <Localize text='greetings.hello' staticEnv='Greetings' ResourceManager='rm'>greeting</Localize>
+  <Localize text='greetings.bye'>Bye </Localize>
+  <Localize1 Object='greetings.ok' Icon='ok.ico'/>
+  <SetPropLocalizationDictionary Property='GreetingsTip' DefaultLocalization='Identity'/>
 </Sequence>";
 
         [Fact]
         public void LocalizationFileAndResourceManagerFeedLocalize()
         {
             LocalizationImpl.Initialize();
-            string file = Path.Combine(Path.GetTempPath(), "f17-" + Path.GetRandomFileName() + "-Localization.xml");
+            string file = Path.Combine(Path.GetTempPath(), "greetings-" + Path.GetRandomFileName() + "-Localization.xml");
             File.WriteAllText(file, LocalizationXml);
             try { LocalizationImpl.InterpretLocalizationFile(new FileInfo(file)); }
             finally { File.Delete(file); }
-            Assert.Equal("Guten Tag", Localization.LocalizeDefault("f17.hello", "F17", "anyDyn"));
-            Assert.Equal("f17.hello", Localization.LocalizeDefault("f17.hello", "other", null));
-            Assert.Equal("Bye 3", Localization.LocalizeDefault("f17.bye", "F17", null, 3));
-            Assert.Equal("ok.ico", Localization.Localize("f17.ok", null, null, Localization.IconProperty));
+            Assert.Equal("Guten Tag", Localization.LocalizeDefault("greetings.hello", "Greetings", "anyDyn"));
+            Assert.Equal("greetings.hello", Localization.LocalizeDefault("greetings.hello", "other", null));
+            Assert.Equal("Bye 3", Localization.LocalizeDefault("greetings.bye", "Greetings", null, 3));
+            Assert.Equal("ok.ico", Localization.Localize("greetings.ok", null, null, Localization.IconProperty));
             var o = new object();
-            Assert.Same(o, Localization.Localize(o, null, null, "F17Tip"));
+            Assert.Same(o, Localization.Localize(o, null, null, "GreetingsTip"));
             LocalizationImpl.InterpretLocalizationFile(new FileInfo(file));   // gone: nothing happens
             Refused("<DefineResourceManager Name='x'/>");   // ResourcesTypeName missing
         }

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F11 generic and externalized objects
+    // generic and externalized objects
     public class ObjectsTests
     {
         [Fact]

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F9 property system
+    // property system
     public class PropertiesTests
     {
         static SimpleProperty2<string, int> Storage(params (string k, int v)[] values)

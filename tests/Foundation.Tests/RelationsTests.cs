@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F3 relations, functions, read/change sets
+    // relations, functions, read/change sets
     public class RelationsTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F13 scheduler and tasks
+    // scheduler and tasks
     public class SchedulerTests
     {
         [Fact]

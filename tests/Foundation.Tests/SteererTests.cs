@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F14 steerer: settings, queries, messages
+    // steerer: settings, queries, messages
     public class SteererTests
     {
         public SteererTests() { SimpleSteerer.FillISteererServicePoint(); }

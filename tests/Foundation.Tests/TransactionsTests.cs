@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F12 transactions
+    // transactions
     public class TransactionsTests
     {
         static SimpleTransaction Locked(ReaderWriterLockSlim rw)

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F10 runtime types and type factories
+    // runtime types and type factories
     public class TypesTests
     {
         static TypesTests()

@@ -22,7 +22,7 @@ using Xunit;
 
 namespace Foundation.Tests
 {
-    // F19 utilities
+    // utilities
     public class UtilitiesTests
     {
         [Fact]

@@ -11,7 +11,7 @@ namespace Helpers.Tests
         const string MainCode = "{D71E17C0-D641-4A0F-9AA3-2DFD600CB150}";
         const string Product = "{11111111-2222-3333-4444-555555555555}";
 
-        [Fact] // H1
+        [Fact]
         public void MainAndPatchEntriesAreWrittenReadBackAndRemoved()
         {
             string exe = WriteFile("setup.exe", "x");

@@ -12,7 +12,7 @@ namespace Helpers.Tests
 {
     public class FileTests : TestEnv
     {
-        [Fact] // H7
+        [Fact]
         public void IniFileRoundTrip()
         {
             var ini = new IniFileHandler();
@@ -29,7 +29,7 @@ namespace Helpers.Tests
             Assert.False(new IniFileHandler().FromString("b=3\n[Main]"));
         }
 
-        [Fact] // H10
+        [Fact]
         public void HistoryCsvEntryIsAppended()
         {
             string product = Guid.NewGuid().ToString();
@@ -40,7 +40,7 @@ namespace Helpers.Tests
             Assert.Contains(lines, l => l.EndsWith(";Patch;" + product + ";Installed;" + System.Security.Principal.WindowsIdentity.GetCurrent().Name + @";file:\\/tmp/setup.log;"));
         }
 
-        [Fact] // H11
+        [Fact]
         public void LogFileIsWrittenWhereLogSays()
         {
             string marker = Guid.NewGuid().ToString();
@@ -56,7 +56,7 @@ namespace Helpers.Tests
             Assert.Contains(marker, File.ReadAllText(redirected));
         }
 
-        [Fact] // H12
+        [Fact]
         public void InstallationSetInfoProductVersionIsFixed()
         {
             string xml = WriteFile("InstallationSetInfo.xml",

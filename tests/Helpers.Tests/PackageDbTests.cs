@@ -31,7 +31,7 @@ namespace Helpers.Tests
                         r.DestinationPackage.Name + ":" + r.IsRequired + r.IsOptional + r.IsForbidden + r.UseDependencyExpression)))));
         }
 
-        [Fact] // D1
+        [Fact]
         public void TreeWithRelationsCycleCheckExpansionGraphAndForest()
         {
             var tree = BuildTree(out Package top, out Package driver, out Package common);
@@ -64,7 +64,7 @@ namespace Helpers.Tests
             Assert.Contains("Common>Base", loops);
         }
 
-        [Fact] // D1
+        [Fact]
         public void ChildDescriptionIsCheckedNotTheParents()
         {
             BuildTree(out Package top, out Package driver, out _);
@@ -73,7 +73,7 @@ namespace Helpers.Tests
             Assert.Throws<ArgumentNullException>(() => top.NewChildPackage("Bare", false, true, false, "Bare", null, null, Guid.NewGuid(), null, null, null, null, null));
         }
 
-        [Fact] // D2
+        [Fact]
         public void XmlSavedAndLoadedAsFileGzipAndArchiveAndValidated()
         {
             var tree = BuildTree(out _, out _, out _);

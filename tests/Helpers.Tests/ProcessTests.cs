@@ -9,28 +9,28 @@ namespace Helpers.Tests
 {
     public class ProcessTests : TestEnv
     {
-        [Fact] // H6
+        [Fact]
         public void RunOnceEntryIsWritten()
         {
-            Assert.True(torneTec.SetupGen.Helpers.RunOnce.RunOnce.MakeOneRunceEntry("H6", "/bin/true --x"));
+            Assert.True(torneTec.SetupGen.Helpers.RunOnce.RunOnce.MakeOneRunceEntry("RunOnceTest", "/bin/true --x"));
             using (var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\RunOnce"))
-                Assert.Equal("/bin/true --x", key.GetValue("H6"));
-            Assert.False(torneTec.SetupGen.Helpers.RunOnce.RunOnce.MakeOneRunceEntry("H6", ""));
+                Assert.Equal("/bin/true --x", key.GetValue("RunOnceTest"));
+            Assert.False(torneTec.SetupGen.Helpers.RunOnce.RunOnce.MakeOneRunceEntry("RunOnceTest", ""));
         }
 
-        [Fact] // H8
+        [Fact]
         public void RunningProgramListedInIniIsFoundAndKilled()
         {
-            string exe = Path.Combine(Dir, "h8sleeper");
+            string exe = Path.Combine(Dir, "sleeper");
             File.Copy("/bin/sleep", exe);
-            string ini = WriteFile("programs.ini", "[Programs]\r\np1=h8sleeper.exe\r\np2=h8absent.exe\r\np3=ab\r\n");
+            string ini = WriteFile("programs.ini", "[Programs]\r\np1=sleeper.exe\r\np2=absent.exe\r\np3=ab\r\n");
             using (var process = Process.Start(exe, "60"))
                 try
                 {
-                    for (int i = 0; i < 50 && Process.GetProcessesByName("h8sleeper").Length == 0; i++)
+                    for (int i = 0; i < 50 && Process.GetProcessesByName("sleeper").Length == 0; i++)
                         System.Threading.Thread.Sleep(100);
                     Assert.True(RunningPrograms.CheckRunningPrograms(ini, "Programs", out IList<string> running));
-                    Assert.Equal(new[] { "h8sleeper.exe" }, running);
+                    Assert.Equal(new[] { "sleeper.exe" }, running);
 
                     RunningPrograms.KillProceses(running);
                     Assert.True(process.WaitForExit(5000));
@@ -38,7 +38,7 @@ namespace Helpers.Tests
                 finally { if (!process.HasExited) process.Kill(); }
         }
 
-        [Fact] // H9
+        [Fact]
         public void ExecuteRunsCommandAndReturnsItsOutput()
         {
             Assert.Equal(3, Execute.ExecuteCommand(new FileInfo("/bin/sh"), "-c \"echo hello; echo oops >&2; exit 3\"", out string output));

@@ -9,7 +9,7 @@ namespace Helpers.Tests
 {
     public class TextTests : TestEnv
     {
-        [Fact] // H17
+        [Fact]
         public void TextParserErrorTextAndTimeoutHelpers()
         {
             const string raw = "a&b <c>, d\r\ne";

@@ -8,7 +8,7 @@ using Xunit;
 namespace torneTec.SetupGen.Helpers.Tests
 {
     /// <summary>
-    /// H2: reading an MSI database (a stand-in database file written here).
+    /// Reading an MSI database (a stand-in database file written here).
     /// </summary>
     public class MsiFileTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace torneTec.SetupGen.Helpers.Tests
 {
     /// <summary>
-    /// H4: MSI-busy polling on Mono's registry store, pointed at a temporary folder.
+    /// MSI-busy polling on Mono's registry store, pointed at a temporary folder.
     /// </summary>
     public class MsiInProgressTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace torneTec.SetupGen.Helpers.Tests
 {
     /// <summary>
-    /// H3: patch transaction, apply/remove, MSI log mode, MSI version and installed product version, against
+    /// Patch transaction, apply/remove, MSI log mode, MSI version and installed product version, against
     /// the msi.dll stand-in with a product store in a temporary folder.
     /// </summary>
     public class MsiTests

@@ -92,7 +92,7 @@ namespace PatchInstaller.Tests
 
         string Store(string product) => File.ReadAllText(Path.Combine(Dir, "msi", product + ".product"));
 
-        [Fact] // P2 (drives the windows with xdotool)
+        [Fact] // drives the windows with xdotool
         public void InstallThroughTheDialogs()
         {
             var start = new ProcessStartInfo("mono", "\"" + MakePatch() + "\"") { UseShellExecute = false };
@@ -148,7 +148,7 @@ namespace PatchInstaller.Tests
                 XDoTool("key --window " + window + " " + keys);
         }
 
-        [Fact] // P3, P4, P8
+        [Fact]
         public void SilentInstallThenUninstallFromTheLocalCopy()
         {
             Assert.Equal(0, Run(MakePatch(), "--install", @"C:\Sample", "--nogui", "--noreboot"));
@@ -159,7 +159,7 @@ namespace PatchInstaller.Tests
             Assert.Equal(2, entry.PatchedMsiProductCodes.Count);
             Assert.Contains("The update has been installed successfully.", Log);
             string copied = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "torneTec", "PatchInstaller.exe", "torneTecInstaller", "torneTecInstaller.log");
-            Assert.Contains("Copy the log files from \"" + Dir, File.ReadAllText(copied)); // P8: the final copy of the log
+            Assert.Contains("Copy the log files from \"" + Dir, File.ReadAllText(copied)); // the final copy of the log
 
             string uninstall = (string)entry.Values["UninstallString"].data;
             string localInstaller = uninstall.Substring(0, uninstall.IndexOf(" --uninstall")).Trim('"');
@@ -168,7 +168,7 @@ namespace PatchInstaller.Tests
             Assert.Null(ArpPatchEntry.GetAllPatches(new ArpMainEntry(Instance)));
         }
 
-        [Fact] // P5
+        [Fact]
         public void PendingRebootStopsTheRunUnlessIgnored()
         {
             Registry.LocalMachine.CreateSubKey(@"SOFTWARE\torneTec\_PendingReboot").Close();
@@ -179,7 +179,7 @@ namespace PatchInstaller.Tests
             Assert.Equal(0, Run(patch, "--install", Instance, "--nogui", "--ignorependingreboot"));
         }
 
-        [Fact] // P5
+        [Fact]
         public void OldOrBusyMsiStopsTheRun()
         {
             string patch = MakePatch();
@@ -193,7 +193,7 @@ namespace PatchInstaller.Tests
             Assert.DoesNotContain("Patch=", Store(MainProduct));
         }
 
-        [Fact] // P5
+        [Fact]
         public void ListedRunningProgramIsEndedInASilentRun()
         {
             string exe = Path.Combine(Dir, "p5sleeper");
@@ -208,7 +208,7 @@ namespace PatchInstaller.Tests
                 finally { if (!sleep.HasExited) sleep.Kill(); }
         }
 
-        [Fact] // P2, H13: a lock on the instance's installed product Core blocks it; one on another product does not
+        [Fact] // a lock on the instance's installed product Core blocks it; one on another product does not
         public void LockOfAnInstalledProductBlocksTheInstance()
         {
             File.WriteAllText(Path.Combine(Dir, "msi", "{D71E17C0-D641-4A0F-9AA3-2DFD600CB15D}.product"), "VersionString=3.3.1.0\n"); // the Session Manager that reports the sets
@@ -221,14 +221,14 @@ namespace PatchInstaller.Tests
             Assert.Contains("Patch=" + MainPatch, Store(MainProduct));
         }
 
-        [Fact] // P6
+        [Fact]
         public void PatchWithoutDescriptionFails()
         {
             Assert.Equal(2, Run(MakePatch(false), "--install", Instance, "--nogui"));
             Assert.Contains("The update data could not be extracted.", Log);
         }
 
-        [Fact] // P6
+        [Fact]
         public void InstanceOutsideTheVersionRangeIsNotPatched()
         {
             Register("2.0.0");
@@ -237,7 +237,7 @@ namespace PatchInstaller.Tests
             Assert.DoesNotContain("Patch=", Store(MainProduct));
         }
 
-        [Fact] // P7
+        [Fact]
         public void VerboseWritesAVerboseMsiLog()
         {
             Assert.Equal(0, Run(MakePatch(), "--install", Instance, "--nogui", "--verbose"));

@@ -39,7 +39,7 @@ namespace PatchInstaller.Tests
 
         static string Texts(Control c) => string.Join("\n", All(c).Select(x => x.Text));
 
-        [Fact] // P1
+        [Fact]
         public void HelpShowsTheUsageAndEndsWithoutError()
         {
             string shown = null;
@@ -71,7 +71,7 @@ namespace PatchInstaller.Tests
             Assert.True(Options.ClOptions.NoGui && Options.ClOptions.NoReboot);
         }
 
-        [Fact] // P6
+        [Fact]
         public void UnhandledExceptionIsShownOnceAndSetsTheErrorFlag()
         {
             var errors = new List<string>();
