@@ -185,8 +185,6 @@ namespace torneTec.SetupGen.Helpers
                   {
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = lockFullVersion;
-
                       string instProdExtFullVersion;
                       if (extension.MajorVersion == 0)
                         instProdExtFullVersion = Text.ShortVersionStringToFullVersionString(extension.Version);
@@ -195,7 +193,7 @@ namespace torneTec.SetupGen.Helpers
 
                       var instProdExtFullVersionStr = new Version(instProdExtFullVersion);
 
-                      if (instProdExtFullVersionStr.CompareTo(lockFullVersionStr) == 0)
+                      if (instProdExtFullVersionStr.CompareTo(lockFullVersion) == 0)
                       {
                         Log.Logger.Trace("Found Level: {0}, Action: {1}", lockEnumLevel, lockEnumAction);
                         return true;
@@ -215,8 +213,6 @@ namespace torneTec.SetupGen.Helpers
                   {
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = lockFullVersion;
-
                       string curCompFullVersion;
                       if (extension.MajorVersion == 0)
                         curCompFullVersion = Text.ShortVersionStringToFullVersionString(extension.Version);
@@ -225,7 +221,7 @@ namespace torneTec.SetupGen.Helpers
 
                       var curCompFullVersionStr = new Version(curCompFullVersion);
 
-                      if (curCompFullVersionStr.CompareTo(lockFullVersionStr) >= 0)
+                      if (curCompFullVersionStr.CompareTo(lockFullVersion) >= 0)
                       {
                         Log.Logger.Trace("Found: {0}, Action: {1}", lockEnumLevel, lockEnumAction);
                         return true;
@@ -247,8 +243,6 @@ namespace torneTec.SetupGen.Helpers
                     {
                       foreach (var extension in curInstProduct.Extensions)
                       {
-                        var lockFullVersionStr = lockFullVersion;
-
                         string curCompFullVersion;
                         if (extension.MajorVersion == 0)
                           curCompFullVersion = Text.ShortVersionStringToFullVersionString(extension.Version);
@@ -257,7 +251,7 @@ namespace torneTec.SetupGen.Helpers
 
                         var curCompFullVersionStr = new Version(curCompFullVersion);
 
-                        if (curCompFullVersionStr.CompareTo(lockFullVersionStr) > 0)
+                        if (curCompFullVersionStr.CompareTo(lockFullVersion) > 0)
                         {
                           Log.Logger.Warn("Found Level: {0}, Action: {1}", lockEnumLevel, lockEnumAction);
                           return false;
@@ -329,8 +323,6 @@ namespace torneTec.SetupGen.Helpers
 
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = lockFullVersion;
-
                       string extVersion;
                       if (extension.MajorVersion == 0)
                         extVersion = Text.ShortVersionStringToFullVersionString(extension.Version);
@@ -339,7 +331,7 @@ namespace torneTec.SetupGen.Helpers
 
                       var extensionVersionStr = new Version(extVersion);
 
-                      if (extensionVersionStr.CompareTo(lockFullVersionStr) == 0)
+                      if (extensionVersionStr.CompareTo(lockFullVersion) == 0)
                       {
                         Log.Logger.Trace("Found Level: {0}, Action: {1}", lockEnumLevel, lockEnumAction);
                         return true;
@@ -366,8 +358,6 @@ namespace torneTec.SetupGen.Helpers
                     }
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = lockFullVersion;
-
                       string curCompFullVersion;
                       if (extension.MajorVersion == 0)
                         curCompFullVersion = Text.ShortVersionStringToFullVersionString(extension.Version);
@@ -376,7 +366,7 @@ namespace torneTec.SetupGen.Helpers
 
                       var curCompFullVersionStr = new Version(curCompFullVersion);
 
-                      if (curCompFullVersionStr.CompareTo(lockFullVersionStr) == 0)
+                      if (curCompFullVersionStr.CompareTo(lockFullVersion) == 0)
                       {
                         Log.Logger.Warn("Found Level: {0}, Action: {1}", lockEnumLevel, lockEnumAction);
 
@@ -406,8 +396,6 @@ namespace torneTec.SetupGen.Helpers
 
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = lockFullVersion;
-
                       string curCompFullVersion;
                       if (extension.MajorVersion == 0)
                         curCompFullVersion = Text.ShortVersionStringToFullVersionString(extension.Version);
@@ -416,7 +404,7 @@ namespace torneTec.SetupGen.Helpers
 
                       var curCompFullVersionStr = new Version(curCompFullVersion);
 
-                      if (curCompFullVersionStr.CompareTo(lockFullVersionStr) == 0)
+                      if (curCompFullVersionStr.CompareTo(lockFullVersion) == 0)
                       {
                         Log.Logger.Warn("Found Level: {0}, Action: {1}", lockEnumLevel, lockEnumAction);
 
@@ -446,8 +434,6 @@ namespace torneTec.SetupGen.Helpers
                     }
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = lockFullVersion;
-
                       string curCompFullVersion;
                       if (extension.MajorVersion == 0)
                         curCompFullVersion = Text.ShortVersionStringToFullVersionString(extension.Version);
@@ -456,7 +442,7 @@ namespace torneTec.SetupGen.Helpers
 
                       var curCompFullVersionStr = new Version(curCompFullVersion);
 
-                      if (curCompFullVersionStr.CompareTo(lockFullVersionStr) > 0)
+                      if (curCompFullVersionStr.CompareTo(lockFullVersion) > 0)
                       {
                         Log.Logger.Warn("Found Level: {0}, Action: {1}", lockEnumLevel, lockEnumAction);
 
@@ -483,8 +469,6 @@ namespace torneTec.SetupGen.Helpers
                     }
                     foreach (var extension in curInstProduct.Extensions)
                     {
-                      var lockFullVersionStr = lockFullVersion;
-
                       string curCompFullVersion;
                       if (extension.MajorVersion == 0)
                         curCompFullVersion = Text.ShortVersionStringToFullVersionString(extension.Version);
@@ -493,7 +477,7 @@ namespace torneTec.SetupGen.Helpers
 
                       var curCompFullVersionStr = new Version(curCompFullVersion);
 
-                      if (curCompFullVersionStr.CompareTo(lockFullVersionStr) < 0)
+                      if (curCompFullVersionStr.CompareTo(lockFullVersion) < 0)
                       {
                         Log.Logger.Warn("Found Level: {0}, Action: {1}", lockEnumLevel, lockEnumAction);
 
