@@ -128,6 +128,7 @@ namespace DevExpress.Printing.Tests
             panel.Site.Name = "main";
             changes.Renamed(panel, "panel1");
             Assert.Equal("main", refs.GetName(panel));
+            Assert.Equal("main.Inner", refs.GetName(panel.Inner));
             container.Remove(other);
             changes.Removed(other);
             Assert.Null(refs.GetName(other.Inner));
