@@ -52,5 +52,14 @@ namespace Foundation.Tests
             ((System.Collections.ICollection)d).CopyTo(entries, 0);
             Assert.Equal(4, entries[0].Value);
         }
+
+        [Fact]
+        public void LinkedListTextSeparatesTheRootAsAsked()
+        {
+            var list = new LinkedList<string>("a", new LinkedList<string>("b"));
+            Assert.Equal("a,b", list.ToString(null, ",", false, false));
+            Assert.Equal("b,a", list.ToString(null, ",", false, true));
+            Assert.Equal("a,b,", list.ToString(null, ",", true, false));
+        }
     }
 }

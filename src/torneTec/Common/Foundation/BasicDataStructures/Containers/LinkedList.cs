@@ -259,12 +259,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Containers
       }
 
       rootString = Combine(rootString, separator, rootFirst);
-      // The recursive call passes rootFirst as rootHasSeparator, so when rootFirst is true the
-      // last element also carries a separator.
-      string tailString = tail.ToString(payloadStringFct, separator, rootFirst, rootFirst);
+      string tailString = tail.ToString(payloadStringFct, separator, rootHasSeparator, rootFirst);
 
-      // With rootFirst false, payloads "a" "b" and separator "," give "a,b". With rootFirst true,
-      // the result is ",b,a", in reverse order with a leading separator.
+      // With both flags false, payloads "a" "b" and separator "," give "a,b". With both true, the
+      // result is ",b,a", in reverse order with a leading separator.
       return Combine(rootString, tailString, rootFirst);
     }
     #endregion
