@@ -61,7 +61,7 @@ namespace Helpers.Tests
         {
             string xml = WriteFile("InstallationSetInfo.xml",
                 "<Set><Product Version='' MajorVersion='3' MinorVersion='2' MaintenanceVersion='1' BuildVersion='9'>" +
-                "<Feature Date='2019-05-01 10:00:00' Version='.100'/><Feature Date='2020-05-01 10:00:00' Version='.200'/></Product>" +
+                "<Feature Date='2019-05-01 10:00:00' Version='100'/><Feature Date='2020-05-01 10:00:00' Version='200'/></Product>" +
                 "<Product Version='7.0' MajorVersion='7' MinorVersion='0' MaintenanceVersion='0' BuildVersion='0'/></Set>");
             Assert.True(new InstallationSetInstanceHelper().WriteVersionStringForISIxml(xml));
             var doc = new XmlDocument();

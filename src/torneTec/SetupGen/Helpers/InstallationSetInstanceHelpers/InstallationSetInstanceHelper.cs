@@ -59,7 +59,7 @@ namespace torneTec.SetupGen.Helpers.InstallationSetInstanceHelpers
                         XmlNodeList xNlistFeatures = productNode.ChildNodes;
                         // Parsing this threshold depends on the current culture. Only child nodes
                         // dated strictly after it count, and the Version of the latest one is
-                        // appended straight after the rest with no separator.
+                        // appended after a dot.
                         DateTime threshold = DateTime.Parse("01.01.2000 00:00:00");
                         string strFeatureBuildInfo = string.Empty;
                         // Every child node, including comments or whitespace nodes, must have a
@@ -77,7 +77,7 @@ namespace torneTec.SetupGen.Helpers.InstallationSetInstanceHelpers
                         } // END: foreach (XmlNode featureNode ...
                         if (!string.IsNullOrEmpty(strFeatureBuildInfo))
                         {
-                            sbVersionString.Append(strFeatureBuildInfo);
+                            sbVersionString.Append("."); sbVersionString.Append(strFeatureBuildInfo);
                         }
                         productVersion.InnerText = sbVersionString.ToString();
                     }
