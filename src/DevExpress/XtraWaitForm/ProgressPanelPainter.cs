@@ -36,10 +36,11 @@ namespace DevExpress.XtraWaitForm {
         }
         void DrawStringCore(AppearanceObject appearance, ControlGraphicsInfoArgs info, string text, Rectangle bounds) {
             ProgressPanelViewInfo vi = (ProgressPanelViewInfo)info.ViewInfo;
-            // This works on a copy of the appearance's string format, and the copy is disposed
-            // right after drawing.
-            using(StringFormat stringFormat = (appearance.GetStringFormat().Clone() as StringFormat)) {
-                appearance.DrawString(info.Cache, text, bounds, vi.GetLabelForeBrush(appearance), stringFormat);
+            // This works on a copy of the appearance's string format and a new brush, and both are
+            // disposed right after drawing.
+            using(StringFormat stringFormat = (appearance.GetStringFormat().Clone() as StringFormat))
+            using(Brush foreBrush = vi.GetLabelForeBrush(appearance)) {
+                appearance.DrawString(info.Cache, text, bounds, foreBrush, stringFormat);
             }
         }
     }
