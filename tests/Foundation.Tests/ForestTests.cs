@@ -55,6 +55,10 @@ namespace Foundation.Tests
             new FoldForest<string, IEnumerable<string>>(f, null, null, null).Changed += (s, e) => changes++;
             f.RaiseEvent(null);
             Assert.Equal(3, changes);
+            var filtered = new FilteredForest<string> { Forest = f };
+            filtered.Changed += (s, e) => changes++;
+            filtered.Forest = Forest();   // without a filter all visible nodes are new too
+            Assert.Equal(4, changes);
         }
 
         [Fact]

@@ -50,9 +50,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Forest
                 if (m_Forest != null)
                     m_Forest.Changed += ForestEventHandler;
 
-                // A changed source only alters visible content when a filter is set.
-                if (m_FilterFunctor != null)
-                    RaiseEvent(null);
+                // A changed source alters the visible content, with or without a filter.
+                RaiseEvent(null);
             }
         }
 
