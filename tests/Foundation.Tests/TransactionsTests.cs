@@ -63,5 +63,32 @@ namespace Foundation.Tests
             var changed = Assert.Single(events).Changed;
             Assert.True(changed.Apply("a") && changed.Apply("b"));
         }
+
+        class CountingAdapter : System.Data.Common.DataAdapter
+        {
+            public int Written;
+            public override int Update(System.Data.DataSet dataSet)
+            {
+                var changes = dataSet.GetChanges();
+                return Written = changes == null ? 0 : changes.Tables[0].Rows.Count;
+            }
+        }
+
+        [Fact]
+        public void EndOfAWriteTransactionPassesTheChangedRowsToTheAdapter()
+        {
+            var set = new System.Data.DataSet();
+            var table = set.Tables.Add("t");
+            var column = table.Columns.Add("v", typeof(int));
+            table.Rows.Add(1);
+            set.AcceptChanges();
+            var p = new DataColumnProperty<System.Data.DataRow, int>(column);
+            var adapter = new CountingAdapter();
+            p.SetCommitDataSetImmediately(adapter);
+            using (new WriteTransactionScope(p))
+                p.SetterFunction.Apply(new Pair<System.Data.DataRow, int>(table.Rows[0], 2));
+            Assert.Equal(1, adapter.Written);
+            Assert.Equal(System.Data.DataRowState.Unchanged, table.Rows[0].RowState);
+        }
     }
 }

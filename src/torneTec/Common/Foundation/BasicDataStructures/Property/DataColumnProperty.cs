@@ -32,8 +32,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property
         }
 
         /// <summary>
-        /// Accepts changes on the whole DataSet and then pushes it through the adapter; the order
-        /// is kept as written.
+        /// Pushes the whole DataSet through the adapter and then accepts its changes; accepting
+        /// first would leave the adapter no changes to write.
         /// </summary>
         public void SetCommitDataSetImmediately(DataAdapter dA)
         {
@@ -41,8 +41,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Property
                 delegate(ITransaction t, ITransactionInstance ti)
                 {
                     DataSet dS = m_DataColumn.Table.DataSet;
-                    dS.AcceptChanges();
                     dA.Update(dS);
+                    dS.AcceptChanges();
                 }));
         }
 
