@@ -107,7 +107,7 @@ namespace torneTec.SetupGen.PackageDB
         /// </summary>
         /// <param name="destinationPackage">The package this package has a relation with.</param>
         protected internal PackageRelation(Package destinationPackage)
-            : this(destinationPackage, false, false, false, null)
+            : this(destinationPackage, true, false, false, null)
         {
         }
 
@@ -129,8 +129,8 @@ namespace torneTec.SetupGen.PackageDB
             {
                 throw new ArgumentException("isOptional and isForbidden can't be set together.");
             }
-            // A relation with all three flags false is rejected, so the parameterless-flags
-            // constructor above always throws ArgumentException.
+            // A relation with all three flags false is rejected; the constructor above makes a
+            // required relation.
             if (!isForbiddenParam && !isOptionalParam && !isRequiredParam)
             {
                 throw new ArgumentException("At least one property must be set.");
