@@ -168,7 +168,8 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
             ++numberOfMeasurements;
 
             // Baselines are taken immediately before the stopwatch starts so the sampling cost of
-            // the counters is kept out of the interval.
+            // the counters is kept out of the interval. Refresh drops the process's cached values.
+            process.Refresh();
             startPeakVirtualMemorySize = process.PeakVirtualMemorySize64;
             startVirtualMemorySize = process.VirtualMemorySize64;
 
@@ -184,6 +185,7 @@ namespace torneTec.Common.Foundation.BasicDataStructures.Misc
             stopwatch.Stop();
             lastStop = System.DateTime.Now;
 
+            process.Refresh();
             TimeSpan currentUser = process.UserProcessorTime;
             TimeSpan currentPriviledged = process.PrivilegedProcessorTime;
 
