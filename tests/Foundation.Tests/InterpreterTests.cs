@@ -33,6 +33,7 @@ namespace Foundation.Tests
   <Include File='INCLUDE'/>
   <Include Path='FOLDER'/>
   <Create VariableName='echo'><Execute Command='/bin/echo' Arguments='hello script'/></Create>
+  <Create VariableName='pwd'><Execute Command='/bin/pwd' WorkingDirectory='FOLDER'/></Create>
   <Create VariableName='queried'><QuerySteerer><Steerer><String>k</String><Int>5</Int></Steerer><String>k</String></QuerySteerer></Create>
   <Create VariableName='forest'><CreateFunctorBasedForest><StringList Role='TopNodesFunctor' Implementation='Constant'><String>r</String></StringList><Variable Role='ChildNodesFunctor' VariableName='children'/></CreateFunctorBasedForest></Create>
   <Create VariableName='visited'><DepthFirstSearchDetermineVisitedNodes><Variable Role='Forest' VariableName='forest'/></DepthFirstSearchDetermineVisitedNodes></Create>
@@ -92,6 +93,7 @@ namespace Foundation.Tests
             var echo = (Triple<int, string, string>)V("echo");
             Assert.Equal(0, echo.First);
             Assert.Equal("hello script", echo.Second.Trim());
+            Assert.Equal(folder, ((Triple<int, string, string>)V("pwd")).Second.Trim());
             Assert.Equal(5, V("queried"));
             Assert.Equal(new[] { "c1", "c2", "r" }, ((IEnumerable<string>)V("visited")).OrderBy(x => x));
             Assert.Equal(new[] { "c1", "c2", "extra" }, ((IEnumerable<string>)V("set")).OrderBy(x => x));

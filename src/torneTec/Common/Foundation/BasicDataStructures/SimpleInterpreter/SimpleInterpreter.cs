@@ -1822,6 +1822,10 @@ namespace torneTec.Common.Foundation.BasicDataStructures.SimpleInterpreter
             {
                 localSteerer = ISteererServicePoint.CreateFromElements(localSteerer, "waitForProcessMilliseconds", maxWait);
             }
+            if (workingDir != null)
+            {
+                localSteerer = ISteererServicePoint.CreateFromElements(localSteerer, "WorkingDirectory", new DirectoryInfo(workingDir));
+            }
             return ProcessHelper.ExecuteCommand(localSteerer, commandName, arguments);
         }
 
