@@ -75,6 +75,15 @@ namespace Foundation.Tests
                 Assert.Equal(new[] { "apple", "avocado", "banana" }, f.Children(0, "a").OrderBy(n => n));
             kind.SetterFunction.Apply(new Pair<string, string>("banana", "b"));
             Assert.Equal("a,b,c;a,b,c", tops());
+
+            var size = SimpleProperty2<string, string>.CreateSimpleStorage();
+            foreach (var s in new[] { "apple", "avocado", "banana", "cherry" })
+                size.SetterFunction.Apply(new Pair<string, string>(s, s.Length.ToString()));
+            var deep = new PropertyLevelledForestReconverge<string, string> { ObjectPool = pool };
+            deep.AddProperty(kind);
+            deep.AddProperty(size);
+            Assert.Equal(new[] { "banana", "cherry" }, deep.Children(1, "6").OrderBy(n => n));   // the deeper level asked first
+            Assert.Equal(new[] { "5", "7" }, deep.Children(0, "a").OrderBy(n => n));
         }
 
         // Block B with left pin p (connected by c to q) and right pin q.

@@ -143,8 +143,9 @@ namespace torneTec.Common.Foundation.BasicDataStructures.LevelledForest
                 }
             }
 
-            // Appended at index Count, which matches level only if lower levels were built first.
-            m_ParentChildCache.Add(d);
+            // Kept only when the lower levels are cached, so index and level stay the same.
+            if (m_ParentChildCache.Count == level)
+                m_ParentChildCache.Add(d);
 
             return d[t];
         }
